@@ -1,0 +1,14 @@
+namespace iTimeKeep
+{
+    /// <summary>
+    /// Roles of the timer buttons.
+    /// </summary>
+    public enum ButtonNames
+    {
+        Play,
+            Resume,
+        Stop,
+        End,
+        Nudge
+    }
+}

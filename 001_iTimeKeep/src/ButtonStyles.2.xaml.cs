@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace iTimeKeep
+{
+    public partial class ButtonStyles : ResourceDictionary
+    {
+    }
+}

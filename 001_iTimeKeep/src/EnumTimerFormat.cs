@@ -1,0 +1,11 @@
+namespace iTimeKeep
+{
+    /// <summary>
+    /// Whether the timer is shown as digital or analog.
+    /// </summary>
+    public enum EnumTimerFormat
+    {
+        Digital,
+        Analog
+    }
+}

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+namespace iTimeKeep
+{
+    public partial class MonthlyStatsSimpleNonBillableTemplateHeader : ContentView
+    {
+        public MonthlyStatsSimpleNonBillableTemplateHeader()
+        {
+        }
+    }
+}

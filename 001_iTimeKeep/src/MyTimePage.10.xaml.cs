@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+
+using iTimeKeep.Client;
+using iTimeKeep.Client.Services;
+using iTimeKeep.Controls;
+using iTK_UniversalCore;
+using iTK_UniversalCore.ViewModels;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using static iTimeKeep.Constants;
+using ContextMenu.Views;
+using DataTemplate = Xamarin.Forms.DataTemplate;
+using Device = Xamarin.Forms.Device;
+using StackLayout = Xamarin.Forms.StackLayout;
+using ImageButton = Xamarin.Forms.ImageButton;
+
+namespace iTimeKeep
+{
+    public partial class MyTimePage : ContentPageBase<MyTimeViewModel>
+    {
+        private sealed partial class fl
+        {
+            /// <summary>
+            /// Builds the list footer in a fixed order: the load-more button, then the "Older
+            /// Entries" title, then the info note.
+            /// </summary>
+            internal object LoadDataTemplate()
+            {
+                StackLayout stackLayout = new StackLayout();
+                object timeEntriesPage = FindTimeEntriesPage();
+
+                Button loadMoreButton = new Button();
+                loadMoreButton.Margin = new Thickness(0, 50, 0, 50);
+                loadMoreButton.AutomationId = "ButtonLoadMore";
+                loadMoreButton.HorizontalOptions = LayoutOptions.Center;
+                loadMoreButton.Padding = new Thickness(30, 0, 30, 0);
+                loadMoreButton.Text = "LOAD MORE";
+                // FindResource returns null when the key is found nowhere, so a missing style
+                // leaves the default look instead of throwing.
+                loadMoreButton.Style = (Style)FindResource("ColoredButton");
+                // Both bindings go through the found element's BindingContext, so the command and
+                // visibility follow that view model rather than the footer's own context.
+                loadMoreButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.LoadMoreTimecardsCommand", source: timeEntriesPage));
+                // The button hides itself whenever CanLoadEarlierTimecards is false.
+                loadMoreButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.CanLoadEarlierTimecards", source: timeEntriesPage));
+                stackLayout.Children.Add(loadMoreButton);
+
+                Label label = new Label();
+                label.Style = (Style)FindResource("LabelMatterTitle");
+                label.AutomationId = "LabelOlderEntriesTitle";
+                label.Text = "Older Entries";
+                label.Margin = new Thickness(10, 0, 0, 0);
+                stackLayout.Children.Add(label);
+
+                Label label1 = new Label();
+                label1.Margin = new Thickness(10, 0, 10, 20);
+                label1.AutomationId = "LabelOlderEntriesInfoMessage";
+
+                FormattedString formattedString = new FormattedString();
+
+                Span span = new Span();
+                span.FontFamily = (string)FindResource("FontAwesomeSolid");
+                // A dynamic resource lets the color follow later changes to PrimaryAccentColor,
+                // unlike the one-time lookups done through FindResource.
+                span.SetDynamicResource(Span.TextColorProperty, "PrimaryAccentColor");
+                span.Text = "\uF05A";
+                formattedString.Spans.Add(span);
+
+                Span span1 = new Span();
+                span1.Style = (Style)FindResource("LabelBody1Style");
+                span1.SetDynamicResource(Span.TextColorProperty, "Gray");
+                // The two leading spaces separate the text from the icon span.
+                span1.Text = "  The entries in this section are still incomplete and will be shown until they are submitted";
+                formattedString.Spans.Add(span1);
+
+                label1.FormattedText = formattedString;
+                stackLayout.Children.Add(label1);
+                return stackLayout;
+            }
+
+            private object FindTimeEntriesPage()
+            {
+                // Elements are searched in parentValues order, and the first match wins; null when
+                // none has the name.
+                foreach (Element element in parentValues.OfType<Element>())
+                {
+                    object found = element.FindByName<object>("timeEntriesPage");
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                }
+                return null;
+            }
+
+            private object FindResource(string key)
+            {
+                // The nearest element that defines the key wins, and application resources are
+                // only a fallback.
+                foreach (VisualElement element in parentValues.OfType<VisualElement>())
+                {
+                    if (element.Resources != null && element.Resources.TryGetValue(key, out object value))
+                    {
+                        return value;
+                    }
+                }
+                object appValue = null;
+                // The null-conditionals leave appValue null when there is no current application
+                // or it has no resources.
+                Application.Current?.Resources?.TryGetValue(key, out appValue);
+                return appValue;
+            }
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using iTimeKeep.Views;
+using iTimeKeep.Popups;
+using iTimeKeep.Pages;
+using iTimeKeep.Client.Controls;
+
+using iTimeKeep.Infrastructure.Services;
+using iTimeKeep.Client.Models;
+using iTimeKeep.Client.Services;
+using iTimeKeep.Extensions;
+using iTimeKeep.Functions;
+using iTimeKeep.Helpers;
+using iTimeKeep.Helpers.Messages;
+using Microcharts;
+using SkiaSharp;
+using iTK_UniversalCore.ViewModels;
+using iTimeKeepSDK.Model;
+using iTimeKeepSDK.Enum;
+using Sharpnado.MaterialFrame;
+using iTimeKeep.Models;
+using iTimeKeep.Client.Models.Enum;
+using iTimeKeep.Client.Infrastructure.Models;
+using iTimeKeep.Client.Infrastructure.Models.Base;
+using Ixrebex.ApprovalProcess;
+using Ixrebex.ApprovalProcess.Client.Flow.Models;
+using iTimeKeep.Client.Infrastructure.ViewModels;
+using ContextMenu;
+using ContextMenu.Controls;
+
+using iTimeKeep.Client;
+using iTimeKeep.Client.Infrastructure;
+using iTimeKeep.Client.Infrastructure.Models.Common;
+using iTimeKeep.Client.Infrastructure.Services;
+using Microcharts.Forms;
+using ContextMenu.Views;
+
+namespace iTimeKeep
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MyTimePage : ContentPageBase<MyTimeViewModel>
+    {
+        /// <summary>
+        /// Two-way by default, so a change made from the page flows back to whatever it is bound
+        /// to.
+        /// </summary>
+        public static readonly BindableProperty FilterActiveProperty = BindableProperty.Create(nameof(FilterActive), typeof(bool), typeof(MyTimePage), false,
+        defaultBindingMode: BindingMode.TwoWay);
+
+        private DataTemplate CreateTimeEntryTemplate()
+        {
+            // The factory runs once for each realized row, so every row gets its own menu, cell
+            // and tap recognizer rather than sharing instances.
+            return new DataTemplate(() =>
+            {
+                var contextMenuView = new SideContextMenuView();
+                // Auto-close makes the side menu close again on its own rather than staying open.
+                contextMenuView.SetValue(BaseContextMenuView.IsAutoCloseEnabledProperty, true);
+                contextMenuView.SetValue(BaseContextMenuView.ContextTemplateProperty, new DataTemplate(CreateTimeEntryContextView));
+
+                var cell = new TimeEntryCell();
+                // The cell width follows the list's Width through MenuFitWidthConverter with
+                // parameter "0", so rows resize when the list does instead of keeping a fixed
+                // width.
+                cell.SetBinding(VisualElement.WidthRequestProperty, new Binding("Width",
+                    converter: (IValueConverter)FindResource("MenuFitWidthConverter"),
+                    converterParameter: "0",
+                    source: listTimeEntries));
+                // Commands are bound through the page's BindingContext because the cell's own
+                // BindingContext is the row item, not the view model.
+                cell.SetBinding(TimeEntryCell.SelectCommandProperty, new Binding("BindingContext.SelectCommand", source: timeEntriesPage));
+                cell.SetBinding(BaseTimeEntryCell.StartTimerCommandProperty, new Binding("BindingContext.StartTimerCommand", source: timeEntriesPage));
+                cell.SetBinding(BaseTimeEntryCell.StopTimerCommandProperty, new Binding("BindingContext.StopTimerCommand", source: timeEntriesPage));
+
+                var editTap = new TapGestureRecognizer();
+                editTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.EditTimecardCommand", source: timeEntriesPage));
+                // The "." binding passes the row's item itself as the edit command parameter.
+                editTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                cell.GestureRecognizers.Add(editTap);
+
+                contextMenuView.SetValue(BaseContextMenuView.ViewProperty, cell);
+                return contextMenuView;
+            });
+        }
+
+        private object FindResource(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+            // Only reached when the page has no resource under this key. If Application.Current is
+            // null this returns null, and if the application lacks the key the indexer throws, not
+            // returns null.
+            return Application.Current?.Resources[key];
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace iTimeKeep
+{
+    /// <summary>
+    /// Kinds of report: Time or TimeScore.
+    /// </summary>
+    public enum ReportType
+    {
+        Time,
+        TimeScore
+    }
+}

@@ -1,0 +1,87 @@
+using System.CodeDom.Compiler;
+
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms;
+
+using Sharpnado.HorizontalListView.RenderedViews;
+
+using iTimeKeep.Helper;
+using iTimeKeep.Client.Charts;
+using iTimeKeep.Client.Services;
+
+using iTK_UniversalCore.ViewModels;
+
+using iTimeKeep.Client;
+using iTimeKeep.Core;
+
+namespace iTimeKeep
+{
+    public partial class TimersPage : ContentPageBase<TimersViewModel>
+    {
+        /// <summary>
+        /// Loads the page XAML and then resolves each named element into its field. The lookups
+        /// must follow LoadFromXaml, since the name scope is empty until the XAML has been loaded.
+        /// </summary>
+        private void __InitComponentRuntime()
+        {
+            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(TimersPage));
+            // The other bindings on this page use this field as their Binding source, so it must
+            // be assigned before any cell template runs.
+            timersPage = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.ContentPageBase<global::iTK_UniversalCore.ViewModels.TimersViewModel>> ((global::Xamarin.Forms.Element)this, "timersPage");
+            GridMain = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "GridMain");
+            HeaderBackground = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.BackgroundRounded> ((global::Xamarin.Forms.Element)this, "HeaderBackground");
+            GridHeaderSimplified = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "GridHeaderSimplified");
+            GridHeader = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "GridHeader");
+            ButtonStart = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> ((global::Xamarin.Forms.Element)this, "ButtonStart");
+            ButtonPause = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> ((global::Xamarin.Forms.Element)this, "ButtonPause");
+            TimerClock = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.TimerClock> ((global::Xamarin.Forms.Element)this, "TimerClock");
+            ButtonStop = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> ((global::Xamarin.Forms.Element)this, "ButtonStop");
+            WorkDescriptionStack = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "WorkDescriptionStack");
+            ButtonWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button> ((global::Xamarin.Forms.Element)this, "ButtonWorkDescription");
+            LabelWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label> ((global::Xamarin.Forms.Element)this, "LabelWorkDescription");
+            EntryWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.PlaceholderEditor> ((global::Xamarin.Forms.Element)this, "EntryWorkDescription");
+            LayoutButtonsWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "LayoutButtonsWorkDescription");
+            EntrySearch = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.CustomEntryField> ((global::Xamarin.Forms.Element)this, "EntrySearch");
+            TimerList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Sharpnado.HorizontalListView.RenderedViews.HorizontalListView> ((global::Xamarin.Forms.Element)this, "TimerList");
+            gridMultiSelectActions = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "gridMultiSelectActions");
+            messageBottomControl = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MessageBottomControl> ((global::Xamarin.Forms.Element)this, "messageBottomControl");
+        }
+
+        /// <summary>
+        /// Each cell binds to its own item. Its commands and the drag-and-drop state are bound
+        /// through the page's BindingContext, so they reach the page view model instead of the
+        /// timer item.
+        /// </summary>
+        private DataTemplate CreateTimerCellTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var cell = new TimerCell();
+                // The "." path makes the cell's BindingContext the timer item itself.
+                cell.SetBinding(BindableObject.BindingContextProperty, new Binding("."));
+                // The source is the page because the cell's own context is the item, which does
+                // not hold the page commands.
+                cell.SetBinding(TimerCell.SelectedCommandProperty, new Binding("BindingContext.TimerSelectedCommand", source: timersPage));
+                cell.SetBinding(TimerCell.LongPressCommandProperty, new Binding("BindingContext.EditTimerCommand", source: timersPage));
+                // All cells read one shared drag-and-drop state from the view model, so they
+                // switch modes together.
+                cell.SetBinding(TimerCell.DragAndDropStateProperty, new Binding("BindingContext.DragAndDropState", source: timersPage));
+                return cell;
+            });
+        }
+
+        /// <summary>
+        /// Template for the quick-add tile. It has no item binding, and a tap runs the page's
+        /// QuickTimerCommand.
+        /// </summary>
+        private DataTemplate CreateAddEmptyCellTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var cell = new AddEmptyCell();
+                cell.SetBinding(AddEmptyCell.SelectedCommandProperty, new Binding("BindingContext.QuickTimerCommand", source: timersPage));
+                return cell;
+            });
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace iTimeKeep
+{
+    /// <summary>
+    /// Barlow font weights.
+    /// </summary>
+    public enum TypeFont
+    {
+        BarlowLight,
+        BarlowRegular,
+        BarlowMedium
+    }
+}

@@ -1,0 +1,46 @@
+namespace iTimeKeep.Client
+{
+    public enum PeriodMode
+    {
+        week,
+        month,
+        year
+    }
+
+    public enum PeriodDateRanges
+    {
+        current,
+        previous
+    }
+
+    public enum KeyboardMessageAction
+    {
+        Dismiss,
+        Show
+    }
+
+    /// <summary>
+    /// Timer lifecycle as stored and synced between phone and watch, so renaming or reordering
+    /// members can change meaning on the other device.
+    /// </summary>
+    public enum TimerStatus
+    {
+        DidNotStart,
+        Running,
+        Paused,
+        Ended,
+        NotCreated,
+        Deleted,
+    }
+
+    public enum TimerHistoryStatus
+    {
+        Started,
+        Paused,
+        Resumed,
+        Nudge,
+        Reset,
+        Ended,
+        Reverted
+    }
+}

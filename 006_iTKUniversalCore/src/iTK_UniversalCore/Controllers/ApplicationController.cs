@@ -1,0 +1,589 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using ElvaVik.iTimeKeep.WebServices;
+using ITimekeep = iTimeKeep.Client;
+using ITimekeepService = iTimeKeep.Client.Services;
+using iTimeKeepContracts.v3;
+using iTK_UniversalCore.Code;
+using iTimeKeep.Client;
+using iTimeKeep.Client.ViewModels;
+
+
+namespace iTK_UniversalCore.Controllers
+{
+    // Implements a controller for handling IITimeKeep Application related activities
+    public class ApplicationController : IApplicationController
+    {
+        readonly ITimekeepService.IAlvatiaWebApiService _alvatiaWebApiService;
+        readonly ITimekeepService.IVaultService _vaultService;
+        readonly ITimekeepService.IUserService _userService;
+        readonly ITimekeepService.IEulaService _eulaService;
+        readonly ITimekeepService.IDeviceRegistrationService _deviceRegistrationService;
+        readonly ITimekeep.ViewModels.ISystemNotificationService _systemNotificationService;
+        readonly ITimekeep.ITimeKeepLogger _logger;
+        readonly ITimekeep.ViewModels.IPropertyService _property;
+        readonly ITimekeepService.ISubscriptionService _subscriptionService;
+        readonly ITimekeepService.IAbbreviationsService _abbreviationsService;
+        readonly ITimekeep.ViewModels.IMatterService _matterService;
+        readonly ITimekeepService.ITelemetry _telemetry;
+        readonly ITimekeep.ViewModels.ITimeCardManager _timeCardManager;
+        readonly DeviceContext _deviceContext;
+        readonly ServerLocationHelper _serverLocationHelper;
+        readonly ITimekeepService.ISecureStorage _secureStorage;
+
+
+        /// <summary>
+        /// Every dependency is optional so tests can inject fakes; any argument left null is
+        /// resolved from the shared Factory when the controller is constructed.
+        /// </summary>
+        public ApplicationController(DeviceContext deviceContext = null, ITimekeep.ViewModels.ITimeCardManager timeCardManager = null,
+                                    ITimekeepService.ITelemetry telemetry = null, ITimekeep.ViewModels.IMatterService matterService = null,
+                                    ITimekeepService.IAbbreviationsService abbreviationsService = null, ITimekeep.ViewModels.IPropertyService property = null,
+                                    ITimekeep.ITimeKeepLogger logger = null, ITimekeep.ViewModels.ISystemNotificationService systemNotificationService = null,
+                                    ITimekeepService.IDeviceRegistrationService deviceRegistrationService = null, ITimekeepService.IEulaService eulaService = null,
+                                    ITimekeepService.IUserService userService = null, ITimekeepService.IVaultService vaultService = null,
+                                    ITimekeepService.IAlvatiaWebApiService alvatiaWebApiService = null, ITimekeepService.ISubscriptionService subscriptionService = null,
+                                    ITimekeepService.ISecureStorage secureStorage = null, ServerLocationHelper serverLocationHelper = null)
+        {
+            _serverLocationHelper = serverLocationHelper ?? ITimekeep.Factory.Resolve<ServerLocationHelper>();
+            _deviceContext = deviceContext ?? ITimekeep.Factory.Resolve<DeviceContext>();
+            _timeCardManager = timeCardManager ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.ITimeCardManager>();
+            _telemetry = telemetry ?? ITimekeep.Factory.Resolve<ITimekeepService.ITelemetry>();
+            _matterService = matterService ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.IMatterService>();
+            _abbreviationsService = abbreviationsService ?? ITimekeep.Factory.Resolve<ITimekeepService.IAbbreviationsService>();
+            _property = property ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.IPropertyService>();
+            _logger = logger ?? ITimekeep.Factory.Resolve<ITimekeep.ITimeKeepLogger>();
+            _systemNotificationService = systemNotificationService ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.ISystemNotificationService>();
+            _deviceRegistrationService = deviceRegistrationService ?? ITimekeep.Factory.Resolve<ITimekeepService.IDeviceRegistrationService>();
+            _eulaService = eulaService ?? ITimekeep.Factory.Resolve<ITimekeepService.IEulaService>();
+            _userService = userService ?? ITimekeep.Factory.Resolve<ITimekeepService.IUserService>();
+            _vaultService = vaultService ?? ITimekeep.Factory.Resolve<ITimekeepService.IVaultService>();
+            _alvatiaWebApiService = alvatiaWebApiService ?? ITimekeep.Factory.Resolve<ITimekeepService.IAlvatiaWebApiService>();
+            _subscriptionService = subscriptionService ?? ITimekeep.Factory.Resolve<ITimekeepService.ISubscriptionService>();
+            _secureStorage = secureStorage ?? ITimekeep.Factory.Resolve<ITimekeepService.ISecureStorage>();
+        }
+
+        /// <summary>
+        /// Moves the pre-vault settings record into the vault and returns the vault's serialized
+        /// form, which the caller writes back under the "VAULT" key.
+        /// </summary>
+        string ConvertLocallyStoredInformationToVaultStorage(ITimekeepService.LocallyStoredInformation currentOldSettings)
+        {
+            // The vault is opened with the default PIN and tagged "DEFAULT", because the old
+            // settings carried no PIN of their own; the user can set a real PIN later through
+            // SetVaultPIN.
+            _vaultService.OpenVault(_vaultService.DefaultPin);
+            _vaultService.PinSource = "DEFAULT";
+            _vaultService.UserName = currentOldSettings.UserName;
+            _vaultService.UserId = currentOldSettings.UserId;
+            _vaultService.SubscriptionId = currentOldSettings.SubscriptionId;
+            // The server location and subscription URL are not stored in the vault: they go to the
+            // web API service and to the app settings, and they are persisted separately by
+            // SaveServerLocation.
+            _alvatiaWebApiService.CurrentServerLocationId = currentOldSettings.ServerLocationId;
+            ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = currentOldSettings.BaseURL;
+            _vaultService.DeviceId = currentOldSettings.DeviceId;
+            _vaultService.AuthenticationToken = currentOldSettings.AuthenticationToken;
+
+            return _vaultService.Serialize();
+        }
+
+        /// <summary>
+        /// In demo mode nothing is changed or persisted, so demo sessions never touch the real
+        /// vault or secure storage.
+        /// </summary>
+        public void SetVaultPIN(string newPin, string pinSource)
+        {
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            // PinSource is set before ChangePin so that the single save that follows records the
+            // new source together with the new PIN.
+            _vaultService.PinSource = pinSource;
+            _vaultService.ChangePin(newPin);
+            SaveLocallyStoredInformation();
+
+            // For biometric sign-in the PIN itself is stored behind biometrics, so it can be
+            // recovered without typing it; other sources leave any earlier biometric copy in
+            // place.
+            if (pinSource == "BIO")
+            {
+                _secureStorage.StoreInformationWithBiometrics("PIN", newPin);
+            }
+        }
+
+        /// <summary>
+        /// Switching biometrics on stores the PIN behind biometrics; switching them off overwrites
+        /// that entry with an empty string instead of deleting it.
+        /// </summary>
+        public void SetPINBiometrics(string PIN, bool enableBiometrics)
+        {
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            if (enableBiometrics)
+            {
+                _vaultService.PinSource = "BIO";
+                _secureStorage.StoreInformationWithBiometrics("PIN", PIN);
+            }
+            else
+            {
+                _vaultService.PinSource = "KEYPAD";
+                _secureStorage.StoreInformationWithBiometrics("PIN", "");
+            }
+
+            SaveLocallyStoredInformation();
+        }
+
+        /// <summary>
+        /// This blocks on the asynchronous store with Wait, so callers see the vault written by the
+        /// time the method returns.
+        /// </summary>
+        public void SaveLocallyStoredInformation()
+        {
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            var serializedInformation = _vaultService.Serialize();
+            _secureStorage.StoreInformationAsync("VAULT", serializedInformation).Wait();
+        }
+
+        /// <summary>
+        /// The vault is read from the "VAULT" key first; only if that fails to deserialize does
+        /// this fall back to the legacy settings record and migrate it.
+        /// </summary>
+        public async Task LoadLocallyStoredInformation()
+        {
+            // Load the vault
+            var vaultValue = await _secureStorage.LoadInformationAsync("VAULT");
+            ((Splat.ILogger)_logger).Write("LoadLocallyStoredInformation - SecureStorage.LoadInformation(VAULT)", Splat.LogLevel.Debug);
+            var result = _vaultService.Deserialize(vaultValue);
+            ((Splat.ILogger)_logger).Write(string.Format("LoadLocallyStoredInformation - VaultService.Deserialize({0})", result), Splat.LogLevel.Debug);
+
+            //If we don't have any thing, load the current stuff
+            if (!result)
+            {
+                // The migration order matters: legacy storage is cleared, the record is converted,
+                // the result is written as "VAULT", and then it is deserialized into the live
+                // vault.
+                var currentOldSettings = await _secureStorage.LoadInformation();
+                ((Splat.ILogger)_logger).Write("LoadLocallyStoredInformation - SecureStorage.LoadInformation", Splat.LogLevel.Debug);
+
+                // When neither the vault nor the legacy record exists, the vault is left as
+                // Deserialize left it, with nothing stored.
+                if (currentOldSettings != null)
+                {
+                    // Clear legacy storage
+                    _secureStorage.ClearLegacyStorage();
+                    ((Splat.ILogger)_logger).Write("LoadLocallyStoredInformation - ClearLegacyStorage(VAULT)", Splat.LogLevel.Debug);
+
+                    vaultValue = ConvertLocallyStoredInformationToVaultStorage(currentOldSettings);
+                    ((Splat.ILogger)_logger).Write("LoadLocallyStoredInformation - ConvertLocallyStoredInformationToVaultStorage", Splat.LogLevel.Debug);
+
+                    await _secureStorage.StoreInformationAsync("VAULT", vaultValue);
+                    ((Splat.ILogger)_logger).Write("LoadLocallyStoredInformation - SecureStorage.StoreInformation(VAULT)", Splat.LogLevel.Debug);
+
+                    _vaultService.Deserialize(vaultValue);
+                    ((Splat.ILogger)_logger).Write("LoadLocallyStoredInformation - _vaultService.Deserialize(VAULT)", Splat.LogLevel.Debug);
+                }
+            }
+        }
+
+        /// <summary>
+        /// This assigns whatever is stored, including null, so a device with no saved date ends up
+        /// with LastUsedDate null.
+        /// </summary>
+        public async Task LoadLastUsedDate()
+        {
+            var settings = ITimekeep.ViewModels.SettingsApp.Current();
+            string strLastDateUsed = null;
+
+            strLastDateUsed = await _secureStorage.LoadInformationAsync("LAST_USED_DATE");
+
+            settings.LastUsedDate = strLastDateUsed;
+        }
+
+        public void SaveLastUsedDate()
+        {
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            // The store is not awaited, so the write may still be running when this method
+            // returns.
+            _secureStorage.StoreInformationAsync("LAST_USED_DATE", ITimekeep.ViewModels.SettingsApp.Current().LastUsedDate);
+        }
+
+        /// <summary>
+        /// An empty stored location falls back to "PRODUCTION", and the logger's ForceLocationId
+        /// can override it.
+        /// </summary>
+        public async Task LoadServerLocation()
+        {
+            //Secure settings
+            var serverLocationId = await _secureStorage.LoadInformationAsync("SERVER_LOCATION_ID");
+            string LatestKnownSubscriptionRESTURL = await _secureStorage.LoadInformationAsync("ITK_LatestKnownSubscriptionRESTURL");
+            var setlocalToDefault = false;
+
+            if (string.IsNullOrWhiteSpace(serverLocationId))
+            {
+                //We have not config the server location
+                serverLocationId = "PRODUCTION";
+                setlocalToDefault = true;
+            }
+
+            // A forced location id that matches no known server location leaves the stored or
+            // default id in place. Even so, the saved subscription URL is still cleared.
+            if (!string.IsNullOrWhiteSpace(_logger.ForceLocationId))
+            {
+                var serverLocation = _serverLocationHelper.ServerLocations.FirstOrDefault(l => l.LocationId == _logger.ForceLocationId);
+                if (serverLocation != null)
+                {
+                    serverLocationId = serverLocation.LocationId;
+                }
+
+                setlocalToDefault = true;
+            }
+
+            // Whenever the location is defaulted or forced, the cached subscription URL may belong
+            // to another server, so it is blanked and has to be resolved again.
+            if (setlocalToDefault)
+            {
+                // We are trying to force a Sever Location, so we must clean the current info
+                LatestKnownSubscriptionRESTURL = "";
+            }
+
+            // Assgin the values
+            _alvatiaWebApiService.CurrentServerLocationId = serverLocationId;
+            ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = LatestKnownSubscriptionRESTURL;
+        }
+
+        public void SaveServerLocation()
+        {
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            // Neither store is awaited; both writes are started and the method returns straight
+            // away.
+            _secureStorage.StoreInformationAsync("SERVER_LOCATION_ID", _alvatiaWebApiService.CurrentServerLocationId);
+            _secureStorage.StoreInformationAsync("ITK_LatestKnownSubscriptionRESTURL", ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl);
+        }
+
+        /// <summary>
+        /// The demo-mode check is repeated here even though both callees already check it, so that
+        /// in demo mode neither save is attempted.
+        /// </summary>
+        public void SaveLocalInformation(bool vault=true, bool serverLocation=true)
+        {
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            if (vault)
+            {
+                SaveLocallyStoredInformation();
+            }
+
+            if (serverLocation)
+            {
+                SaveServerLocation();
+            }
+        }
+
+        /// <summary>
+        /// The userName parameter is not used. The data-center URL is read before the location id
+        /// changes, and both the URL and the new location id are then awaited into secure storage.
+        /// </summary>
+        public async Task SetEnvironment(string userName, String environment)
+        {
+
+            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            {
+                return;
+            }
+
+            // For example, switching environments stores the new environment id alongside the URL
+            // that GetDomainDataCenterUrl returned at this moment.
+            var locationUrl = _alvatiaWebApiService.GetDomainDataCenterUrl();
+
+            ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = locationUrl;
+            _alvatiaWebApiService.CurrentServerLocationId = environment;
+
+            await _secureStorage.StoreInformationAsync("SERVER_LOCATION_ID", environment);
+            await _secureStorage.StoreInformationAsync("ITK_LatestKnownSubscriptionRESTURL", locationUrl);
+
+            
+
+        }
+
+        /// <summary>
+        /// When resetConfig is true, an empty Watch_Settings is serialized, which overwrites the
+        /// watch's copy of the credentials.
+        /// </summary>
+        public void SaveConfigurationForWatch(bool resetConfig = false)
+        {
+           Watch_Settings current = new Watch_Settings();
+
+            if (!resetConfig)
+            {
+                current.UserName = _vaultService.UserName;
+                current.SubscriptionId = _vaultService.SubscriptionId;
+                current.BaseURL = ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl;
+                current.DeviceId = _vaultService.DeviceId;
+                current.AuthenticationToken = _vaultService.AuthenticationToken;
+                current.Environment = _alvatiaWebApiService.CurrentServerLocationId;
+                current.SignInAuthority = _vaultService.SignInAuthority;
+            }
+
+            
+            // The watch settings include the authentication token and device id, and they go into
+            // the wearable's own secure storage under "WATCH_SETTINGS".
+            string realCurrent = Newtonsoft.Json.JsonConvert.SerializeObject(current);
+            ApplicationModel.Model.WearableSecureStorage.StoreInformation("WATCH_SETTINGS", realCurrent);
+        }
+
+        public async Task<ServiceResponse<Response_ForgotPassword>> ResetPassword()
+        {
+
+            // The server response is returned in both cases; the telemetry event is recorded only
+            // when the status is not an error.
+            var results = await _alvatiaWebApiService.ForgotPassword(_vaultService.UserName);
+
+            if (ITimekeep.iTimeKeepUtils.IsError(results.Status))
+            {
+                return results;
+            }
+
+            ITimekeep.ViewModels.TrackCustomEvents.PasswordReset(_telemetry, _vaultService.UserName);
+
+            return results;
+        }
+
+        public async Task<ServiceResponse<SignInInfo>> GetSignInInformation()
+        {
+
+            // This fails locally with "BAD_LOGIN" when no user name is stored, so no request is
+            // sent to the server.
+            if (string.IsNullOrWhiteSpace(_vaultService.UserName))
+            {
+                var xError = Utils.CreateError("BAD_LOGIN", "Missing Account Information", "iTimekeep needs your account information. Please run iTimekeep and make sure your account information is correct.");
+                
+                // this does not requiere network or server communication
+                return Utils.InitializeServiceResponse<SignInInfo>(null, xError);
+            }
+            // Only the user name is set as the credential before the sign-in information is looked
+            // up.
+            _alvatiaWebApiService.SetCredentials(new AccountCredentials { UserName = _vaultService.UserName });
+
+            var response = await _alvatiaWebApiService.GetSignInInformation(_vaultService.UserName);
+
+            return response;
+        }
+
+        // A model that the application Controller can use
+        ApplicationModel AppModel => ApplicationModel.Model;
+        // prints out current application state for diagnostic purposes.
+        // By default scrubs all sensitive data but can include security relevant information as
+        // directed by the caller. For example, the device ID could be used to impersonate the device.
+        public Dictionary<string, object> CollectDebugInformation(bool includeSecrets)
+        {
+            // used to generate debug information about the current running state of the application
+            Dictionary<string, object> results = new Dictionary<string, object>();
+
+            results.Add("InDemoMode", ITimekeep.ViewModels.SettingsApp.Current().InDemoMode);
+            results.Add("CurrentServerLocationId", _alvatiaWebApiService.CurrentServerLocationId);
+            results.Add("SubscriptionId", _vaultService.SubscriptionId);
+            results.Add("UserId", _vaultService.UserId);
+            results.Add("UserName", _vaultService.UserName);
+
+            // The device id, both authentication tokens and the full vault dump are added only
+            // when includeSecrets is true.
+            if (includeSecrets)
+                results.Add("DeviceId", _vaultService.DeviceId);
+
+            results.Add("PINSource", _vaultService.PinSource);
+
+            results.Add("IsVaultOpened", _vaultService.IsVaultOpened());
+
+            results.Add("ITK_BaseURL_REST", _subscriptionService.ItkBaseUrlRest);
+
+            results.Add("LatestKnownSubscriptionRESTURL", ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl);
+             
+            results.Add("UserVerificationTimeoutInSeconds", _property.UserVerificationTimeoutInSeconds());
+
+            if (includeSecrets)
+                results.Add("AuthenticationToken", _vaultService.AuthenticationToken);
+
+            results.Add("UserVerificationExpired", _vaultService.UserVerificationExpired());
+
+            results.Add("ValidSSLCertificates.Count", _vaultService.ValidSslCertificates.Count());
+
+            results.Add("CanChangePIN", _userService.CanChangePin);
+
+            results.Add("CanEnableBiometrics", SettingsUser.Current().CanEnableBiometrics);
+
+            results.Add("CanVerifyUsingBiometrics", SettingsUser.Current().CanVerifyUsingBiometrics);
+
+            results.Add("UserPINSetupPending", _userService.UserPinSetupPending);
+
+            if (includeSecrets)
+                results.Add("OldAuthenticationToken", _deviceRegistrationService.OldAuthenticationToken);
+
+            results.Add("PendingDeviceRegistration", _deviceRegistrationService.PendingDeviceRegistration());
+
+            results.Add("RequireDeviceRegistration", _deviceRegistrationService.RequireDeviceRegistration);
+
+            results.Add("TryAutoRenewal", _deviceRegistrationService.TryAutoRenewal);
+
+            results.Add("Context.AppBuild", _deviceContext.AppBuild);
+
+            results.Add("Context.AppVersion", _deviceContext.AppVersion);
+
+            results.Add("Context.DeviceModel", _deviceContext.DeviceModel);
+
+            results.Add("Context.DeviceName", _deviceContext.DeviceName);
+
+            results.Add("Context.DeviceType", _deviceContext.DeviceType);
+
+            results.Add("Context.Locale", _deviceContext.Locale);
+
+            results.Add("Context.OSName", _deviceContext.OSName);
+
+            results.Add("Context.OSVersion", _deviceContext.OSVersion);
+
+            results.Add("Context.PlatformName", _deviceContext.PlatformName);
+
+            results.Add("Context.ScreenDensity", _deviceContext.ScreenDensity);
+
+            results.Add("Context.ScreenHeight", _deviceContext.ScreenHeight);
+
+            results.Add("Context.ScreenWidth", _deviceContext.ScreenWidth);
+
+            results.Add("MyTime_FirstDay", ITimekeep.ViewModels.SettingsApp.Current().MyTimeFirstDay);
+
+            results.Add("MyTime_LastDay", ITimekeep.ViewModels.SettingsApp.Current().MyTimeLastDay);
+
+            results.Add("NeedsTimecardRefresh", AppModel.NeedsTimecardRefresh);
+
+            results.Add("DailyGoal", _userService.DailyWorkHours);
+
+            results.Add("TimeEntries.Count", _timeCardManager.TimeEntries.Count());
+
+            results.Add("Matters.Count", _matterService.Matters.Count());
+
+            results.Add("MatterConstraints.Count", _matterService.MatterConstraints.Count());
+
+            // Building this output calls into the matter, timecard and subscription services, so
+            // it reads live state rather than a cached snapshot.
+            results.Add("MatterSuggestions.Count", _matterService.GetMatterSuggestions(false).Count());
+
+            results.Add("TopMatterSuggestion", _matterService.PeekTopSuggestion());
+
+            results.Add("MatterSearchSort", _property.MatterSearchSort());
+
+            results.Add("DebugHelper.DebugMode", _logger.DebugMode);
+
+            results.Add("DebugHelper.ForceEULA", _logger.ForceEula);
+
+            results.Add("DebugHelper.ForceSlideShow", _logger.ForceSlideShow);
+
+            results.Add("DebugHelper.ForceSubscriptionPick", _logger.ForceSubscriptionPick);
+
+            results.Add("DebugHelper.ForceTraining", _logger.ForceTraining);
+
+            results.Add("DebugHelper.RethrowExceptions", _logger.RethrowExceptions);
+
+            results.Add("DebugHelper.SimulateNoInternet", _logger.SimulateNoInternet);
+
+            results.Add("TutorialVideoURL", _property.TutorialVideoUrl());
+
+            results.Add("TrainingMessages.Count", ITimekeep.ViewModels.SettingsApp.Current().TrainingMessages.Count());
+
+            results.Add("SlideShowTutorialCompleted", _property.SlideShowTutorialCompleted());
+
+            results.Add("SupportPhone", _property.SupportPhone());
+
+            results.Add("AllowBulkDraftSubmit", _property.AllowBulkDraftSubmit());
+
+            results.Add("AllowUserToCreateDraftEntries", _property.AllowUserToCreateDraftEntries());
+
+            results.Add("CurrentTimerId", _timeCardManager.CurrentTimerId);
+
+            results.Add("DefaultNewEntriesToDraft", _property.DefaultNewEntriesToDraft());
+
+            results.Add("DefaultToLastUsedMatter", _property.DefaultToLastUsedMatter());
+
+            results.Add("DefaultToToday", _property.DefaultToToday());
+
+            results.Add("EnableEnvironmentSelection", _property.EnableEnvironmentSelection());
+
+            results.Add("EULA.AcceptedVersion", _eulaService.AcceptedVersion);
+
+            results.Add("EULA.CurrentVersion", _eulaService.CurrentVersion);
+
+            results.Add("EULA.PendingAcceptance", _eulaService.PendingAcceptance());
+
+            results.Add("ExpandingAbbreviations.Count", _abbreviationsService.ExpandingAbbreviations.Count);
+
+            results.Add("ForceDraftValidation", _property.ForceDraftValidation());
+
+            results.Add("HasAccountInformation", _userService.HasAccountInformation);
+
+            results.Add("IsLegacySubscription", _subscriptionService.IsLegacySubscription());
+
+            results.Add("LastTimecardRefreshTimeUTC", AppModel.LastTimecardRefreshTimeUTC);
+
+            results.Add("Timescore", AppModel.TheTimescoreRefreshHelper.Timescore);
+
+            results.Add("SystemAllowsTimeEntryDelete", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SystemAllowsTimeEntryDelete);
+
+            results.Add("SystemAllowsTimeEntryUpdate", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SystemAllowsTimeEntryUpdate);
+
+            results.Add("SelectionLabel0", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel0);
+
+            results.Add("SelectionLabel1", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel1);
+
+            results.Add("SelectionLabel2", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel2);
+
+            results.Add("SelectionLabel3", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel3);
+
+            results.Add("SelectionLabel4", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel4);
+
+            results.Add("SelectionLabel5", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel5);
+
+            results.Add("SelectionLabel6", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel6);
+
+            results.Add("SelectionLabel7", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel7);
+
+            results.Add("SelectionLabel8", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel8);
+
+            results.Add("SelectionLabel9", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel9);
+
+
+            results.Add("ErrorNotifications.InErrorStatus", _systemNotificationService.InErrorStatus);
+
+            results.Add("ErrorNotifications.Count", _systemNotificationService.AllNotifications.Count());
+
+            results.Add("CurrentSubscriptionInfo", ContentHelper.QuickSerialize(_subscriptionService.CurrentSubscriptionInfo, true));
+
+            // Full Dump
+            if (includeSecrets)
+                results.Add("Vault Contents", _vaultService.Serialize());
+
+
+            return results;
+        }
+    }
+}

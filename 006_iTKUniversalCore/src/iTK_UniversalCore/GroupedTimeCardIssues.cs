@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using IConvention = iTimeKeepContracts.v3.OCG.IConvention;
+namespace iTK_UniversalCore
+{
+    /// <summary>
+    /// A list with a group title, for grouped display of issues.
+    /// </summary>
+    public class GroupedTimeCardIssues : List<TimeCardIssue>
+    {
+        public string GroupTitle { get; set; }
+        /// <summary>
+        /// Returns the list itself, not a copy.
+        /// </summary>
+        public IEnumerable<TimeCardIssue> Issues => this;
+    }
+}

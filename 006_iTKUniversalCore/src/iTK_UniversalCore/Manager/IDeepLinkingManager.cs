@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace iTK_UniversalCore.Manager
+{
+    public interface IDeepLinkingManager
+    {
+        Task Execute(DeepLink link);
+    }
+}

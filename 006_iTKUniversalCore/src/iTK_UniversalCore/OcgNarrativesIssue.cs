@@ -1,0 +1,14 @@
+using iTimeKeepContracts.v3.OCG;
+using IConvention = iTimeKeepContracts.v3.OCG.IConvention;
+
+namespace iTK_UniversalCore
+{
+    /// <summary>
+    /// Pairs a narrative result with its severity.
+    /// </summary>
+    public class OcgNarrativesIssue
+    {
+        public Severity Severity { get; set; }
+        public OcgNarrativeResult Narrative { get; set; }
+    }
+}

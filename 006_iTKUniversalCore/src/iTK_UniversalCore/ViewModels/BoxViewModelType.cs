@@ -1,0 +1,8 @@
+namespace iTK_UniversalCore.ViewModels
+{
+    public enum BoxViewModelType
+    {
+        AttentionRequired,
+        Other,
+    }
+}

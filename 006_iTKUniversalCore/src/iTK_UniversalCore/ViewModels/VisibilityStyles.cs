@@ -1,0 +1,7 @@
+namespace iTK_UniversalCore.ViewModels
+{
+    public enum VisibilityStyles
+    {
+        Visible, Hidden, Collapsed
+    }
+}

@@ -1,0 +1,7 @@
+namespace iTimeKeep.Client.ViewModels
+{
+    public interface ICursorPosition
+    {
+        int Index { get; set; }
+    }
+}

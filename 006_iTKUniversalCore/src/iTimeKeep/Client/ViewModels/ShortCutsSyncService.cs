@@ -1,0 +1,95 @@
+using System.Threading.Tasks;
+using iTimeKeepContracts.v3;
+using iTimeKeep.Client.Services;
+using iTK_UniversalCore;
+
+
+namespace iTimeKeep.Client.ViewModels
+{
+    /// <summary>
+    /// Shortcuts replay last (priority 100); each change reloads global information afterwards.
+    /// </summary>
+    public class ShortCutsSyncService : SyncService<ShortCut>
+    {
+        private readonly ICacheService _cacheService;
+        private readonly IAlvatiaWebApiService _alvatiaWebApiService;
+        private readonly ILoadCoordinator _loadCoordinator;
+
+        public ShortCutsSyncService(IAlvatiaWebApiService alvatiaWebApiService = null, ILoadCoordinator loadCoordinator = null, ICacheService cacheService = null)
+        {
+            _cacheService = cacheService ?? Factory.Resolve<ICacheService>();
+            _alvatiaWebApiService = alvatiaWebApiService ?? Factory.Resolve<IAlvatiaWebApiService>();
+            _loadCoordinator = loadCoordinator ?? Factory.Resolve<ILoadCoordinator>();
+        }
+
+        public override int SyncPriority => 100;
+
+        /// <summary>
+        /// The continuations run whether SaveShortCut succeeded or failed, so a server fault does
+        /// not surface to the caller and the entry is still removed from the queue.
+        /// </summary>
+        public override Task<ShortCut> Insert(ShortCut input)
+        {
+            return _alvatiaWebApiService.SaveShortCut(input)
+                .ContinueWith(task => ReloadGlobalInfo())
+                .ContinueWith(task => input);
+        }
+
+        /// <summary>
+        /// Updates are not sent to the server; the input is returned unchanged.
+        /// </summary>
+        public override Task<ShortCut> Update(ShortCut input)
+        {
+            return Task.FromResult(input);
+
+        }
+
+        public override Task<ShortCut> Delete(ShortCut input)
+        {
+            return _alvatiaWebApiService.DeleteShortCut(input)
+                .ContinueWith(task => ReloadGlobalInfo())
+                .ContinueWith(task => input);
+        }
+
+        public override Task<ShortCut> NoConnectionExecution(SyncItem<ShortCut> input)
+        {
+            return NoConnectionHandler(input)
+                .ContinueWith(task => ReloadGlobalInfo())
+                .ContinueWith(task => input.Item);
+        }
+
+        /// <summary>
+        /// Shortcuts live inside the cached GlobalInformation, so offline changes edit its
+        /// Abbreviations list and write the whole response back with an OK status.
+        /// </summary>
+        private async Task NoConnectionHandler(SyncItem<ShortCut> input)
+        {
+            var allShortCuts = (await _cacheService.GetFromCache<ServiceResponse<GlobalInformation>>("GlobalInformation")).Response;
+
+            switch (input.SyncType)
+            {
+                case SyncType.Insert:
+                    allShortCuts.Abbreviations.Add(new ExpadingAbbreviation{Anchor = input.Item.Key, ExpandedText = input.Item.Text, Kind = "User"});
+                    break;
+                case SyncType.Delete:
+                    // Only user shortcuts with this anchor are removed; other kinds stay.
+                    allShortCuts.Abbreviations.RemoveAll(x => x.Anchor == input.Item.Key && x.Kind == "User");
+                    break;
+            }
+
+            await _cacheService.AddToCache("GlobalInformation", new ServiceResponse<GlobalInformation>
+                {
+                    Status = new GenericError
+                    {
+                        ErrorCode = "OK"
+                    },
+                    Response = allShortCuts
+                }, ExpirationDays.ShortExpirationDays);
+        }
+
+        private async Task ReloadGlobalInfo()
+        {
+            await _loadCoordinator.EnsureLoadType(LoadCoordinator.LoadType.GlobalInformation, true);
+        }
+    }
+}

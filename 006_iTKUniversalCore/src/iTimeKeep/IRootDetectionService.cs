@@ -1,0 +1,10 @@
+namespace iTimeKeep
+{
+    /// <summary>
+    /// Each platform supplies its own check.
+    /// </summary>
+    public interface IRootDetectionService
+    {
+        bool IsRoot();
+    }
+}
