@@ -422,6 +422,14 @@ namespace iTimeKeepContracts.v3
     }
 
     /// <summary>
+    /// The levels a property value is saved at (PropertyInfo.PropertyLevel).
+    /// </summary>
+    public static class PropertyLevelType
+    {
+        public const int ForUser = 20;
+    }
+
+    /// <summary>
     /// Access rules for a property. The defaults let a property be overridden and limit access to
     /// role level 3999 or higher, the administrator level.
     /// </summary>

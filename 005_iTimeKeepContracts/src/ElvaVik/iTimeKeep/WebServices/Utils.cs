@@ -2,7 +2,7 @@ using iTimeKeepContracts.v3;
 
 namespace ElvaVik.iTimeKeep.WebServices
 {
-    public static class Utils
+    public class Utils
     {
         public static ServiceRequest<T> InitializeServiceRequest<T> (ServiceCallContext context) where T : new()
         {

@@ -1,6 +1,6 @@
 using System;
 using ElvaVik.iTimeKeep.SDK.v3.iTimeKeep;
-using ElvaVik.iTimeKeep.SDK.v3.OCGClient;
+using static ElvaVik.iTimeKeep.SDK.v3.OCGClient;
 using iTimeKeepContracts.v3.Extensions;
 
 namespace iTimeKeepContracts.v3.Extensions

@@ -7,6 +7,7 @@ using ElvaVik.iTimeKeep.WebServices;
 using iTimeKeepContracts.v3;
 using iTimeKeepContracts.v3.Livestream;
 using iTimeKeepContracts.v3.Extensions;
+using iTimeKeepContracts.v3.OCG;
 
 namespace ElvaVik.iTimeKeep.SDK.v3
 {

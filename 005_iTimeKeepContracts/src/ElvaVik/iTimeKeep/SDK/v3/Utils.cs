@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace ElvaVik.iTimeKeep.SDK.v3
 {
-    public class Utils
+    public class Utils : WebServices.Utils
     {
 		public static DateTimeWithTimeZone CreateDateTimeWithTimeZone(DateTime theDateTime)
 		{

@@ -186,6 +186,11 @@ namespace ElvaVik.iTimeKeep.WebServices.v3
             // This route sits directly under the prefix with no resource segment.
             return await Post<Empty, VersionInformation>(request, "getversion");
         }
+
+        public virtual async Task<ServiceResponse<TestBatteryResults>> Test(ServiceRequest<TestBattery> testInfo)
+        {
+            return await Post<TestBattery, TestBatteryResults>(testInfo, "test");
+        }
         #endregion
 
         #region IMPORT MANAGEMENT

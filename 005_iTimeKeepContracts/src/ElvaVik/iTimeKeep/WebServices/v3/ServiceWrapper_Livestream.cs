@@ -34,6 +34,16 @@ namespace ElvaVik.iTimeKeep.WebServices.v3
             return "ls/v3/";
         }
 
+        public virtual async Task<ServiceResponse<TestBatteryResults>> Test(ServiceRequest<TestBattery> testInfo)
+        {
+            return await Post<TestBattery, TestBatteryResults>(testInfo, "test");
+        }
+
+        public virtual async Task<ServiceResponse<VersionInformation>> GetVersion(ServiceRequest<Empty> request)
+        {
+            return await Post<Empty, VersionInformation>(request, "getversion");
+        }
+
         /// <summary>
         /// A service method for an Alvatia Connect endpoint to publish livestream events.
         /// </summary>

@@ -35,6 +35,16 @@ namespace ElvaVik.iTimeKeep.WebServices.v3
             return "";
         }
         #endregion
+
+        public virtual async Task<ServiceResponse<TestBatteryResults>> Test(ServiceRequest<TestBattery> testInfo)
+        {
+            return await Post<TestBattery, TestBatteryResults>(testInfo, "test");
+        }
+
+        public virtual async Task<ServiceResponse<VersionInformation>> GetVersion(ServiceRequest<Empty> request)
+        {
+            return await Post<Empty, VersionInformation>(request, "getversion");
+        }
         #region TIMECARD VALIDATION
         /// <summary>
         /// This service method allows an OCG module to submit one or more timecards to the iTimeKeep enterprise for validation.

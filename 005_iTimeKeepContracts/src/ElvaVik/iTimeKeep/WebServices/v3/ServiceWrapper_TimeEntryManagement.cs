@@ -4,7 +4,6 @@ using System.Diagnostics.Contracts;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using ElvaVik.iTimeKeep.WebServices.v3.NetFormDataContent;
 using iTimeKeepContracts.v3;
 using Newtonsoft.Json;
 using ElvaVik.iTimeKeep.WebServices.v3;
@@ -45,6 +44,16 @@ namespace ElvaVik.iTimeKeep.WebServices.v3
         public virtual async Task<ServiceResponse<VersionInformation>> GetVersion(ServiceRequest<Empty> request)
         {
             return await Post<Empty, VersionInformation>(request, "getversion");
+        }
+
+        public virtual async Task<ServiceResponse<TestBatteryResults>> Test(ServiceRequest<TestBattery> testInfo)
+        {
+            return await Post<TestBattery, TestBatteryResults>(testInfo, "test");
+        }
+
+        public virtual async Task<ServiceResponse<List<PropertyInfo>>> GetPropertyHierarchy(ServiceRequest<string> propertyName)
+        {
+            return await Post<string, List<PropertyInfo>>(propertyName, "properties/gethierarchy");
         }
 
         public virtual async Task<ServiceResponse<Response_GetTimeEntries>> GetTimeEntries(ServiceRequest<Request_GetTimeEntries> request)

@@ -37,6 +37,11 @@ namespace ElvaVik.iTimeKeep.WebServices.v3
 			return await Post<Empty, VersionInformation>( request, "getversion" );
 		}
 
+		public virtual async Task<ServiceResponse<TestBatteryResults>> Test(ServiceRequest<TestBattery> testInfo)
+		{
+		    return await Post<TestBattery, TestBatteryResults>(testInfo, "test");
+		}
+
 		public virtual async Task<ServiceResponse<SessionInformation>> StartSession( ServiceRequest<Empty> request )
 		{
 			return await Post<Empty, SessionInformation>( request, "session/start" );

@@ -3,7 +3,6 @@ using ElvaVik.iTimeKeep.WebServices;
 using ElvaVik.iTimeKeep.WebServices.v3;
 using iTimeKeepContracts.v3;
 using iTimeKeepContracts.v3.Livestream;
-using iTimeKeepContracts.v3.Livestream.Client;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,7 +132,7 @@ namespace ElvaVik.iTimeKeep.SDK.v3.Livestream
                 if (string.IsNullOrWhiteSpace(e.id))
                 {
                     // A fresh GUID per event, so events missing ids still have unique ones.
-                    e.id = ElvaVik.iTimeKeep.WebServices.Utils.GUIDToString(Guid.NewGuid());
+                    e.id = SDK.v3.Utils.GUIDToString(Guid.NewGuid());
 
                 }
 
@@ -146,7 +145,7 @@ namespace ElvaVik.iTimeKeep.SDK.v3.Livestream
                 {
                     // Stamped from the local clock in UTC, so all blank events in one call get
                     // nearly the same time.
-                    e.time = ElvaVik.iTimeKeep.WebServices.Utils.FormatUTCDateTime(DateTime.UtcNow);
+                    e.time = SDK.v3.Utils.FormatUTCDateTime(DateTime.UtcNow);
                 }
 
                 if (string.IsNullOrWhiteSpace(e.source))
@@ -266,7 +265,7 @@ namespace ElvaVik.iTimeKeep.SDK.v3.Livestream
         {
             return new ServiceCallContext()
             {
-                CallerUTCTime = iTimeKeepContracts.v3.Utils.CreateDateTimeWithTimeZone(DateTime.UtcNow),
+                CallerUTCTime = SDK.v3.Utils.CreateDateTimeWithTimeZone(DateTime.UtcNow),
                 APICaller =
                 {
                     AppIdentifier = this.AppIdentifier,

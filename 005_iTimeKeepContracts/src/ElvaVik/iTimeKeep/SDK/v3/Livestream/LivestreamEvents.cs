@@ -101,8 +101,8 @@ namespace ElvaVik.iTimeKeep.SDK.v3.Livestream
 
             url = info.url;
             headers = info.headers;
-            valid_from = iTimeKeepContracts.v3.Utils.ParseUTCDateTime(info.valid_from, true);
-            valid_to = iTimeKeepContracts.v3.Utils.ParseUTCDateTime(info.valid_to, true);
+            valid_from = SDK.v3.Utils.ParseUTCDateTime(info.valid_from, true);
+            valid_to = SDK.v3.Utils.ParseUTCDateTime(info.valid_to, true);
         }
 
         /// <summary>
