@@ -25,18 +25,18 @@ namespace iTimeKeep
         public event EventHandler<ConnectivityTypeChangedEventArgs> ConnectivityChanged;
 
         /// <summary>
-        /// Maps by access level only: None and ConstrainedInternet give Cellular, Local and
-        /// Internet give WiFi, and Unknown gives None. Any other value throws.
+        /// Maps by access level only: None gives NoConnection, ConstrainedInternet, Local and
+        /// Internet give Connection, and Unknown gives Unknown. Any other value throws.
         /// </summary>
         private ConnectivityType ToConnectivityType(Xamarin.Essentials.NetworkAccess e)
         {
             switch (e)
             {
-                case Xamarin.Essentials.NetworkAccess.None: return ConnectivityType.Cellular;
-                case Xamarin.Essentials.NetworkAccess.ConstrainedInternet: return ConnectivityType.Cellular;
-                case Xamarin.Essentials.NetworkAccess.Local: return ConnectivityType.WiFi;
-                case Xamarin.Essentials.NetworkAccess.Internet: return ConnectivityType.WiFi;
-                case Xamarin.Essentials.NetworkAccess.Unknown: return ConnectivityType.None;
+                case Xamarin.Essentials.NetworkAccess.None: return ConnectivityType.NoConnection;
+                case Xamarin.Essentials.NetworkAccess.ConstrainedInternet: return ConnectivityType.Connection;
+                case Xamarin.Essentials.NetworkAccess.Local: return ConnectivityType.Connection;
+                case Xamarin.Essentials.NetworkAccess.Internet: return ConnectivityType.Connection;
+                case Xamarin.Essentials.NetworkAccess.Unknown: return ConnectivityType.Unknown;
                 default:throw new ArgumentOutOfRangeException(nameof(e), e, null);
             }
         }

@@ -1,12 +1,5 @@
 namespace iTimeKeep.Client
 {
-    public enum PeriodMode
-    {
-        week,
-        month,
-        year
-    }
-
     public enum PeriodDateRanges
     {
         current,

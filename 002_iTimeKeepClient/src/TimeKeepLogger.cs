@@ -26,6 +26,21 @@ namespace iTimeKeep.Client
 
         }
 
+        public void Write(Exception exception, [Localizable(false)] string message, LogLevel logLevel)
+        {
+
+        }
+
+        public void Write([Localizable(false)] string message, [Localizable(false)] Type type, LogLevel logLevel)
+        {
+
+        }
+
+        public void Write(Exception exception, [Localizable(false)] string message, [Localizable(false)] Type type, LogLevel logLevel)
+        {
+
+        }
+
         /// <summary>
         /// CallerMemberName fills the member name at compile time when callers leave it out.
         /// </summary>

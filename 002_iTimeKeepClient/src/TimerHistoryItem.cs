@@ -1,4 +1,3 @@
-using iTimeKeep.SDK.Entities;
 using System;
 
 namespace iTimeKeep.Client

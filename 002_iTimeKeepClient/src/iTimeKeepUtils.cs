@@ -4,7 +4,7 @@ using iTimeKeepContracts.v3;
 
 namespace iTimeKeep.Client
 {
-    public class iTimeKeepUtils
+    public static class iTimeKeepUtils
     {
         private static string _serviceCallTraceId = "";
 
@@ -21,7 +21,7 @@ namespace iTimeKeep.Client
             }
         }
 
-        public static string GUIDToString(Guid theGUID)
+        public static string GUIDToString(this Guid theGUID)
         {
             // "D" gives 32 hex digits with hyphens and no braces.
             return theGUID.ToString("D");
@@ -68,14 +68,14 @@ namespace iTimeKeep.Client
             return "0";
         }
 
-        public static string FormatUTCDateTime(DateTime theUTCDateTime)
+        public static string FormatUTCDateTime(this DateTime theUTCDateTime)
         {
             // No culture or Kind is applied; the value is written as given, to milliseconds, such
             // as "2014-02-24T13:05:09.120".
             return theUTCDateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff");
         }
 
-        public static DateTime ParseUTCDateTime(string utcDateTime, bool throwIfError = true)
+        public static DateTime ParseUTCDateTime(this string utcDateTime, bool throwIfError = true)
         {
             DateTime result;
 
@@ -93,7 +93,7 @@ namespace iTimeKeep.Client
             return result;
         }
 
-        public static DateTime? ParseNullableUTCDateTime(string utcDateTime, bool throwIfError = true)
+        public static DateTime? ParseNullableUTCDateTime(this string utcDateTime, bool throwIfError = true)
         {
             // Null or blank input gives null even when throwIfError is true.
             if (string.IsNullOrWhiteSpace(utcDateTime)) return null;
@@ -117,7 +117,7 @@ namespace iTimeKeep.Client
         /// <summary>
         ///     Parse a DateOnly string (yyyy-MM-dd) into a DateTime
         /// </summary>
-        public static DateTime ParseDateOnlyString(string dateOnly)
+        public static DateTime ParseDateOnlyString(this string dateOnly)
         {
             // Throws a FormatException on any other layout.
             return DateTime.ParseExact(dateOnly, "yyyy-MM-dd", CultureInfo.InvariantCulture);
@@ -191,7 +191,7 @@ namespace iTimeKeep.Client
             return result;
         }
 
-        public static string IntegerToGlobalString(int theValue)
+        public static string IntegerToGlobalString(this int theValue)
         {
             return theValue.ToString(NumberFormat_Global);
         }
@@ -208,20 +208,25 @@ namespace iTimeKeep.Client
             return theValue.ToString(NumberFormat_Global);
         }
 
-        public static string BooleanToGlobalString(bool theValue)
+        public static string BooleanToGlobalString(this bool theValue)
         {
             return theValue ? "true" : "false";
         }
 
 
-        public static string FormatDateOnly(DateTime theDateOnly)
+        public static string FormatDateOnly(this DateTime theDateOnly)
         {
             return ElvaVik.iTimeKeep.SDK.v3.Utils.FormatDateOnly(theDateOnly);
         }
 
-        public static bool IsError(GenericError theResult)
+        public static bool IsError(this GenericError theResult)
         {
             return ElvaVik.iTimeKeep.WebServices.Utils.IsError(theResult);
+        }
+
+        public static ServiceResponse<T> SetServiceCallStatus<T>(this ServiceResponse<T> response, GenericError status)
+        {
+            return ElvaVik.iTimeKeep.WebServices.Utils.SetServiceCallStatus(response, status);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace iTimeKeep.Client.Services
 
         public bool HasInternet()
         {
-            return _connectivityEssentials.NetworkAccess == ConnectivityType.Connected;
+            return _connectivityEssentials.NetworkAccess == ConnectivityType.Connection;
         }
 
         public void StartListening()

@@ -85,7 +85,7 @@ namespace iTimeKeep.Client.Services
         {
             _eventsTracked.Add(eventName, DateTime.Now);
             // The whole map is written on every recorded event.
-            _secureStorage.StoreInformation(TheEventsTracked, _eventsTracked);
+            _secureStorage.StoreInformation<Dictionary<string, DateTime>>(TheEventsTracked, _eventsTracked);
         }
 
         private Dictionary<string, DateTime> LoadEventTrackingCache()

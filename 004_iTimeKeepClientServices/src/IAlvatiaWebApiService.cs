@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using ElvaVik.iTimeKeep.SDK.v3.Account;
 using iTimeKeepContracts.v3;
 
 namespace iTimeKeep.Client.Services

@@ -1,4 +1,3 @@
-using iTimeKeep.Client.Entities;
 using System.Collections.Generic;
 using iTimeKeepContracts.v3;
 using System.Threading.Tasks;

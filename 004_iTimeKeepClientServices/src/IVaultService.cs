@@ -1,4 +1,3 @@
-using iTimeKeep.Client.Entities;
 using iTimeKeepContracts.v3;
 using System.Collections.Generic;
 

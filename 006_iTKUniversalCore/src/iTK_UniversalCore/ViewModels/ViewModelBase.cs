@@ -54,7 +54,7 @@ namespace iTK_UniversalCore.ViewModels
                 {
                     // Offline is updated for every view model, even those that do not sync on
                     // reconnect.
-                    Offline = message.Status != ConnectivityType.Online;
+                    Offline = message.Status != ConnectivityType.Connection;
 
                     if (!ExecuteSyncWhenConnectionBack)
                         return;
@@ -351,7 +351,7 @@ namespace iTK_UniversalCore.ViewModels
 		/// </summary>
 		private async Task ExecuteSync()
 		{
-			if (connectivityMessage != null && connectivityMessage.Status == ConnectivityType.Online)
+			if (connectivityMessage != null && connectivityMessage.Status == ConnectivityType.Connection)
 			{
 				var syncManager = Factory.Resolve<ISyncManager>();
 
