@@ -3,7 +3,10 @@ namespace iTimeKeep.Client
     public enum PeriodDateRanges
     {
         current,
-        previous
+        previous,
+        This_Week,
+        Default = current,
+        AddOneMonth = previous
     }
 
     public enum KeyboardMessageAction

@@ -7,7 +7,14 @@ namespace iTimeKeep.Client
     {
         week,
         month,
-        year
+        year,
+        Daily,
+        MonthToDate,
+        Week = week,
+        Month = month,
+        Year = year,
+        Weekly = week,
+        Monthly = month
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ElvaVik.iTimeKeep.APIModels.v3;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.Services.CategoryColorCode;
@@ -12,7 +11,6 @@ using iTimeKeep.Client.ViewModels.Services.StartEndTimeEntry;
 using iTK_UniversalCore.Controllers;
 using iTK_UniversalCore.ViewModels;
 using Splat;
-using ApplicationModel;
 using iTimeKeep.Client.ViewModels.Services.Authentication;
 using iTK_UniversalCore.Manager;
 

@@ -13,11 +13,16 @@ namespace iTK_UniversalCore
 	/// Adapter for commands that take no parameter; the parameter passed to the base delegate is
 	/// discarded.
 	/// </summary>
-	public class AsyncCommand : AsyncCommand<object>
+	public class AsyncCommand : AsyncCommand<object>, IAsyncCommand
 	{
-		public AsyncCommand(Func<Task> executeMethod, string commandName, ViewModelBase ownerViewModel, bool allowOffline = false) 
+		public AsyncCommand(Func<Task> executeMethod, string commandName = null, ViewModelBase ownerViewModel = null, bool allowOffline = false) 
 			: base(_ => executeMethod(), commandName, ownerViewModel, allowOffline)
 		{
+		}
+
+		public Task ExecuteAsync()
+		{
+			return ExecuteAsync(null);
 		}
 	}
 
@@ -39,7 +44,7 @@ namespace iTK_UniversalCore
 
 		public bool TrackExecution { get; set; }
 
-		public AsyncCommand(Func<T, Task> executeMethod, string commandName, ViewModelBase ownerViewModel, bool allowOffline = false) 
+		public AsyncCommand(Func<T, Task> executeMethod, string commandName = null, ViewModelBase ownerViewModel = null, bool allowOffline = false) 
 			: this(executeMethod, null, commandName, ownerViewModel, allowOffline)
 		{
 		}

@@ -1,4 +1,5 @@
 using iTimeKeep.Client.Services;
+using iTimeKeep.Client.ViewModels;
 using iTimeKeepContracts.v3;
 using iTK_UniversalCore.Controllers;
 

@@ -1,7 +1,7 @@
 using System;
 using iTimeKeepContracts.v3;
 using Splat;
-using iTimeKeep.Utilities.V3;
+using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 namespace iTK_UniversalCore
 {
@@ -11,11 +11,11 @@ namespace iTK_UniversalCore
     public class DraftedTimeEntry
     {
         /// <summary>
-        /// New drafts start as Pristine.
+        /// New drafts start as DidNotStart.
         /// </summary>
         public DraftedTimeEntry()
         {
-            Status = TimerStatus.Pristine;
+            Status = TimerStatus.DidNotStart;
         }
 
         public string Id { get; set; }

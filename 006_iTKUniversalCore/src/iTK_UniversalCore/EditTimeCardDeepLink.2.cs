@@ -109,4 +109,14 @@ namespace iTK_UniversalCore
             return _timeEntryModel != null;
         }
     }
+
+    /// <summary>
+    /// Same behavior under the development link id.
+    /// </summary>
+    public class EditTimeCardDeepLinkDev : EditTimeCardDeepLink
+    {
+        public EditTimeCardDeepLinkDev() : base("702548110806922048")
+        {
+        }
+    }
 }

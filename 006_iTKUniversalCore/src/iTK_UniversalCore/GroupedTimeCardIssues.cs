@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using IConvention = iTimeKeepContracts.v3.OCG.IConvention;
 namespace iTK_UniversalCore
 {
     /// <summary>

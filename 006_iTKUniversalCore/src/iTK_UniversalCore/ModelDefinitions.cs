@@ -1,7 +1,6 @@
 using iTimeKeep.Client.ViewModels;
 using iTimeKeepContracts.v3;
 using iTimeKeepSDK;
-using iTK_UniversalCore.Resources;
 using Microcharts;
 using Newtonsoft.Json;
 using Splat;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Exceptions;
 using iTimeKeepContracts.v3;
 
 namespace iTK_UniversalCore

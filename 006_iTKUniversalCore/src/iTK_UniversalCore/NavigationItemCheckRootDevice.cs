@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using iTimeKeep;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Exceptions;
 using iTimeKeepContracts.v3;
 
 namespace iTK_UniversalCore

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using iTimeKeep.Client.Services;
+using iTimeKeep.Client.ViewModels;
 using Splat;
 
 namespace iTK_UniversalCore

@@ -1,5 +1,4 @@
 using iTimeKeepContracts.v3.OCG;
-using IConvention = iTimeKeepContracts.v3.OCG.IConvention;
 
 namespace iTK_UniversalCore
 {

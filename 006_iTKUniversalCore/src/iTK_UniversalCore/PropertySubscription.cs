@@ -1,6 +1,5 @@
 using System.Linq;
 using iTimeKeep.Client;
-using iTimeKeep.Client.Notifications;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 using iTK_UniversalCore.Controllers;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ApplicationModel.Model;
 using iTimeKeep.Client;
 using iTimeKeep.Client.ViewModels;
 using Splat;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IConvention = iTimeKeepContracts.v3.OCG.IConvention;
 
 namespace iTK_UniversalCore
 {

@@ -1,6 +1,6 @@
+using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Exceptions;
 using iTimeKeepContracts.v3;
 using iTK_UniversalCore.Code;
 using iTK_UniversalCore.Controllers;

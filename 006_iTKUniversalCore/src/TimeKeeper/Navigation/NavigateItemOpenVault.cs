@@ -1,10 +1,9 @@
 using iTK_UniversalCore;
 using iTK_UniversalCore.Controllers;
-using iTK_UniversalCore.SettingsUser;
+using static iTK_UniversalCore.SettingsUser;
 using iTK_UniversalCore.ViewModels;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Utilities.V3;
 using iTimeKeepContracts.v3;
 using Splat;
 using System;

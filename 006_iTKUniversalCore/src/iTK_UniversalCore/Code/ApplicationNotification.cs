@@ -1,6 +1,5 @@
 namespace iTK_UniversalCore.Code
 {
-    using iTK_UniversalCore.Logger;
     using iTK_UniversalCore.ViewModels;
 
     public class ApplicationNotification : ObservableObject, IApplicationNotification

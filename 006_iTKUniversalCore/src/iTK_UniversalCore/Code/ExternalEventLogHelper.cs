@@ -5,7 +5,6 @@ namespace iTK_UniversalCore.Code
     using iTimeKeepContracts.v3;
     using System;
     using System.Runtime.CompilerServices;
-    using iTK_UniversalCore.Logger;
     /// <summary>
     /// Event record that is built by chaining AddProperty and AddObject calls, each adding a
     /// name-value pair.

@@ -1,7 +1,6 @@
 namespace iTK_UniversalCore.Code
 {
     using iTK_UniversalCore.ViewModels;
-    using iTK_UniversalCore.Logger;
     using iTimeKeep.Client;
     using iTimeKeep.Client.ViewModels;
     using iTimeKeepContracts.v3;

@@ -1,17 +1,10 @@
-using iTimeKeepContracts.v3.LicenseTypes;
-using iTimeKeepContracts.v3.SystemMessages;
 using iTimeKeep.Client;
 using System.Threading.Tasks;
-using iTimeKeep.Client.Services.Time;
 using iTimeKeepContracts.v3;
 using System.Collections.Generic;
-using static iTimeKeep.Client.ApplicationController.VaultKeys;
-using iTimeKeep.Client.Controllers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using iTimeKeep.Client.Vault;
 using System.Collections.Concurrent;
-using iTimeKeep.Client.Timers;
 using iTK_UniversalCore;
 using Splat;
 

@@ -1,6 +1,6 @@
 using iTimeKeep.Client.ViewModels;
-using static iTimeKeep.Client.ViewModels.SettingsUser;
-using static iTimeKeep.Client.ViewModels.UserPINViewModel;
+using static iTK_UniversalCore.SettingsUser;
+using static iTK_UniversalCore.ViewModels.UserPINViewModel;
 
 namespace iTK_UniversalCore.ViewModels
 {

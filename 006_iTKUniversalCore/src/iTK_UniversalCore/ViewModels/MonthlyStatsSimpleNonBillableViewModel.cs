@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Client.Charts;
 using iTimeKeep.Client.Services;
 
 namespace iTK_UniversalCore.ViewModels

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ApplicationModel;
-using ApplicationModel.DAL;
-using ApplicationModel.Model;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
-using iTimeKeep.Client.Services.Event;
 using iTimeKeepContracts.v3;
 
 namespace iTK_UniversalCore.ViewModels

@@ -5,7 +5,6 @@ namespace iTK_UniversalCore.ViewModels
 	using System.Linq;
 	using System.Threading.Tasks;
 	using iTimeKeep.Client;
-	using iTimeKeep.Client.Diagnostics;
 	using iTimeKeep.Client.Services;
 	using iTimeKeep.Client.ViewModels;
 	using iTimeKeepContracts;

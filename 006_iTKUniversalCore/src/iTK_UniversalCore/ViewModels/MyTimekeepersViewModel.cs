@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeepContracts.v3;
 using iTimeKeep.Client.ViewModels;
-using ApplicationModel.Model;
-using iTK_UniversalCore.Values;
 using iTimeKeep.Client.Services;
 
 namespace iTK_UniversalCore.ViewModels

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Client.ViewModels.Messages;
 
 namespace iTK_UniversalCore.ViewModels
 {

@@ -12,7 +12,6 @@ using iTimeKeep.Client.ViewModels.Extensions;
 using iTimeKeep.Client.ViewModels.Services.ActionServices.BulkActions.Delete;
 using iTK_UniversalCore.Code;
 using iTK_UniversalCore.Controllers;
-using iTK_UniversalCore.Pages;
 
 namespace iTK_UniversalCore.ViewModels
 {

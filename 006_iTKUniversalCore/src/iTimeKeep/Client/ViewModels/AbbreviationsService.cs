@@ -78,7 +78,7 @@ namespace iTimeKeep.Client.ViewModels
         /// <summary>
         /// Transforms the text inserting the corresponding phrase for the shortcut
         /// </summary>
-        public (string shortcut, string phrase) GetShortcutAndPhrase(
+        public (string Shortcut, string Phrase) GetShortcutAndPhrase(
             string text)
         {
             // Trailing spaces are left out of the comparison but kept in the text that is edited.

@@ -1,5 +1,4 @@
 using iTimeKeep.Client.Services;
-using iTimeKeepSDK.ITKClient.Core;
 using System;
 using System.Threading.Tasks;
 using iTK_UniversalCore;

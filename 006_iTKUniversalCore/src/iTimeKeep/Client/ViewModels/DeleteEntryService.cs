@@ -5,7 +5,6 @@ using iTimeKeep.Client.Services;
 
 using iTK_UniversalCore;
 using iTK_UniversalCore.Controllers;
-using iTK_UniversalCore.Exceptions;
 
 using iTimeKeepContracts.v3;
 

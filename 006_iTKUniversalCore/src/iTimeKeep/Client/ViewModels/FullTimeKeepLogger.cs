@@ -48,5 +48,20 @@ namespace iTimeKeep.Client.ViewModels
 		{
 			SettingsApp.Current().AddTrace(message);
 		}
+
+		public void Write(System.Exception exception, [Localizable(false)] string message, LogLevel logLevel)
+		{
+			Write(message + " " + exception, logLevel);
+		}
+
+		public void Write([Localizable(false)] string message, [Localizable(false)] System.Type type, LogLevel logLevel)
+		{
+			Write(message, logLevel);
+		}
+
+		public void Write(System.Exception exception, [Localizable(false)] string message, [Localizable(false)] System.Type type, LogLevel logLevel)
+		{
+			Write(message + " " + exception, logLevel);
+		}
 	}
 }

@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using iTimeKeepContracts.v3;
 using System.Collections.Generic;
-using ElvaVik.Client.Native.Services;
-using iTimeKeep.Client.Services.Time;
 using iTK_UniversalCore;
 
 namespace iTimeKeep.Client.ViewModels

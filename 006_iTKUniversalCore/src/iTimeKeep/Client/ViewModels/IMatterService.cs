@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using iTimeKeepContracts.v3;
 using iTK_UniversalCore;
 using System.Threading.Tasks;
-using iTimeKeep.Client.Services.Time;
 
 namespace iTimeKeep.Client.ViewModels
 {

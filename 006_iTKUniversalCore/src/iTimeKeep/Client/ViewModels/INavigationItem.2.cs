@@ -1,4 +1,3 @@
-using ElvaVik.Utils;
 using Splat;
 using System.Threading.Tasks;
 

@@ -1,4 +1,3 @@
-using ElvaVik.Utils;
 using iTimeKeepContracts.v3;
 using Splat;
 using System;

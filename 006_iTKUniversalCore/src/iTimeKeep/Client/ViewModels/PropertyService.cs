@@ -110,6 +110,18 @@ namespace iTimeKeep.Client.ViewModels
         }
 
         /// <summary>
+        /// Stores the value locally; returns true when it differs from the stored one.
+        /// </summary>
+        public bool Set<T>(string key, T value)
+        {
+            if (_properties.ContainsKey(key) && Equals(_properties[key], value))
+                return false;
+
+            _properties.AddOrUpdate(key, value);
+            return true;
+        }
+
+        /// <summary>
         /// The server is only told about real changes, and the save is not awaited, so a failed
         /// upload leaves the local value set and the caller still sees true.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using iTimeKeep.Client.Services;
 using iTimeKeepContracts.v3;
-using iTimeKeepMobile.AppServices;
 using iTK_UniversalCore;
 using iTK_UniversalCore.Code;
 using iTK_UniversalCore.Controllers;

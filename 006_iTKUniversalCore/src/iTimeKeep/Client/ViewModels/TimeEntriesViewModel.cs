@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using iTK_UniversalCore;
-using iTK_UniversalCore.ManageEntries;
 using iTK_UniversalCore.ViewModels;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeepContracts.v3;
-using iTimeKeepSDK.ManageEntries;
 using Splat;
 
 namespace iTimeKeep.Client.ViewModels

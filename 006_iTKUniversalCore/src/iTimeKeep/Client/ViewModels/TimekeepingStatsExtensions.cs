@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using iTimeKeepContracts.v3;
-using iTimeKeepUtils = iTimeKeep.Utilities.V3.iTimeKeepUtils;
 
 namespace iTimeKeep.Client.ViewModels
 {

@@ -1,7 +1,6 @@
 using iTimeKeep.Client.Services;
 using iTK_UniversalCore;
 using iTimeKeepContracts.v3;
-using iTK_UniversalCore.Services;
 using System.Threading.Tasks;
 using iTimeKeep.Core;
 using System;

@@ -1,7 +1,6 @@
 namespace TimeKeeper.Customer.iOS.Code
 {
     using iTimeKeep.Client.Services;
-    using iTimeKeep.Utilities.V3;
     using iTimeKeepContracts.v3;
     using iTK_UniversalCore;
     using iTK_UniversalCore.Code;

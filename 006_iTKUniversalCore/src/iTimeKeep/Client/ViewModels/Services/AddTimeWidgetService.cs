@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using iTimeKeep.Client.ViewModels.Model.Common;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
 

@@ -1,0 +1,9 @@
+namespace iTimeKeep.Client.Services
+{
+    /// <summary>
+    /// Shared error handling of the navigation items and services.
+    /// </summary>
+    public static class ErrorHandlingService
+    {
+    }
+}
