@@ -8,7 +8,7 @@ namespace iTimeKeep.Client
         public DateTime ToDate { get; set; }
     }
 
-    public class DatePeriodHelper
+    public static class DatePeriodHelper
     {
         /// <summary>
         /// Walks back day by day, at most six steps; the time of day is kept, not cleared.
@@ -22,7 +22,7 @@ namespace iTimeKeep.Client
             return firstDayOfTheWeek;
         }
 
-        public static bool IsWeekend(DateTime aDate)
+        public static bool IsWeekend(this DateTime aDate)
         {
             return (aDate.DayOfWeek == DayOfWeek.Saturday || aDate.DayOfWeek == DayOfWeek.Sunday);
         }

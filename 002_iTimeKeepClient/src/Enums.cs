@@ -27,6 +27,11 @@ namespace iTimeKeep.Client
         Ended,
         NotCreated,
         Deleted,
+        RUNNING = Running,
+        PAUSED = Paused,
+        STOPPED = Ended,
+        CREATED = NotCreated,
+        NOT_STARTED = DidNotStart,
     }
 
     public enum TimerHistoryStatus
@@ -37,6 +42,8 @@ namespace iTimeKeep.Client
         Nudge,
         Reset,
         Ended,
-        Reverted
+        Reverted,
+        Added,
+        Stopped = Ended
     }
 }

@@ -14,6 +14,18 @@ namespace iTimeKeep.Client
         UnReleased = 7,
         Goal = 8,
         Missing =9,
-        UnSubmitted = 10
+        UnSubmitted = 10,
+        Committed = Released,
+        Uncommitted = UnReleased,
+        Errors = Error,
+        WorkHoursTotal = Header,
+        WorkHoursIncomplete = Draft,
+        WorkHoursError = Error,
+        WorkHoursReleased = Released,
+        WorkHoursNonBillable = NonBillable,
+        WorkHoursUnReleased = UnReleased,
+        WorkHoursGoal = Goal,
+        WorkHoursMissing = Missing,
+        WorkHoursUnSubmitted = UnSubmitted
     }
 }

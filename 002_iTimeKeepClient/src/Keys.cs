@@ -57,6 +57,11 @@ namespace iTimeKeep.Client
             public const string HHMM = "HOURSMINUTES";
 
             /// <summary>
+            /// The property that holds the user's time format.
+            /// </summary>
+            public const string Hours = "ITK.Internationalization.HoursFormat";
+
+            /// <summary>
             /// Default time format
             /// </summary>
             public static string Default = HHMM;

@@ -83,7 +83,7 @@ namespace iTimeKeep.Client
         /// Items on or after fromDate count as current and earlier ones as previous. The third
         /// value is the percentage change, which is 0 when the previous total is 0.
         /// </summary>
-        public static (decimal, decimal, decimal) GetWorkStatSummaryFor(
+        public static (decimal Actual, decimal Previous, decimal Percentage) GetWorkStatSummaryFor(
             this IEnumerable<WorkStatModel> workstats, 
             Func<WorkStatModel, decimal> predicate, 
             DateTime fromDate)

@@ -108,6 +108,40 @@ namespace iTimeKeep.Client
         /// <summary>
         /// Only the opening curly single and double quotes are replaced.
         /// </summary>
+        /// <summary>
+        /// Text as an HTML document: text that is already HTML is kept, plain text gets its line breaks.
+        /// </summary>
+        public static string ToHtmlFormat(this string val)
+        {
+            if (string.IsNullOrEmpty(val)) return "<html><body></body></html>";
+            if (val.TrimStart().StartsWith("<")) return val;
+            return "<html><body>" + System.Net.WebUtility.HtmlEncode(val).Replace("\r\n", "\n").Replace("\n", "<br/>") + "</body></html>";
+        }
+
+        /// <summary>
+        /// Reads a whole number with an optional + or - sign ("+15", "-5", "30"); text that is not a number gives 0.
+        /// </summary>
+        public static int ParseIntWithOperator(this string val)
+        {
+            return int.TryParse((val ?? "").Trim().Replace(" ", ""), System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out var number) ? number : 0;
+        }
+
+        /// <summary>
+        /// An address that ends with a slash; empty text stays empty.
+        /// </summary>
+        public static string CheckBackSlash(this string val)
+        {
+            return string.IsNullOrWhiteSpace(val) || val.EndsWith("/") ? val : val + "/";
+        }
+
+        /// <summary>
+        /// The enum value of that name, in any case; an unknown or empty name gives the default value.
+        /// </summary>
+        public static T ToEnumValue<T>(this string val) where T : struct
+        {
+            return Enum.TryParse(val, true, out T result) ? result : default(T);
+        }
+
         public static string ForceStraightApostrophe(this string val) => string.IsNullOrEmpty(val) ? "" : val.Replace("‘", "'").Replace("“", "\"");
 
         // useful for find the text that the auto complete component needs to insert.

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using iTimeKeep.Client;
+using static iTK_UniversalCore.ApplicationModel;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.Services.CategoryColorCode;
 using iTimeKeep.Client.ViewModels;

@@ -20,6 +20,14 @@ namespace iTK_UniversalCore
 		{
 		}
 
+		/// <summary>
+		/// The can-execute check also ignores the command parameter.
+		/// </summary>
+		public AsyncCommand(Func<Task> executeMethod, Func<bool> canExecuteMethod, string commandName, ViewModelBase ownerViewModel, bool allowOffline = false)
+			: base(_ => executeMethod(), _ => canExecuteMethod(), commandName, ownerViewModel, allowOffline)
+		{
+		}
+
 		public Task ExecuteAsync()
 		{
 			return ExecuteAsync(null);

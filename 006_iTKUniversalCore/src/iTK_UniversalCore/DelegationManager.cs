@@ -1,3 +1,4 @@
+using iTimeKeep.Client;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -27,10 +28,10 @@ namespace iTK_UniversalCore
 			IAlvatiaWebApiService alvatiaWebApiService = null,
 			ISubscriptionService subscriptionService = null)
 		{
-			_telemetry = telemetry ?? Client.Factory.Resolve<ITelemetry>();
-			_propertyService = propertyService ?? Client.Factory.Resolve<IPropertyService>();
-			_subscriptionService = subscriptionService ?? Client.Factory.Resolve<ISubscriptionService>();
-			_alvatiaWebApiService = alvatiaWebApiService ?? Client.Factory.Resolve<IAlvatiaWebApiService>();
+			_telemetry = telemetry ?? Factory.Resolve<ITelemetry>();
+			_propertyService = propertyService ?? Factory.Resolve<IPropertyService>();
+			_subscriptionService = subscriptionService ?? Factory.Resolve<ISubscriptionService>();
+			_alvatiaWebApiService = alvatiaWebApiService ?? Factory.Resolve<IAlvatiaWebApiService>();
 
 			//
 			// not reset-able
@@ -149,7 +150,7 @@ namespace iTK_UniversalCore
 		{
 			// The default principal is stored and sent to the server before switching locally; if
 			// this await throws, the local principal stays unchanged.
-			await _propertyService.SetAndSendToServerAsync("iTK.Delegation.DefaultPrincipalId", Client.iTimeKeepUtils.IntegerToGlobalString(selectedUser.UserId));
+			await _propertyService.SetAndSendToServerAsync("iTK.Delegation.DefaultPrincipalId", iTimeKeepUtils.IntegerToGlobalString(selectedUser.UserId));
 			PrincipalUserId = selectedUser.UserId;
 			DefaultPrincipalId = selectedUser.UserId;
 			// Runs after PrincipalUserId is set, so the principal permissions are fetched for the

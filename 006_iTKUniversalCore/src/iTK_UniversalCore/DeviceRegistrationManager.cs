@@ -1,3 +1,4 @@
+using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 using iTimeKeepContracts.v3;

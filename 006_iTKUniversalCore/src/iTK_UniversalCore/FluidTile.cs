@@ -78,6 +78,16 @@ namespace iTK_UniversalCore
         public T Source { get; private set; }
 
         /// <summary>
+        /// The tile properties that change with each source property.
+        /// </summary>
+        private Dictionary<string, List<string>> Dependencies { get; set; }
+
+        /// <summary>
+        /// The function that gives each tile property its text.
+        /// </summary>
+        private Dictionary<string, Func<string>> ValueGetters { get; set; }
+
+        /// <summary>
         /// Constructor for constructing a tile with a data
         /// context (view model instance). The context is
         /// optional.

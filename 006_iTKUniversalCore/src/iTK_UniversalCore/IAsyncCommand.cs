@@ -6,7 +6,7 @@ namespace iTK_UniversalCore
 	/// <summary>
 	/// A command whose execution can be awaited.
 	/// </summary>
-	public interface IAsyncCommand<T> : ICommand
+	public interface IAsyncCommand<T> : ICommand, ICommandSync
 	{
 		Task ExecuteAsync(T obj);
 		ICommand Command { get; }

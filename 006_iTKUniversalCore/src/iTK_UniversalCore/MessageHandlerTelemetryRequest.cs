@@ -1,3 +1,5 @@
+using TimeKeeper.Customer.iOS.Code;
+using iTimeKeep.Client;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using iTimeKeep.Client.Services;
@@ -18,7 +20,7 @@ namespace iTK_UniversalCore
 		//
 		public MessageHandlerTelemetryRequest(ITelemetry telemetry = null) : base("TelemetryRequest")
 		{
-			_telemetry = telemetry ?? Client.Factory.Resolve<ITelemetry>();
+			_telemetry = telemetry ?? Factory.Resolve<ITelemetry>();
 		}
 
 		//

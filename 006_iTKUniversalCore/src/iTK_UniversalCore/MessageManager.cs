@@ -27,8 +27,8 @@ namespace iTK_UniversalCore
 		public MessageManager(ISystemNotificationService systemNotificationService = null,
 			IAlvatiaWebApiService alvatiaWebApiService = null)
 		{
-			_systemNotificationService = systemNotificationService ?? Client.Factory.Resolve<ISystemNotificationService>();
-			_alvatiaWebApiService = alvatiaWebApiService ?? Client.Factory.Resolve<IAlvatiaWebApiService>();
+			_systemNotificationService = systemNotificationService ?? Factory.Resolve<ISystemNotificationService>();
+			_alvatiaWebApiService = alvatiaWebApiService ?? Factory.Resolve<IAlvatiaWebApiService>();
 		}
 
 		//

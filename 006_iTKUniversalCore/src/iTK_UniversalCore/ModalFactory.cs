@@ -1,3 +1,4 @@
+using iTimeKeep.Client;
 using System;
 using System.Threading.Tasks;
 using iTimeKeep.Client.ViewModels;
@@ -9,7 +10,7 @@ namespace iTK_UniversalCore
     /// Builds common dialog shapes; the UV variants differ only by being marked as user
     /// verification.
     /// </summary>
-    public class ModalFactory
+    public static class ModalFactory
     {
         public static ModalContent Ok(string caption, string body, Func<Task> continueWith = null, MessageType messageType = MessageType.Message)
         {
@@ -51,7 +52,7 @@ namespace iTK_UniversalCore
         /// On success continueWith runs at once; on error it is attached to the dialog's OK button,
         /// so it runs only after the user dismisses the error.
         /// </summary>
-        public static async Task PopupIfError(GenericError result, IViewManager manager, Func<Task> continueWith = null)
+        public static async Task PopupIfError(this GenericError result, IViewManager manager, Func<Task> continueWith = null)
         {
             if (continueWith == null) continueWith = ModalContent.NOOP;
             

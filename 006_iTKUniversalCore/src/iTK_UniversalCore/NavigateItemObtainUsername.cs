@@ -1,4 +1,6 @@
+using iTimeKeep.Client;
 using System;
+using Splat;
 using System.Threading.Tasks;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;

@@ -1,3 +1,4 @@
+using iTimeKeep.Client;
 using System;
 using System.Threading.Tasks;
 using iTimeKeep.Client.Services;

@@ -29,7 +29,7 @@ namespace iTK_UniversalCore
             // rather than a network or data error.
             if (!_userService.HasAccountInformation)
             {
-                return Task.FromResult(Utils.CreateError(ErrorTypes.BAD_LOGIN,
+                return Task.FromResult(Utils.CreateError(Code.WellKnownNotifications.Errors.BAD_LOGIN,
                                                 "Missing Account Information",
                                                 "iTimekeep needs your account information. Please run iTimekeep and make sure your account information is correct."));
             }

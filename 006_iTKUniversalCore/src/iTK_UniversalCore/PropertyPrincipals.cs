@@ -1,3 +1,4 @@
+using ElvaVik.iTimeKeep.WebServices;
 using System.Linq;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;

@@ -38,9 +38,9 @@ namespace iTK_UniversalCore
 
 		public RefreshTimeCardManager(IMessengerService messengerService = null, ITimeCardManager timeCardManager = null, IAlvatiaWebApiService alvatiaWebApiService = null)
 		{
-			_messengerService = messengerService ?? Client.Factory.Resolve<IMessengerService>();
-			_timeCardManager = timeCardManager ?? Client.Factory.Resolve<ITimeCardManager>();
-			_alvatiaWebApiService = alvatiaWebApiService ?? Client.Factory.Resolve<IAlvatiaWebApiService>();
+			_messengerService = messengerService ?? Factory.Resolve<IMessengerService>();
+			_timeCardManager = timeCardManager ?? Factory.Resolve<ITimeCardManager>();
+			_alvatiaWebApiService = alvatiaWebApiService ?? Factory.Resolve<IAlvatiaWebApiService>();
 		}
 
 		//

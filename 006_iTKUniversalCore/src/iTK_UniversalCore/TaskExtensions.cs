@@ -121,7 +121,7 @@ namespace iTK_UniversalCore
         private static void LogTaskError(Exception ex)
         {
             LogHost.Default.Debug($"[EXCEPTION]: {ex.Message}");
-            Telemetry.TrackException(ex);
+            ApplicationModel.Model.Telemetry.TrackException(ex);
         }
     }
 }

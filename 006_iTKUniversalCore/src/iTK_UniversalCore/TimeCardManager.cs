@@ -88,7 +88,7 @@ namespace iTK_UniversalCore
             /// Often called by subscribers to DatePeriodHelper.DateRangeChanged to reload the required
             /// period of time from the server
             /// </summary>
-            public async Task<GenericError> LoadPeriod(DateTime fromDate, DateTime toDate, bool forceReloadFromServer)
+            public async Task<GenericError> LoadPeriod(DateTime fromDate, DateTime toDate, bool forceReloadFromServer = false)
             {
                 // Trims already-loaded days off both ends only; a loaded day in the middle is
                 // still fetched again. Example: 1st to 10th with the 1st and 2nd loaded asks the

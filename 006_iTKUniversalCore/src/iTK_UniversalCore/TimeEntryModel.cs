@@ -1,3 +1,4 @@
+using iTK_UniversalCore.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -1224,10 +1225,10 @@ namespace iTK_UniversalCore
 		#endregion
 
 		#region TimerManagementMethods
-		public void SetTimer(int timerAccumulatedMilliseconds, DateTime? timerStartingTime)
+		public void SetTimer(int timerAccumulatedMilliseconds, DateTime? startingTime = null)
 		{
 			_timerAccumulatedMilliseconds = timerAccumulatedMilliseconds;
-			_timerStartingTime = timerStartingTime;
+			_timerStartingTime = startingTime;
 			NotifyTimerFieldsChanged();
 		}
 
@@ -2037,8 +2038,8 @@ namespace iTK_UniversalCore
 			theEntry.Metadata.ReadOnlyFields =
 				theEntry.Metadata.ReadOnlyFields?.Select(x => x.ToLower()).ToList();
 
-			// Initializers run in order. CodeExpansionEnabled is false around the SelectionIds,
-			// and MatterId comes first so selection lookups use this matter.
+			// Initializers run in order. CodeExpansionEnabled is false while the SelectionIds are set
+			// and turned on after, and MatterId comes first so selection lookups use this matter.
 			var theResult = new TimeEntryModel
 			{
 				MatterId = theEntry.MatterId,
@@ -2054,7 +2055,6 @@ namespace iTK_UniversalCore
 				SelectionId7 = theEntry.SelectionId7,
 				SelectionId8 = theEntry.SelectionId8,
 				SelectionId9 = theEntry.SelectionId9,
-				CodeExpansionEnabled = true,
 				Billable = theEntry.Billable,
 				TimeEntryId = theEntry.TimeEntryId,
 
@@ -2088,6 +2088,7 @@ namespace iTK_UniversalCore
 
 				CategoryId = theEntry.CategoryId
 			};
+			theResult.CodeExpansionEnabled = true;
 
 			// Without a WorkDate the field initializer keeps today's date.
 			if (!String.IsNullOrWhiteSpace(theEntry.WorkDate))

@@ -32,10 +32,7 @@ namespace iTK_UniversalCore
             // The null arguments are passed explicitly; the view model receives no injected
             // services from here.
             await viewManager.ReplaceView(new SSOLoginViewModel(
-                oAuthService: null,
-                launchWebServiceAccess: null,
                 vaultService: null,
-                telemetry: null,
                 applicationController: null));
         }
 
@@ -70,7 +67,7 @@ namespace iTK_UniversalCore
         public static async Task PushViewAddNewTimeEntry(this IViewManager viewManager, DateTime? defaultDate, string origin, bool sendTimeCardBackForUpdate = false)
         {
             var timecardService = Factory.Resolve<ITimeEntriesService>();
-            var timecard = timecardService.CreateTimeEntryModel(defaultDate: defaultDate, origin: origin);
+            var timecard = timecardService.CreateTimeEntryModel(date: defaultDate, createdFrom: origin);
             await viewManager.PushView(new EditTimeViewModel(timecard, allowsContinuousMode: sendTimeCardBackForUpdate));
         }
 
@@ -132,20 +129,7 @@ namespace iTK_UniversalCore
             // order.
             return viewManager.ReplaceStack(new MyTimeViewModel(
                                     TimecardDefaultValueProviderCollection.Create().Add(Factory.Resolve<DefaultMatterProvider>()).Add(Factory.Resolve<DefaultWorkDateProvider>()),
-                                    home: null,
-                                    vaultService: null,
-                                    applicationController: null,
-                                    timecardService: null,
-                                    defaultValueService: null,
-                                    matterService: null,
-                                    loadCoordinator: null,
-                                    subscriptionService: null,
-                                    biometryService: null,
-                                    devicePreferences: null,
-                                    navigationHelper: null,
-                                    onlineStateService: null,
-                                    alertsAndFlagsService: null,
-                                    ocgService: null));
+                                    subscriptionService: null));
                                 
         }
     }

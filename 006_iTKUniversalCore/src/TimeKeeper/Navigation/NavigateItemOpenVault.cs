@@ -1,3 +1,4 @@
+using iTimeKeep.Client;
 using iTK_UniversalCore;
 using iTK_UniversalCore.Controllers;
 using static iTK_UniversalCore.SettingsUser;

@@ -1,6 +1,7 @@
 namespace iTK_UniversalCore.Code
 {
     using iTK_UniversalCore.ViewModels;
+    using Code = iTK_UniversalCore.Code;
     using iTimeKeep.Client;
     using iTimeKeep.Client.ViewModels;
     using iTimeKeepContracts.v3;

@@ -1,6 +1,7 @@
 namespace iTK_UniversalCore.Controllers
 {
     using ElvaVik.iTimeKeep.WebServices;
+    using Code = iTK_UniversalCore.Code;
     using iTimeKeep.Client;
     using iTimeKeep.Client.Services;
     using iTimeKeep.Client.ViewModels;

@@ -10,7 +10,7 @@ namespace iTK_UniversalCore.ViewModels
     {
         private readonly IApplicationController _applicationController;
 
-        public DebugInfoViewModel(IApplicationController applicationController = null) : base(nameof(DebugInfo))
+        public DebugInfoViewModel(IApplicationController applicationController = null) : base("DebugInfo")
         {
             _applicationController = applicationController ?? Factory.Resolve<IApplicationController>();
         }

@@ -31,7 +31,7 @@ namespace iTK_UniversalCore.ViewModels
             IDeviceRegistrationService deviceRegistrationService = null,
             IVaultService vaultService = null,
             IAlvatiaWebApiService alvatiaWebApiService = null)
-        : base(nameof(DeviceRegistration))
+        : base("DeviceRegistration")
         {
             _applicationController = applicationController ?? Factory.Resolve<IApplicationController>();
             _deviceContext = deviceContext ?? Factory.Resolve<DeviceContext>();
@@ -40,7 +40,7 @@ namespace iTK_UniversalCore.ViewModels
             _alvatiaWebApiService = alvatiaWebApiService ?? Factory.Resolve<IAlvatiaWebApiService>();
             // Registration is driven by one command. Its meaning depends on CurrentStep (see
             // RegisterPressedHandler).
-            RegisterPressedCommand = new AsyncCommand(RegisterPressedHandler, nameof(RegistrationCommand), this, false);
+            RegisterPressedCommand = new AsyncCommand(RegisterPressedHandler, "RegistrationCommand", this, false);
 
             if (_deviceRegistrationService.TryAutoRenewal)
             {

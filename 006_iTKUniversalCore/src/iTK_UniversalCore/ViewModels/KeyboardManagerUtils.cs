@@ -145,7 +145,7 @@ namespace iTK_UniversalCore.ViewModels
             return DefaultFormatHHMMValue;
         }
 
-        public static string ToTimeFormat(this decimal hoursValue)
+        public static string ToStringFormatHour(this decimal hoursValue)
         {
             // Only the exact string "DECIMAL" selects decimal output. Any other setting, including
             // null, formats as hours and minutes.

@@ -451,14 +451,14 @@ namespace iTK_UniversalCore.ViewModels
 
 			TrackCustomEvents.ApplicationLoaded(EventTracker, true, _subscriptionService.CurrentSubscriptionInfo).FireAndForgetSilent();
 
-			TaskExtensions.FireAndForgetWithErrors(SettingsApp.Current().RefreshLastUsedDate());
+			SettingsApp.Current().RefreshLastUsedDate().FireAndForgetWithErrors();
 			var theTip = new TrainingMessageHelper("iTK.CustomMessages.WelcomeAfterFirstRun");
 			if (theTip.ShouldShowTrainingMessage())
 			{
 				await theTip.ShowTip(ViewManager);
 			}
 
-			TaskExtensions.FireAndForgetWithErrors(_messageManager.InitializeMessageManager());
+			_messageManager.InitializeMessageManager().FireAndForgetWithErrors();
 			NoCurrentEntries = !_timeCardManager.TimeEntries.AreEntriesForThisDate(PeriodStart, PeriodEnd);
 
 			await CheckForNotifications();
@@ -649,7 +649,7 @@ namespace iTK_UniversalCore.ViewModels
 			{
 				RequestBusyIndicator(true, "Submitting");
 				var theTimecardController = new TimecardController();
-				TaskExtensions.FireAndForgetWithErrors(theTimecardController.SubmitIncompleteTimeEntry(theEntry));
+				theTimecardController.SubmitIncompleteTimeEntry(theEntry).FireAndForgetWithErrors();
 				RequestBusyIndicator(false);
 			}
 

@@ -1,3 +1,4 @@
+using iTimeKeep.Client;
 using iTimeKeep.Client.ViewModels.Extensions;
 using System;
 using System.Threading.Tasks;

@@ -257,12 +257,12 @@ namespace iTK_UniversalCore.ViewModels
 
         private Task WorkedHoursHandler(ReportBoxViewModel model)
         {
-            return ViewManager.PushView(new TimeEntriesViewModel(pageTitle: "Time Entries",
-                                                                 parentPageTitle: ReportTitle,
+            return ViewManager.PushView(new TimeEntriesViewModel(title: "Time Entries",
+                                                                 subtitle: ReportTitle,
                                                                  fromDate: _FromDate,
                                                                  toDate: _ToDate,
                                                                  type: TimeEntryType.Worked,
-                                                                 parentType: "Stats"));
+                                                                 origin: "Stats"));
         }
 
         /// <summary>
@@ -272,12 +272,12 @@ namespace iTK_UniversalCore.ViewModels
         {
             if (model.IsClickable)
             {
-                await ViewManager.PushView(new TimeEntriesViewModel(pageTitle: "Attention required",
-                                                                parentPageTitle: ReportTitle,
+                await ViewManager.PushView(new TimeEntriesViewModel(title: "Attention required",
+                                                                subtitle: ReportTitle,
                                                                 fromDate: _FromDate,
                                                                 toDate: _ToDate,
                                                                 type: TimeEntryType.Errors,
-                                                                parentType: "Stats"));
+                                                                origin: "Stats"));
             }
         }
 
@@ -285,12 +285,12 @@ namespace iTK_UniversalCore.ViewModels
         {
             if (model.IsClickable)
             {
-                await ViewManager.PushView(new TimeEntriesViewModel(pageTitle: "Attention required",
-                                                                    parentPageTitle: ReportTitle,
+                await ViewManager.PushView(new TimeEntriesViewModel(title: "Attention required",
+                                                                    subtitle: ReportTitle,
                                                                     fromDate: _FromDate,
                                                                     toDate: _ToDate,
                                                                     type: TimeEntryType.Incomplete,
-                                                                    parentType: "Stats"));
+                                                                    origin: "Stats"));
             }
         }
 

@@ -12,6 +12,7 @@ namespace iTK_UniversalCore.ViewModels
     public class TimeScoreChartsItemViewModel : TimeKeepViewModelSimplified
     {
         private readonly ISkiaService _skiaService;
+        private readonly IDesignService _designService;
         private LineChart _TimeScoreChart;
         private LineChart _VelocityChart;
         private PieChart _PercentageChart;

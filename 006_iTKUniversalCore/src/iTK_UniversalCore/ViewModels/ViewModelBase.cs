@@ -22,7 +22,7 @@ namespace iTK_UniversalCore.ViewModels
         /// <summary>
         /// Any service not passed in is resolved from Factory, so tests can inject their own.
         /// </summary>
-        public ViewModelBase(string name, INavigationService navigationService = null, ITelemetry telemetry = null,
+        public ViewModelBase(string name = null, INavigationService navigationService = null, ITelemetry telemetry = null,
             IViewManager viewManager = null, IMessengerService messengerService = null)
         {
             Navigation = navigationService ?? Factory.Resolve<INavigationService>();
@@ -94,7 +94,7 @@ namespace iTK_UniversalCore.ViewModels
         /// No-op when nothing is subscribed; a progress of -1 is the default when no progress value
         /// is given.
         /// </summary>
-        public virtual void RequestBusyIndicator(bool busy, string waitText, float progress = -1)
+        public virtual void RequestBusyIndicator(bool busy, string waitText = null, float progress = -1)
         {
             if (OnBusyIndicatorRequested != null)
             {
@@ -214,10 +214,11 @@ namespace iTK_UniversalCore.ViewModels
         }
 
 
-        protected async Task Open_ModalPopupIfError(GenericError theError, bool clearBusyIndicator = true, Func<Task> continueWith = null)
+        protected async Task Open_ModalPopupIfError(GenericError theError, bool clearBusyIndicator = true, Func<Task> continueWith = null, Func<Task> okAction = null)
         {
             if (clearBusyIndicator) RequestBusyIndicator(false, "");
-            await ModalFactory.PopupIfError(theError, ViewManager,continueWith);
+            // okAction runs only after an error is dismissed; continueWith runs either way.
+            await ModalFactory.PopupIfError(theError, ViewManager, continueWith ?? (iTimeKeepUtils.IsError(theError) ? okAction : null));
 
         }
 

@@ -1,3 +1,4 @@
+using static iTimeKeep.Client.Keys;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -954,7 +955,7 @@ namespace iTimeKeep.Client.ViewModels
                 Participants = serviceResponse
                     .Response
                     .Participants
-                    .ToParticipants(includeCurrentUser: true)
+                    .ToParticipants()
                     .ToList(),
                 CreatedBy = serviceResponse.Response.CreatedByUser,
                 CreatedDateTime = serviceResponse.Response.CreatedOn,

@@ -1,3 +1,4 @@
+using iTK_UniversalCore.ViewModels;
 using Microcharts;
 using SkiaSharp;
 using System;

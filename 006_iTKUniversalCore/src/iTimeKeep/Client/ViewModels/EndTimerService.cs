@@ -152,7 +152,7 @@ namespace iTimeKeep.Client.ViewModels
             timeEntryModel.ToBeSavedAsDraft = true;
             timeEntryModel.ForceSave = true;
            
-            var entry = await _timeEntriesService.AddTimeEntryOrSubmit(timeEntryModel, submit: false);
+            var entry = await _timeEntriesService.AddTimeEntryOrSubmit(timeEntryModel, executeInBackground: false);
 
             // The message tells views to refresh the time card with the saved entry.
             _messengerService.Send(entry, "REFRESH_ENTRIES");

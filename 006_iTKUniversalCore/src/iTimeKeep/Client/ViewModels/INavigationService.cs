@@ -4,7 +4,7 @@ namespace iTimeKeep.Client.ViewModels
 {
     public interface INavigationService
     {
-        Task RestartApp(bool clearVault);
+        Task RestartApp(bool clearVault = false);
 
         Task NavigateNext(bool log = false);
 

@@ -16,7 +16,7 @@ namespace iTimeKeep.Client.ViewModels
         /// With forceReloadFromServer false, a period that is already loaded may not be fetched
         /// again.
         /// </summary>
-        Task<GenericError> LoadPeriod(DateTime fromDate, DateTime toDate, bool forceReloadFromServer);
+        Task<GenericError> LoadPeriod(DateTime fromDate, DateTime toDate, bool forceReloadFromServer = false);
 
         bool IsPeriodLoaded(DateTime fromDate, DateTime toDate);
 

@@ -11,7 +11,9 @@ namespace iTimeKeep.Client.ViewModels
         Calendar,
         Worked,
         Errors,
-        Incomplete
+        Incomplete,
+        UnreleasedTime,
+        TotalTime = Worked
     }
 
     /// <summary>
@@ -33,14 +35,14 @@ namespace iTimeKeep.Client.ViewModels
         /// </summary>
         TimeEntryModel CreateTimeEntryModel(DateTime? date, string createdFrom, bool createEmptyTimeCard = false);
 
-        Task<TimeEntryModel> CreateQuickTimer(DateTime? date);
+        Task<TimeEntryModel> CreateQuickTimer(DateTime? date = null);
 
         Task<TimeEntryModel> Submit(TimeEntryModel theTimeEntry);
 
         /// <summary>
         /// executeInBackground lets the caller choose whether to wait for the save or submit.
         /// </summary>
-        Task<TimeEntryModel> AddTimeEntryOrSubmit(TimeEntryModel timeEntryModel, bool executeInBackground);
+        Task<TimeEntryModel> AddTimeEntryOrSubmit(TimeEntryModel timeEntryModel, bool executeInBackground = false);
 
         /// <summary>
         /// Uploads a timer entry that was kept while offline, either adding it or updating the

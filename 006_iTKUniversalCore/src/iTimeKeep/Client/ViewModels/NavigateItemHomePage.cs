@@ -83,7 +83,7 @@ namespace iTimeKeep.Client.ViewModels
             // The busy indicator is cleared before the view loads, so it shows only while global
             // information loads.
             _viewManager.TopViewModel()?.RequestBusyIndicator(false, String.Empty);
-            _applicationController.SaveConfigurationForWatch(updateController: false);
+            _applicationController.SaveConfigurationForWatch(resetConfig: false);
 
             await _viewManager.LoadMyTimeView();
         }

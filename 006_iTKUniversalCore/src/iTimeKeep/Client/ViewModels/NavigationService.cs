@@ -1,3 +1,4 @@
+using TimeKeeper.Navigation;
 using System.Threading.Tasks;
 
 using iTimeKeep.Client.Services;
@@ -119,7 +120,7 @@ namespace iTimeKeep.Client.ViewModels
         public bool IsNavigationSuspended => _navigationQueueManager.NavigationSuspended;
 
         /// <inheritdoc />
-        public async Task RestartApp(bool clearVault)
+        public async Task RestartApp(bool clearVault = false)
         {
             this.Log().Debug("Restarting app");
 

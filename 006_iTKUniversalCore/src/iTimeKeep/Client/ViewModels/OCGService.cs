@@ -1,6 +1,7 @@
 using ElvaVik.iTimeKeep.SDK.v3;
 using ElvaVik.iTimeKeep.SDK.v3.Models;
 using ElvaVik.iTimeKeep.WebServices;
+using Utils = ElvaVik.iTimeKeep.WebServices.Utils;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels.Extensions;
 using iTimeKeepContracts.v3;

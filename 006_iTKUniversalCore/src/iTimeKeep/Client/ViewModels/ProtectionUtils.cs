@@ -19,7 +19,7 @@ namespace iTimeKeep.Client.ViewModels
             }
             catch (Exception ex)
             {
-                LogHost.Default.Error(ex);
+                LogHost.Default.Error(ex, ex.Message);
 
                 has_exception = true;
             }
@@ -43,7 +43,7 @@ namespace iTimeKeep.Client.ViewModels
             }
             catch (Exception ex)
             {
-                LogHost.Default.Error(ex);
+                LogHost.Default.Error(ex, ex.Message);
 
                 has_exception = true;
             }

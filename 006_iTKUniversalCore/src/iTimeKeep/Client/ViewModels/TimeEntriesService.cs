@@ -312,7 +312,7 @@ namespace iTimeKeep.Client.ViewModels
 		/// The returned entry is created empty, with no default matter or work date, and its add
 		/// runs in the background.
 		/// </summary>
-		public Task<TimeEntryModel> CreateQuickTimer(DateTime? date)
+		public Task<TimeEntryModel> CreateQuickTimer(DateTime? date = null)
 		{
 	        var entry = CreateTimeEntryModel(date, "QuickTimer", true);
 
@@ -408,7 +408,7 @@ namespace iTimeKeep.Client.ViewModels
 			return theTimeEntry;
 		}
 
-	    public async Task<TimeEntryModel> AddTimeEntryOrSubmit(TimeEntryModel timeEntryModel, bool executeInBackground)
+	    public async Task<TimeEntryModel> AddTimeEntryOrSubmit(TimeEntryModel timeEntryModel, bool executeInBackground = false)
 	    {
 	        var timecardController = new TimecardController();
 	        if (timeEntryModel.NotAddedToServerYet)

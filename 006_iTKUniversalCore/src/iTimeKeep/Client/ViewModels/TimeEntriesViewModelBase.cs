@@ -112,7 +112,7 @@ namespace iTimeKeep.Client.ViewModels
                 return;
             }
 
-            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Release", $"You are about to Release {SelectedTimeCardsToRelease.Count()} Timecards. Do you wish to continue?", "YES", "CANCEL", okMethod: async () => {
+            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Release", $"You are about to Release {SelectedTimeCardsToRelease.Count()} Timecards. Do you wish to continue?", "YES", "CANCEL", executeIfPositive: async () => {
                 await ProcessRelease();
             }));
         }
@@ -173,7 +173,7 @@ namespace iTimeKeep.Client.ViewModels
 
         private async Task SubmitTimeCardsSelectedHandler() {
             if(SelectedTimeCardsToSubmit.IsNullOrEmpty()) { return; }
-            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Submit", $"You are about to submit {SelectedTimeCardsToSubmit.Count()} Draft(s). Do you wish to continue?", "YES", "CANCEL", okMethod: async () => {
+            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Submit", $"You are about to submit {SelectedTimeCardsToSubmit.Count()} Draft(s). Do you wish to continue?", "YES", "CANCEL", executeIfPositive: async () => {
                 // This call is not awaited, so the confirm callback finishes before the submission
                 // does. Any exception from ProcessToBulkSubmit is not seen by this callback.
                 ProcessToBulkSubmit();
@@ -250,7 +250,7 @@ namespace iTimeKeep.Client.ViewModels
         private async Task DeleteTimeCardsHandler () {
             if (SelectedTimeCardsToDelete.IsNullOrEmpty()) { return; }
 
-            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Bulk Delete", $"You are about to delete {SelectedTimeCardsToDelete.Count()} entries. Are you sure? This operation can not be undone!", "DELETE", "CANCEL", okMethod: async () => {
+            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Bulk Delete", $"You are about to delete {SelectedTimeCardsToDelete.Count()} entries. Are you sure? This operation can not be undone!", "DELETE", "CANCEL", executeIfPositive: async () => {
                 await ExecuteWithPossibleError(async () => {
                     RequestBusyIndicator(true, "Deleting");
                     // The list is captured again when deletion runs, after confirmation. The count
@@ -279,7 +279,7 @@ namespace iTimeKeep.Client.ViewModels
 
         private async Task ResetTimersHandler () {
             if (SelectedTimersToReset.IsNullOrEmpty()) { return; }
-            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Bulk Reset", $"You are about to reset {SelectedTimersToReset.Count()} timers. Are you sure? This operation can not be undone!", "RESET", "CANCEL", okMethod: async () => {
+            await ViewManager.OpenModalView(ModalFactory.TwoButtons("Bulk Reset", $"You are about to reset {SelectedTimersToReset.Count()} timers. Are you sure? This operation can not be undone!", "RESET", "CANCEL", executeIfPositive: async () => {
                 await ExecuteWithPossibleError(async () => {
                     RequestBusyIndicator(true, "Resetting");
                     var selectedTimersToReset = SelectedTimersToReset.ToList();

@@ -1,3 +1,4 @@
+using TimeKeeper.Customer.iOS.Code;
 using iTimeKeep.Client.Services;
 using iTK_UniversalCore;
 using iTimeKeepContracts.v3;

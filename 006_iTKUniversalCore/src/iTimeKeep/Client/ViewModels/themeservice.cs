@@ -8,6 +8,7 @@ namespace iTimeKeep.Client.ViewModels
         readonly ISecureStorage _secureStorage;
         readonly IPropertyService _propertyService;
         readonly IMessengerService _messengerService;
+        readonly IDesignService _designService;
 
         public ThemeService(
             ISecureStorage secureStorage = null,

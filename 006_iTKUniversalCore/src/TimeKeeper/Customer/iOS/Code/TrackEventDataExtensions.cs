@@ -1,6 +1,8 @@
 namespace TimeKeeper.Customer.iOS.Code
 {
+    using iTimeKeep.Client;
     using iTimeKeep.Client.Services;
+    using iTimeKeep.Client.ViewModels;
     using iTimeKeepContracts.v3;
     using iTK_UniversalCore;
     using iTK_UniversalCore.Code;
