@@ -10,7 +10,6 @@ using iTimeKeepContracts.v3;
 
 using JetBrains.Annotations;
 
-using static iTimeKeep.Client.Services.ErrorHandlingService;
 
 namespace iTimeKeep.Client.ViewModels
 {

@@ -7,7 +7,6 @@ using iTK_UniversalCore;
 
 using Splat;
 
-using static iTimeKeep.Client.Services.ErrorHandlingService;
 
 namespace iTimeKeep.Client.ViewModels
 {

@@ -11,7 +11,6 @@ using JetBrains.Annotations;
 
 using Splat;
 
-using static iTimeKeep.Client.Services.ErrorHandlingService;
 
 namespace iTimeKeep.Client.ViewModels
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using Splat;
 
-using static iTimeKeep.Client.Services.ErrorHandlingService;
 
 namespace iTimeKeep.Client.ViewModels
 {

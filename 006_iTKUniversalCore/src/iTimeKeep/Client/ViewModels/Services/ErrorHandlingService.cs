@@ -1,9 +1,0 @@
-namespace iTimeKeep.Client.Services
-{
-    /// <summary>
-    /// Shared error handling of the navigation items and services.
-    /// </summary>
-    public static class ErrorHandlingService
-    {
-    }
-}

@@ -1,0 +1,282 @@
+// Stands in for the phone's Xamarin.Forms platform (what Forms.Init and the iOS/Android renderers give the app): platform services, one UI thread with a work queue, page lifecycle, dialogs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace iTimeKeep.DeviceStandIn
+{
+    /// <summary>Puts the stand-in platform in place and runs an app on it with the text screen.</summary>
+    public static class DevicePlatform
+    {
+        static readonly object InitGate = new object();
+        public static bool IsInitialized { get; private set; }
+        public static UiThread Ui { get; private set; }
+        public static string RuntimePlatform { get; private set; }
+        /// <summary>How long the UI queue must stay idle before the screen is printed again.</summary>
+        public static TimeSpan Settle { get; set; } = TimeSpan.FromMilliseconds(300);
+        /// <summary>Popup pages shown over the app (e.g. Rg.Plugins.Popup's PopupStack), set by the host; top is last.</summary>
+        public static Func<IReadOnlyList<Page>> PopupStack { get; set; } = () => Array.Empty<Page>();
+        /// <summary>Closes the top popup page (the phone's back button on a popup), set by the host.</summary>
+        public static Func<Task> PopPopupAsync { get; set; } = () => Task.CompletedTask;
+
+        // UI thread only: open alerts/action sheets/prompts (oldest first), what the screen reports next (errors,
+        // opened links), pages that were sent Appearing.
+        internal static readonly List<object> Dialogs = new List<object>();
+        internal static readonly List<string> Notices = new List<string>();
+        static readonly List<Page> Shown = new List<Page>();
+        internal static volatile bool QuitRequested;
+
+        /// <summary>Sets up the platform once per process (later calls do nothing): Device.PlatformServices, Device.Info,
+        /// the idiom, system styles, Application.Properties storage, the UI thread and dialog handling.
+        /// storageFolder (default ~/.itimekeep-device) is where the device keeps secure storage, preferences and properties.</summary>
+        public static void Init(string storageFolder = null, string runtimePlatform = Xamarin.Forms.Device.Android,
+            TargetIdiom idiom = TargetIdiom.Phone)
+        {
+            lock (InitGate)
+            {
+                if (IsInitialized) return;
+                if (storageFolder != null) Xamarin.Essentials.DeviceStorage.Folder = storageFolder;
+                RuntimePlatform = runtimePlatform;
+                _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly; // DependencyService scans loaded assemblies once
+                Ui = new UiThread();
+                Xamarin.Forms.Device.PlatformServices = new PlatformServices();
+                Xamarin.Forms.Device.Info = new ScreenInfo();
+                Xamarin.Forms.Device.SetIdiom(idiom);
+                DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+                DependencyService.Register<IDeserializer, PropertiesStore>();
+                var me = new object();
+                MessagingCenter.Subscribe<Page, AlertArguments>(me, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(me, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, PromptArguments>(me, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
+                Ui.AfterWork = SyncPages;
+                IsInitialized = true;
+            }
+        }
+
+        /// <summary>Creates the app on the UI thread, sends start and runs the text screen on the calling thread until
+        /// `quit` or the end of input. Returns the app (still alive: its UI thread keeps running).</summary>
+        public static Application Run(Func<Application> createApp, TextReader input, TextWriter output)
+        {
+            Init();
+            QuitRequested = false;
+            var app = Ui.Invoke(() =>
+            {
+                Shown.Clear();
+                Dialogs.Clear();
+                var a = createApp();
+                a.SendStart();
+                return a;
+            });
+            new TextScreen(app, input, output).Run();
+            return app;
+        }
+
+        /// <summary>The pages on screen, outermost first: top modal (or MainPage) and, through navigation, flyout and
+        /// tabbed pages, the pages they show.</summary>
+        public static List<Page> VisiblePages(Application app)
+        {
+            var list = new List<Page>();
+            var root = app?.MainPage;
+            var modal = root?.Navigation.ModalStack.LastOrDefault();
+            void Add(Page p)
+            {
+                if (p == null) return;
+                list.Add(p);
+                switch (p)
+                {
+                    case NavigationPage n: Add(n.CurrentPage); break;
+                    case FlyoutPage f: Add(f.Flyout); Add(f.Detail); break;
+                    case TabbedPage t: Add(t.CurrentPage); break;
+                }
+            }
+            Add(modal ?? root);
+            return list;
+        }
+
+        /// <summary>What a renderer does as pages come and go: marks them platform-enabled and sends
+        /// Disappearing/Appearing. Runs on the UI thread after each piece of work.</summary>
+        static void SyncPages()
+        {
+            var app = Application.Current;
+            if (app == null) return;
+            var now = VisiblePages(app);
+            foreach (var p in now.OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack).Concat(now)
+                         .Concat(PopupStack() ?? Array.Empty<Page>()))
+                if (!p.IsPlatformEnabled) p.IsPlatformEnabled = true;
+            foreach (var p in Shown.Where(p => !now.Contains(p)).Reverse().ToList()) { Shown.Remove(p); p.SendDisappearing(); }
+            foreach (var p in now.Except(Shown).ToList()) { Shown.Add(p); p.SendAppearing(); }
+        }
+
+        class PlatformServices : IPlatformServices
+        {
+            static readonly HttpClient Http = new HttpClient();
+            public bool IsInvokeRequired => !Ui.IsCurrent;
+            public string RuntimePlatform => DevicePlatform.RuntimePlatform;
+            public OSAppTheme RequestedTheme => OSAppTheme.Light;
+            public void BeginInvokeOnMainThread(Action action) => Ui.Post(action);
+            public Ticker CreateTicker() => new UiTicker();
+            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+            public string GetHash(string input) => Hex(SHA256.HashData(Encoding.UTF8.GetBytes(input)));
+            public string GetMD5Hash(string input) => Hex(MD5.HashData(Encoding.UTF8.GetBytes(input)));
+            static string Hex(byte[] b) => Convert.ToHexString(b).ToLowerInvariant();
+            public Color GetNamedColor(string name) => Color.Default;
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+            {
+                NamedSize.Micro => 10, NamedSize.Small => 12, NamedSize.Medium => 16, NamedSize.Large => 22,
+                NamedSize.Title => 24, NamedSize.Subtitle => 18, NamedSize.Caption => 12, _ => 14
+            };
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken token) => Http.GetStreamAsync(uri, token);
+            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on this device");
+            public void OpenUriAction(Uri uri) => Ui.Post(() => Notices.Add("device opened " + uri));
+            public void QuitApplication() => QuitRequested = true;
+            public SizeRequest GetNativeSize(VisualElement view, double w, double h)
+            {
+                var text = (view as Label)?.Text ?? (view as Button)?.Text ?? "";
+                return new SizeRequest(new Size(Math.Min(double.IsInfinity(w) ? 1e4 : w, 8 * text.Length + 16), 40));
+            }
+            public void StartTimer(TimeSpan interval, Func<bool> callback)
+            {
+                Timer timer = null;
+                timer = new Timer(_ => Ui.Post(() =>
+                {
+                    if (callback()) timer.Change(interval, Timeout.InfiniteTimeSpan); else timer.Dispose();
+                }), null, interval, Timeout.InfiniteTimeSpan);
+            }
+        }
+
+        class UiTicker : Ticker
+        {
+            Timer timer;
+            protected override void EnableTimer() =>
+                timer = new Timer(_ => Ui.Post(() => SendSignals()), null, 16, 16);
+            protected override void DisableTimer() { timer?.Dispose(); timer = null; }
+        }
+
+        class ScreenInfo : DeviceInfo
+        {
+            public override Size PixelScreenSize => new Size(1080, 1920);
+            public override Size ScaledScreenSize => new Size(360, 640);
+            public override double ScalingFactor => 3;
+        }
+
+        class SystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources()
+            {
+                var d = new ResourceDictionary();
+                foreach (var key in new[] { Xamarin.Forms.Device.Styles.TitleStyleKey, Xamarin.Forms.Device.Styles.SubtitleStyleKey,
+                             Xamarin.Forms.Device.Styles.BodyStyleKey, Xamarin.Forms.Device.Styles.CaptionStyleKey,
+                             Xamarin.Forms.Device.Styles.ListItemTextStyleKey, Xamarin.Forms.Device.Styles.ListItemDetailTextStyleKey })
+                    d[key] = new Style(typeof(Label));
+                return d;
+            }
+        }
+
+        /// <summary>Application.Properties, kept in properties.json in the device folder.</summary>
+        class PropertiesStore : IDeserializer
+        {
+            static string PathOf => Path.Combine(Xamarin.Essentials.DeviceStorage.Folder, "properties.json");
+            public Task<IDictionary<string, object>> DeserializePropertiesAsync() => Task.FromResult<IDictionary<string, object>>(
+                File.Exists(PathOf) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(PathOf)) : new Dictionary<string, object>());
+            public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(PathOf));
+                File.WriteAllText(PathOf, JsonConvert.SerializeObject(properties, Formatting.Indented));
+                return Task.CompletedTask;
+            }
+        }
+    }
+
+    /// <summary>The phone's main thread: one thread running queued work in order, with a SynchronizationContext so
+    /// await continuations come back to it.</summary>
+    public sealed class UiThread : SynchronizationContext
+    {
+        readonly Queue<Action> queue = new Queue<Action>();
+        readonly Thread thread;
+        int busy; // queued + running
+        long lastBusyTicks = Environment.TickCount64;
+        internal Action AfterWork;
+
+        public UiThread()
+        {
+            thread = new Thread(Loop) { IsBackground = true, Name = "UI" };
+            thread.Start();
+        }
+
+        public bool IsCurrent => Thread.CurrentThread == thread;
+
+        public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
+        public override void Send(SendOrPostCallback d, object state) => Invoke(() => { d(state); return 0; });
+        public override SynchronizationContext CreateCopy() => this;
+
+        public void Post(Action action)
+        {
+            lock (queue)
+            {
+                busy++;
+                queue.Enqueue(action);
+                Monitor.Pulse(queue);
+            }
+        }
+
+        /// <summary>Runs the function on the UI thread and waits for its result (inline when already on it).</summary>
+        public T Invoke<T>(Func<T> f)
+        {
+            if (IsCurrent) return f();
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(() => { try { done.SetResult(f()); } catch (Exception e) { done.SetException(e); } });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public void Invoke(Action a) => Invoke(() => { a(); return 0; });
+
+        /// <summary>Waits until no work has been queued or running for the settle time (at most maxWait).</summary>
+        public void WaitIdle(TimeSpan settle, TimeSpan maxWait)
+        {
+            var end = Environment.TickCount64 + (long)maxWait.TotalMilliseconds;
+            while (Environment.TickCount64 < end)
+            {
+                if (Volatile.Read(ref busy) == 0 && Environment.TickCount64 - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
+                Thread.Sleep(20);
+            }
+        }
+
+        void Loop()
+        {
+            SetSynchronizationContext(this);
+            while (true)
+            {
+                Action next;
+                lock (queue)
+                {
+                    while (queue.Count == 0) Monitor.Wait(queue);
+                    next = queue.Dequeue();
+                }
+                Run(next);
+                if (queue.Count == 0 && AfterWork != null) Run(AfterWork);
+                Interlocked.Exchange(ref lastBusyTicks, Environment.TickCount64);
+                Interlocked.Decrement(ref busy);
+            }
+        }
+
+        void Run(Action a)
+        {
+            try { a(); }
+            catch (Exception e)
+            {
+                var at = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
+                DevicePlatform.Notices.Add($"error on UI thread: {e.GetType().Name}: {e.Message} {at}");
+            }
+        }
+    }
+}

@@ -1,0 +1,389 @@
+// Stands in for the phone's screen and touch: prints the current page as numbered text and takes taps, typing and the back button from a text input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace iTimeKeep.DeviceStandIn
+{
+    public sealed class TextScreen
+    {
+        public const string Help = "commands: look | tap N|text | type N text | toggle N | pick N option | answer button | " +
+                                   "back | menu | refresh | sleep | resume | wait S | quit";
+
+        /// <summary>One numbered thing on the screen and what the commands do to it.</summary>
+        sealed class Item
+        {
+            public string Text;
+            public Action Tap, Toggle;
+            public Action<string> Type, Pick;
+        }
+
+        readonly Application app;
+        readonly TextReader input;
+        readonly TextWriter output;
+        readonly bool echo;
+        readonly List<Item> items = new List<Item>();
+        readonly List<string> lines = new List<string>();
+        Action refresh;
+        static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> Realised = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+
+        public TextScreen(Application app, TextReader input, TextWriter output)
+        {
+            this.app = app;
+            this.input = input;
+            this.output = output;
+            echo = !ReferenceEquals(input, Console.In) || Console.IsInputRedirected;
+        }
+
+        /// <summary>Prints the screen, then reads commands until `quit` or the end of input.</summary>
+        public void Run()
+        {
+            Print();
+            while (!DevicePlatform.QuitRequested)
+            {
+                if (!echo) { output.Write("> "); output.Flush(); }
+                var line = input.ReadLine();
+                if (line == null) break;
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                if (echo) output.WriteLine("> " + line);
+                var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+                var cmd = parts[0].ToLowerInvariant();
+                var rest = parts.Length > 1 ? parts[1].Trim() : "";
+                if (cmd == "quit" || cmd == "exit") break;
+                if (cmd == "wait")
+                {
+                    Thread.Sleep(TimeSpan.FromSeconds(double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1));
+                    Print();
+                    continue;
+                }
+                string error = null;
+                DevicePlatform.Ui.Invoke(() => { try { error = Execute(cmd, rest); } catch (Exception e) { error = e.GetType().Name + ": " + e.Message; } });
+                if (error != null) output.WriteLine("? " + error);
+                else Print();
+                output.Flush();
+            }
+            output.Flush();
+        }
+
+        /// <summary>Waits for the app to settle and prints what the screen shows.</summary>
+        public void Print()
+        {
+            DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+            output.Write(DevicePlatform.Ui.Invoke(Render));
+            output.Flush();
+        }
+
+        string Execute(string cmd, string rest)
+        {
+            var arg = rest.Split(' ', 2);
+            string Second() => arg.Length > 1 ? arg[1] : "";
+            switch (cmd)
+            {
+                case "look": return null;
+                case "help": return Help;
+                case "back": Back(); return null;
+                case "sleep": app.SendSleep(); return null;
+                case "resume": app.SendResume(); return null;
+                case "refresh": return Act(refresh, "refresh anything here");
+                case "menu":
+                    var flyout = DevicePlatform.VisiblePages(app).OfType<FlyoutPage>().LastOrDefault();
+                    return Act(flyout == null ? null : () => flyout.IsPresented = !flyout.IsPresented, "open a menu here");
+                case "answer":
+                    if (DevicePlatform.Dialogs.Count == 0) return "no dialog is open";
+                    return Find(rest, out var b) ? Act(b.Tap, "answer") : "no such button: " + rest;
+                case "tap": return Find(rest, out var t) ? Act(t.Tap, "tap") : "no such item: " + rest;
+                case "toggle": return Find(arg[0], out var g) ? Act(g.Toggle, "toggle") : "no such item: " + arg[0];
+                case "type": return Find(arg[0], out var e) ? Act(e.Type == null ? null : () => e.Type(Second()), "type into") : "no such item: " + arg[0];
+                case "pick": return Find(arg[0], out var p) ? Act(p.Pick == null ? null : () => p.Pick(Second()), "pick from") : "no such item: " + arg[0];
+                default: return "unknown command. " + Help;
+            }
+        }
+
+        static string Act(Action a, string verb)
+        {
+            if (a == null) return "cannot " + verb + " that";
+            a();
+            return null;
+        }
+
+        bool Find(string key, out Item item)
+        {
+            if (int.TryParse(key, out var n)) return (item = n >= 1 && n <= items.Count ? items[n - 1] : null) != null;
+            item = items.FirstOrDefault(i => string.Equals(i.Text, key, StringComparison.OrdinalIgnoreCase))
+                     ?? items.FirstOrDefault(i => key.Length > 0 && i.Text.Contains(key, StringComparison.OrdinalIgnoreCase));
+            return item != null;
+        }
+
+        /// <summary>The phone's back button: closes a dialog, a popup or the menu, else the top page handles it
+        /// (NavigationPage pops); an unhandled back on a modal page pops the modal.</summary>
+        void Back()
+        {
+            if (DevicePlatform.Dialogs.Count > 0) { Answer(DevicePlatform.Dialogs.Last(), null); return; }
+            var popup = DevicePlatform.PopupStack().LastOrDefault();
+            if (popup != null) { if (!popup.SendBackButtonPressed()) _ = DevicePlatform.PopPopupAsync(); return; }
+            var flyout = DevicePlatform.VisiblePages(app).OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+            if (flyout != null) { flyout.IsPresented = false; return; }
+            var root = app.MainPage;
+            var modal = root?.Navigation.ModalStack.LastOrDefault();
+            if ((modal ?? root).SendBackButtonPressed()) return;
+            if (modal != null) _ = root.Navigation.PopModalAsync();
+            else DevicePlatform.Notices.Add("back on the first page: a phone would put the app in the background (try `sleep`)");
+        }
+
+        static void Answer(object dialog, string button)
+        {
+            DevicePlatform.Dialogs.Remove(dialog);
+            switch (dialog)
+            {
+                case AlertArguments a: a.SetResult(button != null && button == a.Accept); break;
+                case ActionSheetArguments s: s.SetResult(button ?? s.Cancel); break;
+                case PromptArguments p: p.SetResult(button == p.Accept ? PromptText.GetValueOrDefault(p, p.InitialValue ?? "") : null); break;
+            }
+        }
+
+        static readonly Dictionary<PromptArguments, string> PromptText = new Dictionary<PromptArguments, string>();
+
+        string Render()
+        {
+            items.Clear();
+            lines.Clear();
+            refresh = null;
+            foreach (var n in DevicePlatform.Notices) lines.Add("! " + n);
+            DevicePlatform.Notices.Clear();
+            var pages = DevicePlatform.VisiblePages(app);
+            var flyout = pages.OfType<FlyoutPage>().LastOrDefault();
+            var page = flyout != null && flyout.IsPresented ? flyout.Flyout : pages.LastOrDefault();
+            var popup = DevicePlatform.PopupStack().LastOrDefault();
+            if (page == null) { lines.Add("== (no page) =="); return Flush(); }
+            lines.Add($"== {Title(pages, page)} [{page.GetType().Name}]{(page.IsBusy ? " (busy)" : "")} ==");
+            if (DevicePlatform.Dialogs.Count > 0) RenderDialog(DevicePlatform.Dialogs.Last());
+            else if (popup != null)
+            {
+                lines.Add($"-- popup [{popup.GetType().Name}] --");
+                Walk(popup, 0, true);
+            }
+            else
+            {
+                var bar = pages.TakeWhile(p => p != page).Append(page).SelectMany(p => p.ToolbarItems).Where(t => t.IsEnabled).ToList();
+                if (bar.Count > 0)
+                    lines.Add("toolbar: " + string.Join("  ", bar.Select(t => $"[{Add(new Item { Text = t.Text, Tap = ((IMenuItemController)t).Activate })}] {t.Text}")));
+                Walk(page, 0, true);
+            }
+            var keys = new List<string>();
+            var modal = app.MainPage?.Navigation.ModalStack.Count > 0;
+            if (modal || pages.OfType<NavigationPage>().Any(n => n.StackDepth > 1) || flyout?.IsPresented == true) keys.Add("back");
+            if (flyout != null) keys.Add(flyout.IsPresented ? "menu (close)" : "menu");
+            if (refresh != null) keys.Add("refresh");
+            if (keys.Count > 0) lines.Add("(" + string.Join(", ", keys) + ")");
+            return Flush();
+        }
+
+        string Flush() => string.Join(Environment.NewLine, lines) + Environment.NewLine + Environment.NewLine;
+
+        static string Title(List<Page> pages, Page page)
+        {
+            var t = page.Title;
+            foreach (var p in pages) if (!string.IsNullOrEmpty(p.Title) && (p == page || string.IsNullOrEmpty(t))) t = p.Title;
+            return string.IsNullOrEmpty(t) ? "(untitled)" : t;
+        }
+
+        int Add(Item item) { items.Add(item); return items.Count; }
+        void Line(int depth, string text) => lines.Add(new string(' ', 2 * depth) + text);
+        void Numbered(int depth, Item item, string text) => Line(depth, $"[{Add(item)}] {text}");
+
+        void RenderDialog(object dialog)
+        {
+            void Buttons(params string[] names)
+            {
+                var shown = names.Where(b => !string.IsNullOrEmpty(b))
+                    .Select(b => $"[{Add(new Item { Text = b, Tap = () => Answer(dialog, b) })}] {b}");
+                lines.Add(string.Join("  ", shown));
+            }
+            switch (dialog)
+            {
+                case AlertArguments a:
+                    lines.Add($"-- alert: {a.Title} --");
+                    if (!string.IsNullOrEmpty(a.Message)) lines.Add(a.Message);
+                    Buttons(a.Accept, a.Cancel);
+                    break;
+                case ActionSheetArguments s:
+                    lines.Add($"-- choose: {s.Title} --");
+                    foreach (var b in new[] { s.Destruction }.Concat(s.Buttons ?? Enumerable.Empty<string>()).Append(s.Cancel).Where(b => b != null))
+                        Numbered(0, new Item { Text = b, Tap = () => Answer(dialog, b) }, b);
+                    break;
+                case PromptArguments p:
+                    lines.Add($"-- prompt: {p.Title} --");
+                    if (!string.IsNullOrEmpty(p.Message)) lines.Add(p.Message);
+                    var text = PromptText.GetValueOrDefault(p, p.InitialValue ?? "");
+                    Numbered(0, new Item { Text = text, Type = v => PromptText[p] = v }, $"entry \"{text}\"{Hint(p.Placeholder)}");
+                    Buttons(p.Accept, p.Cancel);
+                    break;
+            }
+        }
+
+        static string Hint(string placeholder) => string.IsNullOrEmpty(placeholder) ? "" : $" ({placeholder})";
+
+        static string Texts(Element e) => e switch
+        {
+            null => "",
+            Label l => LabelText(l),
+            Button b => b.Text ?? "",
+            _ => string.Join(" | ", ((IElementController)e).LogicalChildren.Where(c => !(c is VisualElement v) || v.IsVisible)
+                .Select(Texts).Where(s => s.Length > 0))
+        };
+
+        static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text ?? "";
+
+        static bool Tappable(View v, out Action tap)
+        {
+            var taps = v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            tap = () => taps.ForEach(t => t.SendTapped(v));
+            return taps.Count > 0;
+        }
+
+        /// <summary>Prints an element and what it holds. Labels are left out where a row or tappable area above
+        /// already shows their text (labels == false).</summary>
+        void Walk(Element e, int depth, bool labels)
+        {
+            if (e is VisualElement ve && !ve.IsVisible) return;
+            var off = e is VisualElement { IsEnabled: false } ? " (disabled)" : "";
+            Action<BindableProperty, object> set = (p, v) => ((IElementController)e).SetValueFromRenderer(p, v);
+            switch (e)
+            {
+                case ContentPage cp: Walk(cp.Content, depth, labels); return;
+                case Page p when !(p is ContentPage): return; // container pages are shown through VisiblePages
+                case Label l:
+                    var lt = LabelText(l);
+                    if (Tappable(l, out var tapLabel)) Numbered(depth, new Item { Text = lt, Tap = tapLabel }, lt + " (tap)");
+                    else if (labels && lt.Length > 0) Line(depth, lt);
+                    return;
+                case Entry en:
+                    var shown = en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text;
+                    Numbered(depth, new Item { Text = en.Placeholder ?? "", Type = v => set(Entry.TextProperty, v), Tap = en.SendCompleted },
+                        $"{(en.IsPassword ? "password" : "entry")} \"{shown}\"{Hint(en.Placeholder)}{off}");
+                    return;
+                case SearchBar sb:
+                    Numbered(depth, new Item { Text = sb.Placeholder ?? "", Type = v => set(SearchBar.TextProperty, v), Tap = sb.OnSearchButtonPressed },
+                        $"search \"{sb.Text}\"{Hint(sb.Placeholder)}{off}");
+                    return;
+                case Editor ed:
+                    Numbered(depth, new Item { Text = ed.Placeholder ?? "", Type = v => set(Editor.TextProperty, v) }, $"editor \"{ed.Text}\"{Hint(ed.Placeholder)}{off}");
+                    return;
+                case Button b:
+                    Numbered(depth, new Item { Text = b.Text ?? "", Tap = b.IsEnabled ? b.SendClicked : null }, $"button {b.Text}{off}");
+                    return;
+                case ImageButton ib:
+                    Numbered(depth, new Item { Text = ib.Source?.ToString() ?? "", Tap = ib.IsEnabled ? ib.SendClicked : null }, $"image button {ib.Source}{off}");
+                    return;
+                case Switch sw:
+                    Numbered(depth, new Item { Text = "switch", Toggle = () => set(Switch.IsToggledProperty, !sw.IsToggled) }, $"switch {(sw.IsToggled ? "on" : "off")}{off}");
+                    return;
+                case CheckBox cb:
+                    Numbered(depth, new Item { Text = "checkbox", Toggle = () => set(CheckBox.IsCheckedProperty, !cb.IsChecked) }, $"checkbox [{(cb.IsChecked ? "x" : " ")}]{off}");
+                    return;
+                case Picker pk:
+                    var opts = pk.Items.ToList();
+                    Numbered(depth, new Item
+                    {
+                        Text = pk.Title ?? "",
+                        Pick = v => set(Picker.SelectedIndexProperty, int.TryParse(v, out var i) && i >= 1 && i <= opts.Count ? i - 1
+                            : opts.FindIndex(o => string.Equals(o, v, StringComparison.OrdinalIgnoreCase)) is var k && k >= 0 ? k
+                            : throw new ArgumentException("no such option: " + v))
+                    }, $"picker {pk.Title}: {(pk.SelectedIndex >= 0 && pk.SelectedIndex < opts.Count ? opts[pk.SelectedIndex] : "(none)")}  {{{string.Join(" | ", opts)}}}{off}");
+                    return;
+                case DatePicker dp:
+                    Numbered(depth, new Item { Text = "date", Type = v => set(DatePicker.DateProperty, DateTime.Parse(v, CultureInfo.InvariantCulture).Date) },
+                        $"date {dp.Date:yyyy-MM-dd}{off}");
+                    return;
+                case TimePicker tp:
+                    Numbered(depth, new Item { Text = "time", Type = v => set(TimePicker.TimeProperty, TimeSpan.Parse(v, CultureInfo.InvariantCulture)) },
+                        $"time {tp.Time:hh\\:mm}{off}");
+                    return;
+                case ListView lv:
+                    if (lv.IsPullToRefreshEnabled && lv.IsEnabled) refresh ??= lv.BeginRefresh;
+                    if (lv.IsRefreshing) Line(depth, "(refreshing)");
+                    ITemplatedItemsList<Cell> rows = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
+                    if (lv.IsGroupingEnabled)
+                        for (var g = 0; g < rows.Count; g++)
+                        {
+                            var group = rows.GetGroup(g);
+                            Line(depth, "# " + CellText(group.HeaderContent));
+                            for (var i = 0; i < group.Count; i++) Row(lv, group[i], g, i, depth);
+                        }
+                    else
+                        for (var i = 0; i < rows.Count; i++) Row(lv, rows[i], -1, i, depth);
+                    if (rows.Count == 0) Line(depth, "(no rows)");
+                    return;
+                case ItemsView iv:
+                    Collection(iv, depth);
+                    return;
+                case RefreshView rv:
+                    if (rv.IsEnabled) refresh ??= () => rv.IsRefreshing = true;
+                    if (rv.IsRefreshing) Line(depth, "(refreshing)");
+                    break;
+            }
+            if (e is View view && Tappable(view, out var tap))
+            {
+                Numbered(depth, new Item { Text = Texts(view), Tap = tap }, $"tap: {Texts(view)}");
+                labels = false;
+                depth++;
+            }
+            foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child, depth, labels);
+        }
+
+        static string CellText(Cell c) => c switch
+        {
+            null => "",
+            TextCell t => string.IsNullOrEmpty(t.Detail) ? t.Text : t.Text + " | " + t.Detail,
+            ViewCell v => Texts(v.View),
+            EntryCell en => $"{en.Label} \"{en.Text}\"",
+            _ => c.ToString()
+        };
+
+        void Row(ListView lv, Cell cell, int group, int index, int depth)
+        {
+            Action tap = group < 0 ? () => lv.NotifyRowTapped(index, cell) : () => lv.NotifyRowTapped(group, index, cell);
+            var text = CellText(cell);
+            var item = new Item { Text = text, Tap = tap, Type = cell is EntryCell ec ? v => ec.Text = v : null };
+            Numbered(depth, item, "row: " + text + (cell.BindingContext != null && Equals(cell.BindingContext, lv.SelectedItem) ? " (selected)" : ""));
+            if (cell is ViewCell vc && vc.View != null) Walk(vc.View, depth + 1, false);
+        }
+
+        /// <summary>CollectionView/CarouselView: renderers would realise the items; here each is built from
+        /// ItemTemplate once and kept while its item stays in ItemsSource.</summary>
+        void Collection(ItemsView iv, int depth)
+        {
+            var cache = Realised.GetOrCreateValue(iv);
+            var source = iv.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            foreach (var gone in cache.Keys.Where(k => !source.Contains(k)).ToList()) { iv.RemoveLogicalChild(cache[gone]); cache.Remove(gone); }
+            if (source.Count == 0) Line(depth, "(no items)" + (iv.EmptyView is string s ? " " + s : ""));
+            foreach (var item in source)
+            {
+                if (!cache.TryGetValue(item, out var view))
+                {
+                    var template = iv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : iv.ItemTemplate;
+                    var content = template?.CreateContent();
+                    view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
+                    view.BindingContext = item;
+                    iv.AddLogicalChild(view);
+                    cache[item] = view;
+                }
+                Action tap = null;
+                var own = Tappable(view, out var t);
+                if (iv is SelectableItemsView sv && sv.SelectionMode != SelectionMode.None) tap = () => sv.SelectedItem = item;
+                else if (own) tap = t;
+                var selected = iv is SelectableItemsView si && (Equals(si.SelectedItem, item) || si.SelectedItems?.Contains(item) == true);
+                Numbered(depth, new Item { Text = Texts(view), Tap = tap }, "item: " + Texts(view) + (selected ? " (selected)" : ""));
+                if (own) foreach (var child in ((IElementController)view).LogicalChildren.ToList()) Walk(child, depth + 1, false);
+                else Walk(view, depth + 1, false);
+            }
+        }
+    }
+}
