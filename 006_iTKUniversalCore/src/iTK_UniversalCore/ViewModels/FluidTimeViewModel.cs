@@ -396,7 +396,7 @@ namespace iTK_UniversalCore.ViewModels
             await TimecardRecommender.RecordDataPartOrigin(new DataPartWithOrigin(new DataPart()
             {
                 DataPartType = "matter"
-            }, DataPartWithOrigin.Origin.Manual));
+            }, DataPartWithOrigin.Origin.user_set));
 
             await base.MatterSelected(selectedMatterId, originalTimeEntryValues, fromSuggestions, forceConstraintRefresh);
 
@@ -410,7 +410,7 @@ namespace iTK_UniversalCore.ViewModels
             await TimecardRecommender.RecordDataPartOrigin(new DataPartWithOrigin(new DataPart()
             {
                 DataPartType = "work_hours"
-            }, (CurrentTimeEntry.WorkHours == 0) ? DataPartWithOrigin.Origin.None : DataPartWithOrigin.Origin.Manual));
+            }, (CurrentTimeEntry.WorkHours == 0) ? DataPartWithOrigin.Origin.default_set : DataPartWithOrigin.Origin.user_set));
 
             RefreshFluidAreas(false, true);
         }
@@ -442,11 +442,11 @@ namespace iTK_UniversalCore.ViewModels
             await TimecardRecommender.RecordDataPartOrigin(new DataPartWithOrigin(new DataPart()
             {
                 DataPartType = "work_date"
-            }, DataPartWithOrigin.Origin.Manual));
+            }, DataPartWithOrigin.Origin.user_set));
         }
         protected override async Task ShowAlertsHandler()
         {
-            _messengerService.Send(new KeyboardMessage() { Action = KeyboardMessageAction.Hide }, "Keyboard_Action");
+            _messengerService.Send(new KeyboardMessage() { Action = KeyboardMessageAction.Dismiss }, "Keyboard_Action");
 
             await base.ShowAlertsHandler();
         }
@@ -545,62 +545,62 @@ namespace iTK_UniversalCore.ViewModels
                 case "0":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection0.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems0),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(0, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(0, selectionId, usedSmartCodes), true));
                     break;
 
                 case "1":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection1.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems1),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(1, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(1, selectionId, usedSmartCodes), true));
                     break;
 
                 case "2":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection2.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems2),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(2, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(2, selectionId, usedSmartCodes), true));
                     break;
 
                 case "3":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection3.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems3),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(3, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(3, selectionId, usedSmartCodes), true));
                     break;
 
                 case "4":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection4.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems4),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(4, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(4, selectionId, usedSmartCodes), true));
 
                     break;
 
                 case "5":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection5.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems5),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(5, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(5, selectionId, usedSmartCodes), true));
                     break;
 
                 case "6":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection6.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems6),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(6, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(6, selectionId, usedSmartCodes), true));
                     break;
 
                 case "7":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection7.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems7),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(7, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(7, selectionId, usedSmartCodes), true));
                     break;
 
                 case "8":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection8.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems8),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(8, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(8, selectionId, usedSmartCodes), true));
                     break;
 
                 case "9":
                     await ViewManager.PushView(new SelectCodeWithGroupingViewModel(CurrentTimeEntry.TheMatterConstraints.Selection9.SelectionLabel,
                         CreateNavigator(CurrentTimeEntry.TheSelectionListItems9),
-                        async (selectionId, usedSmartCodes) => await CodeSelected(9, selectionId, usedSmartCodes)));
+                        async (selectionId, usedSmartCodes) => await CodeSelected(9, selectionId, usedSmartCodes), true));
                     break;
             }
         }
@@ -621,7 +621,7 @@ namespace iTK_UniversalCore.ViewModels
                 await TimecardRecommender.RecordDataPartOrigin(new DataPartWithOrigin(new DataPart()
                 {
                     DataPartType = fieldLabel
-                }, string.IsNullOrWhiteSpace(selectionId) ? DataPartWithOrigin.Origin.None : DataPartWithOrigin.Origin.Manual));
+                }, string.IsNullOrWhiteSpace(selectionId) ? DataPartWithOrigin.Origin.default_set : DataPartWithOrigin.Origin.user_set));
 
                 RefreshFluidAreas(true, true);
             }

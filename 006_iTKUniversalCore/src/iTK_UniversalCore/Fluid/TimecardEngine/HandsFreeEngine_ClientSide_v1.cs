@@ -30,7 +30,7 @@ namespace iTK_UniversalCore.Fluid.TimecardEngine
             TimeEntryModel newEntry = new TimeEntryModel();
             newEntry.ToBeSavedAsDraft = true;
             newEntry.Status = "Draft";
-            Code.TimecardDefaultValueProviderCollection.Create()
+            iTK_UniversalCore.Code.TimecardDefaultValueProviderCollection.Create()
                 .Add(iTimeKeep.Client.Factory.Resolve<DefaultMatterProvider>())
                 .Add(iTimeKeep.Client.Factory.Resolve<DefaultWorkDateProvider>())
                 .SetDefaultValues(newEntry);
