@@ -1,4 +1,3 @@
-using iTimeKeep.Client.Charts.Models;
 using iTimeKeep.Client.ViewModels;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using iTimeKeep.Shared;
 using iTK_UniversalCore.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,5 @@
 using iTimeKeep.Client;
 using iTimeKeep.Pages.Alerts.Views;
-using iTK_UniversalCore.ContentPages;
-using iTK_UniversalCore.Models;
 using iTK_UniversalCore.ViewModels;
 
 

@@ -1,11 +1,9 @@
 using System;
 using iTimeKeep.Client;
 using iTimeKeep.Effects;
-using Sharpnado.Shadows;
 using Xamarin.Forms;
 using System.Windows.Input;
 using ContextMenu;
-using iTimeKeep.XFControls;
 
 namespace iTimeKeep
 {

@@ -1,5 +1,4 @@
 using iTK_UniversalCore.ViewModels;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

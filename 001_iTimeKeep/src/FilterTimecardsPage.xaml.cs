@@ -1,4 +1,3 @@
-using iTK_UniversalCore.Services;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
 

@@ -7,7 +7,6 @@ using iTimeKeep.Client.ViewModels;
 using iTimeKeep.Pages.Alerts.Views;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Splat;

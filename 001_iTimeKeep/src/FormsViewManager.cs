@@ -7,12 +7,10 @@ using iTK_UniversalCore.ViewModels;
 using iTimeKeep.Client.ViewModels;
 using iTK_UniversalCore;
 using iTimeKeep.Client;
-using iTimeKeep.Client.Extensions;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels.Extensions;
 using Xamarin.Forms;
 using Splat;
-using iTK_UniversalCore.ViewModels.Extensions;
 
 namespace iTimeKeep
 {

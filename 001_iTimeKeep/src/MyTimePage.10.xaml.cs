@@ -3,7 +3,6 @@ using System.Linq;
 
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
-using iTimeKeep.Controls;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
 

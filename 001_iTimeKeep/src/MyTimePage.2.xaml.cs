@@ -1,12 +1,9 @@
-using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using iTimeKeep.Pages.Shared.WorkWeek;
 using iTimeKeep;
-using iTK_UniversalCore.Enums;
 using ContextMenu.Views;
 
 namespace iTimeKeep

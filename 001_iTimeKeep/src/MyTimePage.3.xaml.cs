@@ -3,38 +3,16 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using iTimeKeep.Views;
-using iTimeKeep.Popups;
 using iTimeKeep.Pages;
-using iTimeKeep.Client.Controls;
 
-using iTimeKeep.Infrastructure.Services;
-using iTimeKeep.Client.Models;
 using iTimeKeep.Client.Services;
-using iTimeKeep.Extensions;
-using iTimeKeep.Functions;
-using iTimeKeep.Helpers;
-using iTimeKeep.Helpers.Messages;
 using Microcharts;
 using SkiaSharp;
 using iTK_UniversalCore.ViewModels;
-using iTimeKeepSDK.Model;
-using iTimeKeepSDK.Enum;
 using Sharpnado.MaterialFrame;
-using iTimeKeep.Models;
-using iTimeKeep.Client.Models.Enum;
-using iTimeKeep.Client.Infrastructure.Models;
-using iTimeKeep.Client.Infrastructure.Models.Base;
-using Ixrebex.ApprovalProcess;
-using Ixrebex.ApprovalProcess.Client.Flow.Models;
-using iTimeKeep.Client.Infrastructure.ViewModels;
 using ContextMenu;
-using ContextMenu.Controls;
 
 using iTimeKeep.Client;
-using iTimeKeep.Client.Infrastructure;
-using iTimeKeep.Client.Infrastructure.Models.Common;
-using iTimeKeep.Client.Infrastructure.Services;
 using Microcharts.Forms;
 using ContextMenu.Views;
 

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using iTimeKeep.Client.Services;
 
 using iTK_UniversalCore.ViewModels;
-using iTK_UniversalCore.Extension;
 using Xamarin.Forms.Xaml;
 
 using ContextMenu;

@@ -1,13 +1,4 @@
 using Xamarin.Forms;
-using iTimeKeep.Util;
-using iTimeKeep.Client.Charts;
-using iTK_UniversalCore.DTO;
-using iTimeKeep.DataModels;
-using iTimeKeepSDK.Connection;
-using iTimeKeep.Client.Services.Contexts;
-using iTK_UniversalCore.Util;
-using iTimeKeepSDK.Connection.EntriesClient;
-using iTimeKeep.Helpers;
 using ContextMenu.Views;
 using iTK_UniversalCore.ViewModels;
 

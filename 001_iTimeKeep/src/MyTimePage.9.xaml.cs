@@ -1,4 +1,3 @@
-using iTimeKeep.Client.Services.ViewModels.TimeEntries;
 using iTK_UniversalCore.ViewModels;
 using Xamarin.Forms;
 

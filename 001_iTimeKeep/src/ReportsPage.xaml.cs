@@ -1,4 +1,3 @@
-using iTimeKeep.Helpers;
 using iTK_UniversalCore.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using iTK_UniversalCore.ViewModels;
-using iTimeKeep.CustomControls;
 namespace iTimeKeep
 {
 	[TabletModal]

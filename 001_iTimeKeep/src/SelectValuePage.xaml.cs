@@ -1,4 +1,3 @@
-using Sharpnado.Shadows;
 using iTimeKeep.Client.Services;
 
 using iTK_UniversalCore;
@@ -8,7 +7,6 @@ using Splat;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using PanCardView.EventArgs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

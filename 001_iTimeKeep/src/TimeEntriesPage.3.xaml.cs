@@ -1,13 +1,8 @@
-using iTimeKeep.Client.Shared.Interfaces;
-using iTimeKeep.Client.Shared.Messages;
 using iTimeKeep.Client.ViewModels;
-using Microsoft.AppCenter.Crashes;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using SelectableCollectionView.OrderedList._Extensions_;
 using System.Collections.Generic;
-using iTimeKeep.Client.Shared.Extensions;
 
 namespace iTimeKeep
 {

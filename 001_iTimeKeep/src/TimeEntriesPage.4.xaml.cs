@@ -4,10 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using iTimeKeep.Client;
-using iTimeKeep.Client.Models;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
-using iTK.Core;
 namespace iTimeKeep
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

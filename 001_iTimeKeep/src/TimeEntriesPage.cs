@@ -1,14 +1,10 @@
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Client.Model;
-using iTimeKeep.Controls;
-using iTimeKeep.CustomContextViews;
 
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using SkiaSharp;
 using ContextMenu;
 using ContextMenu.Views;
-using Sharpnado.Shadows;
 using iTimeKeep.Client;
 
 namespace iTimeKeep {

@@ -1,5 +1,4 @@
 using iTimeKeep.Client.ViewModels;
-using iTK_UniversalCore.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using iTK_UniversalCore.Pages.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Sharpnado.HorizontalListView.RenderedViews;
 
 using iTimeKeep.Helper;
-using iTimeKeep.Client.Charts;
 using iTimeKeep.Client.Services;
 
 using iTK_UniversalCore.ViewModels;

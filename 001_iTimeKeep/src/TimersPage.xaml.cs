@@ -8,7 +8,6 @@ using iTimeKeep.Client.ViewModels;
 using iTimeKeep.Client.ViewModels.Extensions;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
-using Sharpnado.HorizontalListView.Events;
 using Sharpnado.HorizontalListView.RenderedViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

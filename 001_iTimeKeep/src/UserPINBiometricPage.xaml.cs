@@ -4,7 +4,6 @@ using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using iTimeKeep.Client;
-using iTimeKeep.Client.Customs;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 using iTK_UniversalCore.ViewModels;

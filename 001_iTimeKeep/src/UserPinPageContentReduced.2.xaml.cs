@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using iTimeKeep.Helpers;
 using iTimeKeep.Effects;
 using Sharpnado.Shades;
 

@@ -2,9 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Rg.Plugins.Popup;
-using Rg.Plugins.Popup.Extensions;
 
-using PanCardView.Controls;
 
 using iTK_UniversalCore.ViewModels;
 
