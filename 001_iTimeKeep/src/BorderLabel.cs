@@ -321,6 +321,8 @@ namespace iTimeKeep
 
         public double BorderWidth { get; set; }
 
+        public Color BorderColor { get; set; }
+
         /// <summary>
         /// Lazily builds the spans if none exist yet. The negative sign is stripped before
         /// splitting and then prepended to the whole part, e.g. "-3.25" gives spans "-3", ".",

@@ -58,7 +58,7 @@ namespace iTimeKeep
             {
                 case nameof(ViewModel.IsEditable):
                 case nameof(ViewModel.SaveActionText):
-                    var topViewModel = Client.ViewModels.ViewManagerExtensions.TopViewModel(ViewModel.ViewManager);
+                    var topViewModel = iTK_UniversalCore.ViewManagerExtensions.TopViewModel(ViewModel.ViewManager);
                     break;
             }
         }
@@ -79,7 +79,7 @@ namespace iTimeKeep
             {
                 // A Stopped status from the widget or voice assistant ends the timer here. Any
                 // other status only reloads the entry.
-                if (timeEntriesModified.FirstOrDefault(x => x.TimeEntryId.Equals(ViewModel.CurrentTimeEntry.TimeEntryId)).TimeEntryStatus is TimerStatus.Stopped)
+                if (timeEntriesModified.FirstOrDefault(x => x.TimeEntryId.Equals(ViewModel.CurrentTimeEntry.TimeEntryId)).TimeEntryStatus is TimerStatus.STOPPED)
                 {
                     await ViewModel.EndTimerCommand.ExecuteAsync(null);
                 }

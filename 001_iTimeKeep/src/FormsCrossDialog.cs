@@ -41,7 +41,7 @@ namespace iTimeKeep
             ProgressDialogViewOption progressDialogViewOption = new ProgressDialogViewOption()
                 {MaxSteps = progress, Step = 0};
             DialogViewModel viewModel =
-                new DialogViewModel(message, canCancel: canCancel, options: progressDialogViewOption);
+                new DialogViewModel(message, canCancel: canCancel, dialogViewOption: progressDialogViewOption);
             // With no usable top page the dialog is skipped and nothing is shown, but the debug
             // log still runs.
             var page = GetCurrentPage();

@@ -139,14 +139,12 @@ namespace iTimeKeep
             MenuOptionNavigationCommmand = new AsyncCommand<string>(
                 async (arg) => { await this.MenuOptionNavigation(arg); },
                 "MenuOptionNavigationCommmand",
-                this,
-                refreshViewOnExecute: true);
+                this);
 
             CloseMenuCommand = new AsyncCommand(
                 async () => { await this.CloseMenuHandler(); },
                  "CloseMenuCommand",
-                 this,
-                 refreshViewOnExecute: true);
+                 this);
 
             // Menu flags are read once at construction and do not track later setting changes made
             // while this view model is alive.
@@ -173,7 +171,8 @@ namespace iTimeKeep
             Offline = !Factory.Resolve<IConnectivityService>().HasInternet();
             // Delegation data must be loaded before the MyTimeKeeper label below reads
             // DelegateRequestsSentForApproval, AllPrincipals or CurrentPrincipal.
-            await _loadCoordinator.EnsureLoadType(LoadCoordinator.LoadType.MenuData);
+            await _loadCoordinator.EnsureLoadType(LoadCoordinator.LoadType.Principals);
+            await _loadCoordinator.EnsureLoadType(LoadCoordinator.LoadType.PendingDelegateRequests);
 
             // A PrincipalUserId of zero means the user is acting as themselves. Pending approval
             // requests take precedence over the principal list, for example "Pending approval

@@ -9,7 +9,6 @@ using iTK_UniversalCore.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using static iTimeKeep.Constants;
 using ContextMenu.Views;
 using DataTemplate = Xamarin.Forms.DataTemplate;
 using Device = Xamarin.Forms.Device;

@@ -107,6 +107,11 @@ namespace iTimeKeep
             resources.Add("TimeEntryHeaderTemplateSelector", timeEntryHeaderTemplateSelector);
 
             timeEntriesPage = this;
+            // The page's name scope, as XamlC output registers it: the templates look the page up
+            // by its name "timeEntriesPage".
+            var nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            ((INameScope)nameScope).RegisterName("timeEntriesPage", this);
             if (StyleId == null)
             {
                 StyleId = "timeEntriesPage";
@@ -343,6 +348,59 @@ namespace iTimeKeep
                 return android;
             }
             return other;
+        }
+
+        // The template loaders InitializeComponent names (in XamlC output each DataTemplate of the
+        // page gets one: the template's parent objects, the page, and a LoadDataTemplate that
+        // builds one item). Their bodies are the page's template builders in the other parts.
+        private abstract class TemplateLoader
+        {
+            internal object[] parentValues;
+            internal MyTimePage root;
+        }
+
+        private sealed class TimeEntryTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => root.LoadTimeEntryTemplate();
+        }
+
+        private sealed class CanNotBeDeletedTemplateLoader : TemplateLoader
+        {
+            /// <summary>
+            /// The time entry row, whose side menu offers Duplicate only.
+            /// </summary>
+            internal object LoadDataTemplate()
+            {
+                var row = (BindableObject)root.LoadTimeEntryTemplate();
+                row.SetValue(ContextMenu.BaseContextMenuView.ContextTemplateProperty, new DataTemplate(root.LoadCanNotBeDeletedContextTemplate));
+                return row;
+            }
+        }
+
+        private sealed class TimerRunningTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => root.CreateTimerRunningCellTemplate().CreateContent();
+        }
+
+        private sealed class HeaderTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+
+        private sealed class FooterTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => root.CreateLoadMoreFooterTemplate().CreateContent();
+        }
+
+        private sealed class FooterTemplateWithMessageLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => new fl { parentValues = parentValues, root = root }.LoadDataTemplate();
+        }
+
+        private sealed partial class fl
+        {
+            internal object[] parentValues;
+            internal MyTimePage root;
         }
 
         private static T GetAppResource<T>(string key)

@@ -8,7 +8,7 @@ namespace iTimeKeep {
         /// Builds one swipe menu per time entry, with two tappable buttons side by side; each call
         /// returns a new grid, so no views are shared between cells.
         /// </summary>
-        object LoadDataTemplate() {
+        object LoadTimeEntryContextTemplate() {
             global::Xamarin.Forms.Grid mainGrid;
             global::Xamarin.Forms.StackLayout duplicateLayout;
             global::Xamarin.Forms.StackLayout deleteLayout;

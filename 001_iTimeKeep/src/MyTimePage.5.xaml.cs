@@ -9,14 +9,8 @@ using ContextMenu.Views;
 
 namespace iTimeKeep
 {
-	[XamlCompilation ( XamlCompilationOptions.Compile )]
 	public partial class MyTimePage : ContentPageBase<MyTimeViewModel>
 	{
-		public MyTimePage ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Builds one list row: a side context menu wrapping a time-entry cell. It is meant as a
 		/// DataTemplate factory, so each call returns a fresh view tree.

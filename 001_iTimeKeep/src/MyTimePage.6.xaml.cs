@@ -4,7 +4,6 @@ using iTK_UniversalCore.ViewModels;
 
 namespace iTimeKeep
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyTimePage : ContentPageBase<MyTimeViewModel>
     {
     }
@@ -14,7 +13,7 @@ namespace iTimeKeep
 {
     public partial class MyTimePage
     {
-        object LoadDataTemplate()
+        object LoadCanNotBeDeletedContextTemplate()
         {
             var root = new StackLayout
             {

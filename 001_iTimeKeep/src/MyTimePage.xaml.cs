@@ -4,7 +4,7 @@ namespace iTimeKeep
     using iTimeKeep.Client.Services;
     using iTimeKeep.Client.ViewModels;
     using iTK_UniversalCore;
-    using iTK_UniversalCore.ApplicationModel;
+    using static iTK_UniversalCore.ApplicationModel;
     using iTK_UniversalCore.ViewModels;
     using Microcharts;
     using System;
@@ -168,7 +168,7 @@ namespace iTimeKeep
                         DIFFERENT_FILTER,
                         CLEAR_FILTER,
                         LOAD_MORE_DAYS
-                    }, EnumSelectionIndicatorsOrientation.None);
+                    }, EnumSelectionIndicatorsOrientation.DisableIndicatorOrientation);
 
                     this.ActionSheetNoResultWithFilter(result);
                 }

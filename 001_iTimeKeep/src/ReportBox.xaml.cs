@@ -146,7 +146,7 @@ namespace iTimeKeep
 
             // Attention boxes show "Fix this" and turn red only when the value is above zero; zero
             // or less keeps the clickable border colour.
-            if (boxViewModel.Type == BoxViewModelType.QuantityPerDayAttention)
+            if (boxViewModel.Type == BoxViewModelType.AttentionRequired)
             {
                 control.labelValue.TextColor = control.GetColorAttentionRequired(boxViewModel.Value);
                 control.labelClickableAssign.TextColor = control.GetColorAttentionRequired(boxViewModel.Value);

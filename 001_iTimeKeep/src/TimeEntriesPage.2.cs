@@ -1,9 +1,8 @@
 #pragma warning disable RCS1213 // Remove unused member declaration.
+using Xamarin.Forms;
 
 namespace iTimeKeep
 {
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute ("Pages/TimeEntries/Views/TimeEntriesPage.xaml")]
-    [global::Xamarin.Forms.Xaml.XamlCompilation (global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class TimeEntriesPage : ContentPageBase<iTimeKeep.Client.ViewModels.TimeEntriesViewModel>
     {
         /// <summary>

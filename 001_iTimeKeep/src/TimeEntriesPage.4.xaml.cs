@@ -8,14 +8,8 @@ using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 namespace iTimeKeep
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeEntriesPage : ContentPageBase<TimeEntriesViewModel>
     {
-        public TimeEntriesPage()
-        {
-            InitializeComponent();
-        }
-
         // Action bar shown beside each time entry: duplicate & edit, delete
         private DataTemplate CreateEntryContextTemplate()
         {

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace iTimeKeep
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeEntryCell : BaseTimeEntryCell
     {
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using iTimeKeep.Effects;
 using iTK_UniversalCore;
@@ -37,8 +38,37 @@ namespace iTimeKeep
             typeof(bool), typeof(TimerCell),
             false,
             BindingMode.TwoWay);
+
+        public ICommand SelectedCommand
+        {
+            get => (ICommand)GetValue(SelectedCommandProperty);
+            set => SetValue(SelectedCommandProperty, value);
+        }
+
+        public ICommand LongPressCommand
+        {
+            get => (ICommand)GetValue(LongPressCommandProperty);
+            set => SetValue(LongPressCommandProperty, value);
+        }
+
+        public bool DragAndDropState
+        {
+            get => (bool)GetValue(DragAndDropStateProperty);
+            set => SetValue(DragAndDropStateProperty, value);
+        }
+
+        public bool IsSelected
+        {
+            get => (bool)GetValue(IsSelectedProperty);
+            set => SetValue(IsSelectedProperty, value);
+        }
         #endregion
         #region Methods
+        /// <summary>
+        /// Fades the selection frame (laid over the timer) in when the cell is selected, out when not.
+        /// </summary>
+        private Task AnimateSelection() => SelectedFrame.FadeTo(IsSelected ? 1 : 0, 250);
+
         protected override async void OnPropertyChanged(string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);

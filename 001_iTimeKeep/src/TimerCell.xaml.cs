@@ -7,7 +7,7 @@ using Sharpnado.MaterialFrame;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-
+using Timer = iTK_UniversalCore.Timer;
 
 namespace iTimeKeep
 {
@@ -348,8 +348,8 @@ namespace iTimeKeep
 	public class TimerDescriptionConverter : Base.BaseLocalizeExtension, IValueConverter
 	{
 		/// <summary>
-		/// Picks the first text that applies, in this order: no timer, template, past due, job
-		/// code, job site, pay code, then category only.
+		/// Picks the first text that applies, in this order: no timer, template, past due, then the
+		/// category.
 		/// </summary>
 		public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
@@ -363,23 +363,13 @@ namespace iTimeKeep
 			if (timer is null)
 				return string.Format(ResourceManager.GetString("Select a timer description"));
 
-			if (timer.IsTemplate)
+			if (timer.TimeEntry.IsTemplate)
 				return string.Format(ResourceManager.GetString("Template for workflow description"));
 
-			if (timer.IsPastTimer)
+			if (timer.TimeEntry.IsPastTimer)
 				return string.Format(ResourceManager.GetString("PastDue Tag@0"), Environment.NewLine);
 
-			// Job code wins over job site and pay code when more than one is set.
-			if (timer.TimeEntry?.Jobcode?.Name?.Length > 0)
-				return string.Format(ResourceManager.GetString("Timer category job code@0@1"), timer.Category?.Name, $"{newLine}{timer.TimeEntry?.Jobcode?.Name}");
-
-			if (timer.TimeEntry?.Jobsite?.Name?.Length > 0)
-				return string.Format(ResourceManager.GetString("Timer category job code@0@1"), timer.Category?.Name, $"{newLine}{timer.TimeEntry?.Jobsite?.Name}");
-
-			if (timer.TimeEntry?.PayCode?.Description?.Length > 0)
-				return string.Format(ResourceManager.GetString("Timer category job code@0@1"), timer.Category?.Name, $"{newLine}{timer.TimeEntry?.PayCode?.Description}");
-
-			return string.Format(ResourceManager.GetString("Timer category@0"), timer.Category?.Name);
+			return string.Format(ResourceManager.GetString("Timer category@0"), timer.Category?.CategoryName);
 		}
 
 
@@ -454,13 +444,13 @@ namespace iTimeKeep
 			if (timer is null)
 				return $"{Resource.GetText("Select a timer")}";
 
-			if (timer.IsTemplate)
-				return $"{timer.Category}";
+			if (timer.TimeEntry.IsTemplate)
+				return $"{timer.Category?.CategoryName}";
 
 			if (timer.Category is null)
-				return $"{timer.TimeEntry.WorkDate.ToShortDateString()}";
+				return $"{timer.TimeEntry.WorkDateAsDate.ToShortDateString()}";
 
-			return timer.Category.Name;
+			return timer.Category.CategoryName;
 		}
 
 

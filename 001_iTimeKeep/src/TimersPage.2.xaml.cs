@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 using Sharpnado.HorizontalListView.RenderedViews;
 
-using iTimeKeep.Helper;
+using static iTimeKeep.Helper;
 using iTimeKeep.Client.Services;
 
 using iTK_UniversalCore.ViewModels;

@@ -425,4 +425,20 @@ namespace iTimeKeep
             await ((CustomEntryField)sender).Text.DelayProcessing((x) => { ViewModel.SearchBoxText = x; }, 400);
         }
     }
+
+    /// <summary>
+    /// Template of the timer row (TimersPage.xaml): the "start new timer" tile for the AddEmptyTimer
+    /// item the view model keeps last, a timer cell for every other timer.
+    /// </summary>
+    public class TimerTemplateSelector : DataTemplateSelector
+    {
+        public DataTemplate TimerTemplate { get; set; }
+
+        public DataTemplate AddEmptyTemplate { get; set; }
+
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+        {
+            return item is AddEmptyTimer ? AddEmptyTemplate : TimerTemplate;
+        }
+    }
 }

@@ -1,6 +1,5 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static iTimeKeep.Value;
 
 namespace iTimeKeep
 {

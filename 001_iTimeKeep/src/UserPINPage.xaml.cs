@@ -17,7 +17,7 @@ namespace iTimeKeep
 	[ModalPage]
 	[NoTabletModal]
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class UserPINPage : ContentPageBase<UserPINViewModel>
+	public partial class UserPINPage : ContentPageBase<UserPINViewModel>, Splat.IEnableLogger
 	{
 		private readonly ICrossDialog _crossDialog;
 		private readonly IWatchCommunicationService _watchCommunicationService;
@@ -158,10 +158,10 @@ namespace iTimeKeep
 
 							// The app restarts first and the notice is opened afterwards, so it
 							// appears over the fresh start.
-							await ViewModel.Navigation.RestartApp(useImmediateStart: true);
+							await ViewModel.Navigation.RestartApp();
 							await ViewModel.ViewManager.OpenModalView(
-								ModalFactory.OkUV(title: "Verification Failed",
-									message: "You have exceeded the maximum number of verification attempts."));
+								ModalFactory.OkUV(caption: "Verification Failed",
+									body: "You have exceeded the maximum number of verification attempts."));
 						});
 
 						break;

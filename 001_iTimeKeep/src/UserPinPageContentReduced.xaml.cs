@@ -17,6 +17,35 @@ namespace iTimeKeep
         public UserPinPageContentReduced()
         {
             InitializeComponent();
+
+            // Allow time for the PIN page to advance
+            if (IsiPad)
+            {
+                // Wait for the page animation to finish
+                const int timeToWaitMs = 750;
+                var timerPinPage = new System.Timers.Timer(timeToWaitMs);
+                timerPinPage.Elapsed += TimerPinPage_Elapsed;
+                timerPinPage.Start();
+            }
+            else
+            {
+                // Off iPad the content is shown at once, with no wait for a page animation.
+                Content.IsVisible = true;
+            }
+        }
+
+        /// <summary>
+        /// True on an iPad (iOS on a tablet); the XAML's navigation bar binds to it too.
+        /// </summary>
+        public bool IsiPad => Device.RuntimePlatform == Device.iOS && Device.Idiom == TargetIdiom.Tablet;
+
+        /// <summary>
+        /// Runs on a thread-pool thread, not the UI thread. Disposing here stops the timer after
+        /// its first tick, since AutoReset defaults to true.
+        /// </summary>
+        private void TimerPinPage_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            (sender as System.Timers.Timer).Dispose();
         }
         #region functions
 

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 using iTK_UniversalCore.ViewModels;
 
 using iTimeKeep.Client;
-using iTimeKeep.Helper;
+using static iTimeKeep.Helper;
 
 namespace iTimeKeep
 {

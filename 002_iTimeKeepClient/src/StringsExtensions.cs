@@ -109,6 +109,14 @@ namespace iTimeKeep.Client
         /// Only the opening curly single and double quotes are replaced.
         /// </summary>
         /// <summary>
+        /// The text with its first letter in upper case ("dark" gives "Dark").
+        /// </summary>
+        public static string CapitalizeFirstLetter(this string val)
+        {
+            return string.IsNullOrEmpty(val) ? val : char.ToUpperInvariant(val[0]) + val.Substring(1);
+        }
+
+        /// <summary>
         /// Text as an HTML document: text that is already HTML is kept, plain text gets its line breaks.
         /// </summary>
         public static string ToHtmlFormat(this string val)

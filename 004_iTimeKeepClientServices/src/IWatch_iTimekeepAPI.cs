@@ -21,5 +21,13 @@ namespace iTimeKeep.Client.Services
     PhoneSELandscape,
     iPadPortait,
     iPadLandscape,
+    Unknown,
+    PhoneLandscapeUp,
+    PhoneLandscapeDown,
+    PhoneLandscapeUpX,
+    PhoneLandscapeDownX,
+    PhonePortrait = PhonePortait,
+    TabletPortrait = iPadPortait,
+    TabletLandscape = iPadLandscape,
   }
 }

@@ -15,6 +15,14 @@ namespace iTimeKeep.Client.Services
             telemetry.TrackEvent(itemEventData);
         }
 
+        /// <summary>
+        /// Sends a message to the trace log as an error.
+        /// </summary>
+        public static void SendFullLogTrace(this ITelemetry telemetry, string message)
+        {
+            telemetry.TackTrace(message, 3, null);
+        }
+
         public static IEnumerable<string> TrackingExceptionTags(this Exception ex)
         {
             switch (ex)

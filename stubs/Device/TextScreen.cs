@@ -335,7 +335,7 @@ namespace iTimeKeep.DeviceStandIn
                 labels = false;
                 depth++;
             }
-            foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child, depth, labels);
+            foreach (var child in ((IElementController)e).LogicalChildren.ToList()) if (child != null) Walk(child, depth, labels);
         }
 
         static string CellText(Cell c) => c switch

@@ -29,5 +29,7 @@ namespace iTimeKeep
     void CloseApp();
 
     bool IsAndroid { get; }
+
+    bool IsiPhoneX();
   }
 }

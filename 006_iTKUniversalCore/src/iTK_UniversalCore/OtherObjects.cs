@@ -130,6 +130,12 @@ namespace iTK_UniversalCore
 			set { SetValue(ref _timeEntry, value, nameof(TimeEntry)); }
 		}
 
+		/// <summary>
+		/// The timer's category among the user's timer categories; null when it has none.
+		/// </summary>
+		public TimerCategory Category => TimeEntry?.CategoryId == null ? null
+			: iTimeKeep.Client.Factory.Resolve<iTimeKeep.Client.Services.CategoryColorCode.ICategoryColorCodeService>()?.Categories?.Find(c => c.CategoryId == TimeEntry.CategoryId);
+
 		public Timer()
 		{
 		}

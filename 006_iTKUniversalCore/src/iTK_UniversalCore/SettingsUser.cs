@@ -19,7 +19,7 @@ namespace iTK_UniversalCore
 
         public delegate Task UserVerificationSuccessfulContinuationHandler(string PIN);
 
-        public enum VerificationResults { OK = 1, FAILED = 2, TOO_MANY_FAILS = 3, PIN_LOST = 4, };
+        public enum VerificationResults { OK = 1, FAILED = 2, TOO_MANY_FAILS = 3, PIN_LOST = 4, Successful = OK, Looks_Good = OK, Failure = FAILED, Bad_Pin = FAILED, MaxAttemptsReached = TOO_MANY_FAILS, Out_Of_Attempts = TOO_MANY_FAILS, Not_Allowed = PIN_LOST, };
 
         /// <summary>
         /// Expected PIN length.

@@ -7,7 +7,7 @@ namespace iTimeKeep
     /// Base of the time-entry rows: the page hands each row the commands that start and stop the
     /// timer of its entry.
     /// </summary>
-    public class BaseTimeEntryCell : ViewCell
+    public class BaseTimeEntryCell : ContentView
     {
         public static readonly BindableProperty StartTimerCommandProperty = BindableProperty.Create(nameof(StartTimerCommand), typeof(ICommand), typeof(BaseTimeEntryCell));
 

@@ -29,6 +29,19 @@ namespace iTimeKeep
 
         public ViewModelBase ViewModel { get; }
 
+        public bool IsLandScape => Width > Height;
+
+        public bool IsiPad => Device.RuntimePlatform == Device.iOS && Device.Idiom == TargetIdiom.Tablet;
+
+        /// <summary>
+        /// Whether the menu of the home page opens with a swipe.
+        /// </summary>
+        public bool IsGestureEnabled
+        {
+            get { return NavHelper.GetHomePage()?.IsGestureEnabled ?? false; }
+            set { var home = NavHelper.GetHomePage(); if (home != null) home.IsGestureEnabled = value; }
+        }
+
         /// <summary>
         /// Raised with the page's height whenever its size changes.
         /// </summary>

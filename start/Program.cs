@@ -1,0 +1,26 @@
+using System;
+
+namespace iTimeKeep.Start
+{
+    /// <summary>
+    /// dotnet run --project start -- [--server http://127.0.0.1:5080] [--storage DIR]
+    /// (or the environment variables ITK_SERVER and ITK_DEVICE_STORAGE).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string server = Environment.GetEnvironmentVariable("ITK_SERVER") ?? "http://127.0.0.1:5080";
+            string storage = Environment.GetEnvironmentVariable("ITK_DEVICE_STORAGE");
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--server") server = args[++i];
+                else if (args[i] == "--storage") storage = args[++i];
+            }
+
+            Console.Error.WriteLine("iTimeKeep on the text screen; server " + server + "; type 'help' for the commands");
+            AppHost.Run(server, storage, Console.In, Console.Out);
+            return 0;
+        }
+    }
+}
