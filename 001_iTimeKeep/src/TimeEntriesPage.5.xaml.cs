@@ -112,11 +112,11 @@ namespace iTimeKeep
 
             private static T Resource<T>(string key)
             {
-                // Lookups go straight through Application.Current.Resources with an unchecked
-                // cast, so every key used here must exist in the application resources with the
-                // requested type. A missing key or a wrong type throws while the header is being
-                // built.
-                return (T)Application.Current.Resources[key];
+                // Every key used here must exist in the application resources with the requested
+                // type (a value declared per platform resolves to this platform's value). A missing
+                // key or a wrong type throws while the header is being built.
+                var value = Application.Current.Resources[key];
+                return value is OnPlatform<T> onPlatform ? onPlatform : (T)value;
             }
         }
     }

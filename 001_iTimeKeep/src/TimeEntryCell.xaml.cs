@@ -17,9 +17,10 @@ namespace iTimeKeep
 
         private static T AppResource<T>(string key)
         {
-            // Throws if the key is missing or the stored value is not a T; this cast does no
-            // conversion.
-            return (T)Application.Current.Resources[key];
+            // Throws if the key is missing or the stored value is not a T; a value declared per
+            // platform (OnPlatform<T>) resolves to the current platform's value.
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? onPlatform : (T)value;
         }
 
         /// <summary>

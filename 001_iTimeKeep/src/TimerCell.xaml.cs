@@ -30,10 +30,11 @@ namespace iTimeKeep
 
 		/// <summary>
 		/// Throws if the key is missing from the application resources or holds a different type,
-		/// so every key used below must exist at startup.
+		/// so every key used below must exist at startup; a value declared per platform resolves to
+		/// this platform's value.
 		/// </summary>
 		static T GetResource<T>(string key) =>
-			(T)Application.Current.Resources[key];
+			Application.Current.Resources[key] is OnPlatform<T> onPlatform ? onPlatform : (T)Application.Current.Resources[key];
 
 		/// <summary>
 		/// Builds the view in code. MainGrid is 3x3 with one-unit outer rows and columns for the

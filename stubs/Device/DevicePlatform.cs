@@ -113,6 +113,8 @@ namespace iTimeKeep.DeviceStandIn
             foreach (var p in now.OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack).Concat(now)
                          .Concat(PopupStack() ?? Array.Empty<Page>()))
                 if (!p.IsPlatformEnabled) p.IsPlatformEnabled = true;
+            // The screen lays the shown pages out at its size (375 x 667 points).
+            foreach (var p in now.Where(p => p.Width <= 0)) p.Layout(new Rectangle(0, 0, 375, 667));
             foreach (var p in Shown.Where(p => !now.Contains(p)).Reverse().ToList()) { Shown.Remove(p); p.SendDisappearing(); }
             foreach (var p in now.Except(Shown).ToList()) { Shown.Add(p); p.SendAppearing(); }
         }

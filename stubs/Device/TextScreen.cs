@@ -252,6 +252,7 @@ namespace iTimeKeep.DeviceStandIn
         /// already shows their text (labels == false).</summary>
         void Walk(Element e, int depth, bool labels)
         {
+            if (e == null) return;
             if (e is VisualElement ve && !ve.IsVisible) return;
             var off = e is VisualElement { IsEnabled: false } ? " (disabled)" : "";
             Action<BindableProperty, object> set = (p, v) => ((IElementController)e).SetValueFromRenderer(p, v);
