@@ -362,19 +362,33 @@ namespace iTimeKeep.DeviceStandIn
         void Collection(ItemsView iv, int depth)
         {
             var cache = Realised.GetOrCreateValue(iv);
-            var source = iv.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            var grouped = iv is GroupableItemsView gv && gv.IsGrouped ? gv : null;
+            // A grouped view shows each group's header, then the group's items.
+            var entries = new List<(object Item, DataTemplate Template, bool Header)>();
+            foreach (var o in iv.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                if (grouped == null) { entries.Add((o, iv.ItemTemplate, false)); continue; }
+                entries.Add((o, grouped.GroupHeaderTemplate, true));
+                if (o is System.Collections.IEnumerable members) foreach (var m in members) entries.Add((m, iv.ItemTemplate, false));
+            }
+            var source = entries.Select(x => x.Item).ToList();
             foreach (var gone in cache.Keys.Where(k => !source.Contains(k)).ToList()) { iv.RemoveLogicalChild(cache[gone]); cache.Remove(gone); }
-            if (source.Count == 0) Line(depth, "(no items)" + (iv.EmptyView is string s ? " " + s : ""));
-            foreach (var item in source)
+            if (entries.Count(x => !x.Header) == 0) Line(depth, "(no items)" + (iv.EmptyView is string s ? " " + s : ""));
+            foreach (var (item, itemTemplate, header) in entries)
             {
                 if (!cache.TryGetValue(item, out var view))
                 {
-                    var template = iv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : iv.ItemTemplate;
+                    var template = itemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : itemTemplate;
                     var content = template?.CreateContent();
-                    view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
+                    view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = header ? "" : item?.ToString() };
                     view.BindingContext = item;
                     iv.AddLogicalChild(view);
                     cache[item] = view;
+                }
+                if (header)
+                {
+                    Line(depth, "# " + Texts(view));
+                    continue;
                 }
                 Action tap = null;
                 var own = Tappable(view, out var t);
