@@ -23,6 +23,8 @@ namespace iTimeKeep.Start
     {
         public static Application Run(string serverAddress, string storageFolder, TextReader input, TextWriter output)
         {
+            if (storageFolder != null)
+                Xamarin.Essentials.DeviceStorage.Folder = storageFolder;
             DevicePlatform.Init(storageFolder);
             DevicePlatform.PopupStack = () => PopupNavigation.Instance.PopupStack.ToList<Page>();
             DevicePlatform.PopPopupAsync = () => PopupNavigation.Instance.PopAsync();
