@@ -70,9 +70,9 @@ namespace iTimeKeep.Client
 
         public static string FormatUTCDateTime(this DateTime theUTCDateTime)
         {
-            // No culture or Kind is applied; the value is written as given, to milliseconds, such
-            // as "2014-02-24T13:05:09.120".
-            return theUTCDateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff");
+            // No Kind is applied; the value is written as given, to milliseconds, in the invariant
+            // culture, such as "2014-02-24T13:05:09.120".
+            return theUTCDateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
         }
 
         public static DateTime ParseUTCDateTime(this string utcDateTime, bool throwIfError = true)

@@ -25,7 +25,7 @@ namespace ElvaVik.iTimeKeep.SDK.v3
 		/// </summary>
 		public static string FormatUTCDateTime(DateTime theUTCDateTime)
 		{
-			return theUTCDateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff"); //ensure no timezone
+			return theUTCDateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture); //ensure no timezone
 		}
 
 		public static DateTime ParseUTCDateTime(string utcDateTime, bool throwIfError = true)
@@ -81,7 +81,7 @@ namespace ElvaVik.iTimeKeep.SDK.v3
 
 		public static string FormatDateOnly(DateTime theDateOnly)
 		{
-			return theDateOnly.ToString("yyyy-MM-dd"); //ensure no timezone), not time
+			return theDateOnly.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); //ensure no timezone), not time
 		}
 
         public static string GUIDToString(Guid theGUID)
