@@ -10,6 +10,7 @@ using iTimeKeep.Client.ViewModels;
 using iTimeKeep.Client.ViewModels.Services;
 using iTimeKeep.DeviceStandIn;
 using iTimeKeep.PhoneStandIn;
+using iTK_UniversalCore;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
@@ -21,13 +22,19 @@ namespace iTimeKeep.Start
     /// </summary>
     public static class AppHost
     {
-        public static Application Run(string serverAddress, string storageFolder, TextReader input, TextWriter output)
+        /// <summary>link ("[ID] URL", as the platform's link service hands it over: the link's id and URL) is
+        /// the link the app is opened with; the text screen's `link` opens one while the app runs.</summary>
+        public static Application Run(string serverAddress, string storageFolder, TextReader input, TextWriter output, string link = null)
         {
             if (storageFolder != null)
                 Xamarin.Essentials.DeviceStorage.Folder = storageFolder;
             DevicePlatform.Init(storageFolder);
             DevicePlatform.PopupStack = () => PopupNavigation.Instance.PopupStack.ToList<Page>();
             DevicePlatform.PopPopupAsync = () => PopupNavigation.Instance.PopAsync();
+            // The platform's touch effect (iTimeKeep.Effects.TouchEffect) reports presses and releases.
+            DevicePlatform.Touch = v => v.Effects.OfType<Effects.TouchEffect>().FirstOrDefault() is Effects.TouchEffect t
+                ? pressed => t.OnTouchAction(v, new TouchActionEventArgs(1, pressed ? TouchActionType.Pressed : TouchActionType.Released, Point.Zero, pressed))
+                : (Action<bool>)null;
 
             PhoneServices.RegisterAll();
             Factory.RegisterLazySingleton<IViewManager>(() => new DeviceViewManager());
@@ -37,7 +44,26 @@ namespace iTimeKeep.Start
             Factory.RegisterLazySingleton<IAddTimeWidgetService>(() => new AddTimeWidgetService());
             Factory.RegisterLazySingleton<IHttpMessageHandlerService>(() => new ServerAddressHandlerService(serverAddress));
 
+            // The platform stores the link before App starts; a running app gets it on coming back from the background.
+            SettingsApp.Current().Link = link == null ? null : LinkOf(link);
+            DevicePlatform.OpenLink = text =>
+            {
+                var opened = LinkOf(text);
+                DevicePlatform.Ui.Invoke(() => Application.Current.SendSleep());
+                DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                DevicePlatform.Ui.Invoke(() => { SettingsApp.Current().Link = opened; Application.Current.SendResume(); });
+            };
             return DevicePlatform.Run(() => new App(), input, output);
+        }
+
+        /// <summary>"[ID] URL" as a DeepLink; the add-time widget's URL alone is the widget's link.</summary>
+        public static DeepLink LinkOf(string text)
+        {
+            var parts = text.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 1 && parts[0].StartsWith(AddTimerDeepLink.WidgetAddTimeUrl))
+                return DeepLinkExtensions.GenerateWidgetAddTimeLink();
+            var url = new Uri(parts[parts.Length - 1].Trim(), UriKind.Absolute);
+            return new DeepLink { Id = parts.Length > 1 ? parts[0] : null, Link = url, Title = text, Referral = "Link" };
         }
     }
 
@@ -79,13 +105,16 @@ namespace iTimeKeep.Start
                 _server = server;
             }
 
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
                 if (request.RequestUri.Host.EndsWith(".example", StringComparison.OrdinalIgnoreCase))
                 {
                     request.RequestUri = new UriBuilder(request.RequestUri) { Scheme = _server.Scheme, Host = _server.Host, Port = _server.Port }.Uri;
                 }
-                return base.SendAsync(request, cancellationToken);
+                // The screen waits for answers the app is waiting on.
+                Interlocked.Increment(ref DevicePlatform.RequestsInFlight);
+                try { return await base.SendAsync(request, cancellationToken); }
+                finally { Interlocked.Decrement(ref DevicePlatform.RequestsInFlight); }
             }
         }
     }

@@ -7,6 +7,8 @@ namespace iTimeKeep
     {
         private sealed class GroupHeaderTemplate
         {
+            internal TimeEntriesPage root;
+
             /// <summary>
             /// Builds a fresh header view tree on every call, so no element is shared between
             /// groups.
@@ -110,12 +112,13 @@ namespace iTimeKeep
                 return header;
             }
 
-            private static T Resource<T>(string key)
+            private T Resource<T>(string key)
             {
-                // Every key used here must exist in the application resources with the requested
-                // type (a value declared per platform resolves to this platform's value). A missing
-                // key or a wrong type throws while the header is being built.
-                var value = Application.Current.Resources[key];
+                // Every key used here must exist in the page's resources (the converters) or the
+                // application's with the requested type (a value declared per platform resolves to
+                // this platform's value). A missing key or a wrong type throws while the header is
+                // being built.
+                var value = root.Resources.TryGetValue(key, out var own) ? own : Application.Current.Resources[key];
                 return value is OnPlatform<T> onPlatform ? onPlatform : (T)value;
             }
         }

@@ -8,19 +8,12 @@ namespace iTimeKeep
     {
 
         /// <summary>
-        /// Plain auto-property; setting it directly leaves SelectCommandProperty unchanged.
+        /// Reads the bindable property, so the select button bound to it sees the bound command
+        /// (a plain property copied in the change callback was still null when the button's binding read it).
         /// </summary>
-        public ICommand SelectCommand { get; set; }
+        public ICommand SelectCommand { get => (ICommand)GetValue(SelectCommandProperty); set => SetValue(SelectCommandProperty, value); }
 
-        /// <summary>
-        /// Bound values reach SelectCommand only through this callback, which copies each new value
-        /// into the plain property.
-        /// </summary>
         public static readonly BindableProperty SelectCommandProperty
-       = BindableProperty.Create("SelectCommand", typeof(ICommand), typeof(TimeEntryCell),
-        propertyChanged: (BindableObject b, object o, object n) =>
-        {
-            (b as TimeEntryCell).SelectCommand = (ICommand)n;
-        });
+       = BindableProperty.Create("SelectCommand", typeof(ICommand), typeof(TimeEntryCell));
     }
 }

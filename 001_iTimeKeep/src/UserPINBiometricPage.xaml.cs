@@ -80,7 +80,7 @@ namespace iTimeKeep
                         await ViewModel.ViewManager.OpenModalView(ModalFactory.OkUV(
                         "Verification Failed",
                         "You have exceeded the maximum number of verification attempts.",
-                        () => ViewModel.Navigation.RestartApp()));
+                        () => ViewModel.Navigation.RestartApp(true)));
                     });
                     break;
                 case SettingsUser.VerificationResults.Not_Allowed:

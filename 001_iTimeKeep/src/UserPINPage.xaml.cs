@@ -158,7 +158,7 @@ namespace iTimeKeep
 
 							// The app restarts first and the notice is opened afterwards, so it
 							// appears over the fresh start.
-							await ViewModel.Navigation.RestartApp();
+							await ViewModel.Navigation.RestartApp(true);
 							await ViewModel.ViewManager.OpenModalView(
 								ModalFactory.OkUV(caption: "Verification Failed",
 									body: "You have exceeded the maximum number of verification attempts."));

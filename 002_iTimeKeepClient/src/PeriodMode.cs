@@ -8,13 +8,14 @@ namespace iTimeKeep.Client
         week,
         month,
         year,
-        Daily,
         MonthToDate,
         Week = week,
         Month = month,
         Year = year,
-        Weekly = week,
-        Monthly = month
+        // The charts name a period by its bars: a week's days, a month's weeks, a year's months.
+        Daily = week,
+        Weekly = month,
+        Monthly = year
     }
 
     /// <summary>

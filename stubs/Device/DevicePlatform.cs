@@ -28,12 +28,20 @@ namespace iTimeKeep.DeviceStandIn
         public static Func<IReadOnlyList<Page>> PopupStack { get; set; } = () => Array.Empty<Page>();
         /// <summary>Closes the top popup page (the phone's back button on a popup), set by the host.</summary>
         public static Func<Task> PopPopupAsync { get; set; } = () => Task.CompletedTask;
+        /// <summary>The phone opens a link to the app (the text screen's `link`), set by the host; called off the UI thread.</summary>
+        public static Action<string> OpenLink { get; set; }
+        /// <summary>The platform's touch effects, set by the host: for a view, what pressing (true) and releasing (false) it sends; null when it has none.</summary>
+        public static Func<View, Action<bool>> Touch { get; set; } = v => null;
+        /// <summary>Requests the app has sent that are not answered yet, counted by the host's HTTP handler.</summary>
+        public static int RequestsInFlight;
 
         // UI thread only: open alerts/action sheets/prompts (oldest first), what the screen reports next (errors,
         // opened links), pages that were sent Appearing.
         internal static readonly List<object> Dialogs = new List<object>();
         internal static readonly List<string> Notices = new List<string>();
         static readonly List<Page> Shown = new List<Page>();
+        // MessagingCenter keeps its subscribers only weakly: this one lives as long as the platform.
+        static readonly object DialogSubscriber = new object();
         internal static volatile bool QuitRequested;
 
         /// <summary>Sets up the platform once per process (later calls do nothing): Device.PlatformServices, Device.Info,
@@ -54,10 +62,9 @@ namespace iTimeKeep.DeviceStandIn
                 Xamarin.Forms.Device.SetIdiom(idiom);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 DependencyService.Register<IDeserializer, PropertiesStore>();
-                var me = new object();
-                MessagingCenter.Subscribe<Page, AlertArguments>(me, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
-                MessagingCenter.Subscribe<Page, ActionSheetArguments>(me, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
-                MessagingCenter.Subscribe<Page, PromptArguments>(me, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, AlertArguments>(DialogSubscriber, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(DialogSubscriber, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, PromptArguments>(DialogSubscriber, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
                 Ui.AfterWork = SyncPages;
                 IsInitialized = true;
             }
@@ -119,6 +126,18 @@ namespace iTimeKeep.DeviceStandIn
             foreach (var p in now.Except(Shown).ToList()) { Shown.Add(p); p.SendAppearing(); }
         }
 
+        /// <summary>The app's own file store (Forms keeps its image cache there): a folder in the device's storage.</summary>
+        class AppStore : IIsolatedStorageFile
+        {
+            static string Full(string path) => Path.Combine(Xamarin.Essentials.DeviceStorage.Folder, "appstore", path);
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+        }
+
         class PlatformServices : IPlatformServices
         {
             static readonly HttpClient Http = new HttpClient();
@@ -138,7 +157,7 @@ namespace iTimeKeep.DeviceStandIn
                 NamedSize.Title => 24, NamedSize.Subtitle => 18, NamedSize.Caption => 12, _ => 14
             };
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken token) => Http.GetStreamAsync(uri, token);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on this device");
+            public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
             public void OpenUriAction(Uri uri) => Ui.Post(() => Notices.Add("device opened " + uri));
             public void QuitApplication() => QuitRequested = true;
             public SizeRequest GetNativeSize(VisualElement view, double w, double h)
@@ -245,10 +264,13 @@ namespace iTimeKeep.DeviceStandIn
         /// <summary>Waits until no work has been queued or running for the settle time (at most maxWait).</summary>
         public void WaitIdle(TimeSpan settle, TimeSpan maxWait)
         {
-            var end = Environment.TickCount64 + (long)maxWait.TotalMilliseconds;
+            var start = Environment.TickCount64;
+            var end = start + (long)maxWait.TotalMilliseconds;
             while (Environment.TickCount64 < end)
             {
                 if (Volatile.Read(ref busy) == 0 && Environment.TickCount64 - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
+                // Work that never settles (an endless animation) holds the screen for 2 s at most while no request is out.
+                if (Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && Environment.TickCount64 - start >= 2000) return;
                 Thread.Sleep(20);
             }
         }

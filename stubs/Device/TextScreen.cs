@@ -13,15 +13,16 @@ namespace iTimeKeep.DeviceStandIn
 {
     public sealed class TextScreen
     {
-        public const string Help = "commands: look | tap N|text | type N text | toggle N | pick N option | answer button | " +
-                                   "back | menu | refresh | sleep | resume | wait S | quit";
+        public const string Help = "commands: look | tap N|text | type N text | toggle N | pick N option | swipe N left|right | hold N | drag N by | answer button | network on|off | " +
+                                   "back | menu | refresh | sleep | resume | link [ID] URL | wait S | quit";
 
         /// <summary>One numbered thing on the screen and what the commands do to it.</summary>
         sealed class Item
         {
             public string Text;
             public Action Tap, Toggle;
-            public Action<string> Type, Pick;
+            public Action<string> Type, Pick, Swipe, Drag;
+            public Action<bool> Touch;
         }
 
         readonly Application app;
@@ -57,6 +58,15 @@ namespace iTimeKeep.DeviceStandIn
                 var cmd = parts[0].ToLowerInvariant();
                 var rest = parts.Length > 1 ? parts[1].Trim() : "";
                 if (cmd == "quit" || cmd == "exit") break;
+                if (cmd == "hold" && Find(rest, out var held) && held.Touch != null)
+                {
+                    // A long press: pressed, held past the long-press time, released.
+                    DevicePlatform.Ui.Invoke(() => held.Touch(true));
+                    Thread.Sleep(800);
+                    DevicePlatform.Ui.Invoke(() => held.Touch(false));
+                    Print();
+                    continue;
+                }
                 if (cmd == "wait")
                 {
                     Thread.Sleep(TimeSpan.FromSeconds(double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1));
@@ -64,6 +74,11 @@ namespace iTimeKeep.DeviceStandIn
                     continue;
                 }
                 string error = null;
+                if (cmd == "link" && DevicePlatform.OpenLink != null)
+                {
+                    try { DevicePlatform.OpenLink(rest); Print(); } catch (Exception e) { output.WriteLine("? " + e.Message); }
+                    continue;
+                }
                 DevicePlatform.Ui.Invoke(() => { try { error = Execute(cmd, rest); } catch (Exception e) { error = e.GetType().Name + ": " + e.Message; } });
                 if (error != null) output.WriteLine("? " + error);
                 else Print();
@@ -102,6 +117,10 @@ namespace iTimeKeep.DeviceStandIn
                 case "toggle": return Find(arg[0], out var g) ? Act(g.Toggle, "toggle") : "no such item: " + arg[0];
                 case "type": return Find(arg[0], out var e) ? Act(e.Type == null ? null : () => e.Type(Second()), "type into") : "no such item: " + arg[0];
                 case "pick": return Find(arg[0], out var p) ? Act(p.Pick == null ? null : () => p.Pick(Second()), "pick from") : "no such item: " + arg[0];
+                case "network": Xamarin.Essentials.Connectivity.NetworkAccess = rest == "off" ? Xamarin.Essentials.NetworkAccess.None : Xamarin.Essentials.NetworkAccess.Internet; return null;
+                case "drag": return Find(arg[0], out var d) ? Act(d.Drag == null ? null : () => d.Drag(Second()), "drag") : "no such item: " + arg[0];
+                case "hold": return Find(rest, out _) ? "cannot hold that" : "no such item: " + rest;
+                case "swipe": return Find(arg[0], out var w) ? Act(w.Swipe == null ? null : () => w.Swipe(Second()), "swipe") : "no such item: " + arg[0];
                 default: return "unknown command. " + Help;
             }
         }
@@ -174,6 +193,7 @@ namespace iTimeKeep.DeviceStandIn
                 var bar = pages.TakeWhile(p => p != page).Append(page).SelectMany(p => p.ToolbarItems).Where(t => t.IsEnabled).ToList();
                 if (bar.Count > 0)
                     lines.Add("toolbar: " + string.Join("  ", bar.Select(t => $"[{Add(new Item { Text = t.Text, Tap = ((IMenuItemController)t).Activate })}] {t.Text}")));
+                Walk(NavigationPage.GetTitleView(page), 0, true);
                 Walk(page, 0, true);
             }
             var keys = new List<string>();
@@ -235,17 +255,21 @@ namespace iTimeKeep.DeviceStandIn
             null => "",
             Label l => LabelText(l),
             Button b => b.Text ?? "",
-            _ => string.Join(" | ", ((IElementController)e).LogicalChildren.Where(c => !(c is VisualElement v) || v.IsVisible)
+            _ => string.Join(" | ", ((IElementController)e).LogicalChildren.Where(c => !(c is VisualElement v) || v.IsVisible && v.Opacity > 0)
                 .Select(Texts).Where(s => s.Length > 0))
         };
+
+        /// <summary>An icon-font text (no letter or digit) is shown by the element's AutomationId.</summary>
+        static string Name(string text, Element e) => (text ?? "").Any(char.IsLetterOrDigit) || string.IsNullOrEmpty(e.AutomationId) ? text ?? "" : e.AutomationId;
 
         static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text ?? "";
 
         static bool Tappable(View v, out Action tap)
         {
             var taps = v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
-            tap = () => taps.ForEach(t => t.SendTapped(v));
-            return taps.Count > 0;
+            var touch = DevicePlatform.Touch(v);
+            tap = taps.Count > 0 ? () => taps.ForEach(t => t.SendTapped(v)) : touch == null ? null : () => { touch(true); touch(false); };
+            return tap != null;
         }
 
         /// <summary>Prints an element and what it holds. Labels are left out where a row or tappable area above
@@ -253,7 +277,7 @@ namespace iTimeKeep.DeviceStandIn
         void Walk(Element e, int depth, bool labels)
         {
             if (e == null) return;
-            if (e is VisualElement ve && !ve.IsVisible) return;
+            if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0 && !(e is Page))) return; // hidden or faded out
             var off = e is VisualElement { IsEnabled: false } ? " (disabled)" : "";
             Action<BindableProperty, object> set = (p, v) => ((IElementController)e).SetValueFromRenderer(p, v);
             switch (e)
@@ -261,7 +285,7 @@ namespace iTimeKeep.DeviceStandIn
                 case ContentPage cp: Walk(cp.Content, depth, labels); return;
                 case Page p when !(p is ContentPage): return; // container pages are shown through VisiblePages
                 case Label l:
-                    var lt = LabelText(l);
+                    var lt = Name(LabelText(l), l);
                     if (Tappable(l, out var tapLabel)) Numbered(depth, new Item { Text = lt, Tap = tapLabel }, lt + " (tap)");
                     else if (labels && lt.Length > 0) Line(depth, lt);
                     return;
@@ -278,7 +302,7 @@ namespace iTimeKeep.DeviceStandIn
                     Numbered(depth, new Item { Text = ed.Placeholder ?? "", Type = v => set(Editor.TextProperty, v) }, $"editor \"{ed.Text}\"{Hint(ed.Placeholder)}{off}");
                     return;
                 case Button b:
-                    Numbered(depth, new Item { Text = b.Text ?? "", Tap = b.IsEnabled ? b.SendClicked : null }, $"button {b.Text}{off}");
+                    Numbered(depth, new Item { Text = Name(b.Text, b), Tap = b.IsEnabled ? b.SendClicked : null }, $"button {Name(b.Text, b)}{off}");
                     return;
                 case ImageButton ib:
                     Numbered(depth, new Item { Text = ib.Source?.ToString() ?? "", Tap = ib.IsEnabled ? ib.SendClicked : null }, $"image button {ib.Source}{off}");
@@ -322,6 +346,19 @@ namespace iTimeKeep.DeviceStandIn
                         for (var i = 0; i < rows.Count; i++) Row(lv, rows[i], -1, i, depth);
                     if (rows.Count == 0) Line(depth, "(no rows)");
                     return;
+                case TableView tv: // each section's title, then its cells; a tap selects the row as a renderer does
+                    var model = ((ITableViewController)tv).Model;
+                    for (var s = 0; s < model.GetSectionCount(); s++)
+                    {
+                        Line(depth, "# " + model.GetSectionTitle(s));
+                        for (var r = 0; r < model.GetRowCount(s); r++)
+                        {
+                            var (sec, row, cell) = (s, r, model.GetCell(s, r));
+                            Numbered(depth, new Item { Text = CellText(cell), Tap = cell.IsEnabled ? () => model.RowSelected(sec, row) : null },
+                                "row: " + CellText(cell) + (cell.IsEnabled ? "" : " (disabled)"));
+                        }
+                    }
+                    return;
                 case ItemsView iv:
                     Collection(iv, depth);
                     return;
@@ -332,7 +369,20 @@ namespace iTimeKeep.DeviceStandIn
             }
             if (e is View view && Tappable(view, out var tap))
             {
-                Numbered(depth, new Item { Text = Texts(view), Tap = tap }, $"tap: {Texts(view)}");
+                Numbered(depth, new Item { Text = Texts(view), Tap = tap, Touch = DevicePlatform.Touch(view) }, $"tap: {Texts(view)}");
+                labels = false;
+                depth++;
+            }
+            else if (e is View pv && pv.GestureRecognizers.OfType<PanGestureRecognizer>().ToList() is var pans && pans.Count > 0)
+            {
+                // A sideways drag by a number of the view's own widths (negative: to the left; its requested width where not laid out).
+                Action<string> drag = by => pans.ForEach(p =>
+                {
+                    p.SendPanStarted(pv, 1);
+                    p.SendPan(pv, double.Parse(by, CultureInfo.InvariantCulture) * (pv.Width > 0 ? pv.Width : pv.WidthRequest), 0, 1);
+                    p.SendPanCompleted(pv, 1);
+                });
+                Numbered(depth, new Item { Text = Texts(pv), Drag = drag }, $"drag: {Texts(pv)}");
                 labels = false;
                 depth++;
             }
@@ -388,14 +438,17 @@ namespace iTimeKeep.DeviceStandIn
                 if (header)
                 {
                     Line(depth, "# " + Texts(view));
+                    Walk(view, depth + 1, false);
                     continue;
                 }
                 Action tap = null;
                 var own = Tappable(view, out var t);
-                if (iv is SelectableItemsView sv && sv.SelectionMode != SelectionMode.None) tap = () => sv.SelectedItem = item;
+                if (iv is SelectableItemsView sv && sv.SelectionMode != SelectionMode.None) tap = own ? () => { sv.SelectedItem = item; t(); } : () => sv.SelectedItem = item;
                 else if (own) tap = t;
                 var selected = iv is SelectableItemsView si && (Equals(si.SelectedItem, item) || si.SelectedItems?.Contains(item) == true);
-                Numbered(depth, new Item { Text = Texts(view), Tap = tap }, "item: " + Texts(view) + (selected ? " (selected)" : ""));
+                var swipes = view.GestureRecognizers.OfType<SwipeGestureRecognizer>().ToList();
+                Action<string> swipe = swipes.Count == 0 ? null : d => { var dir = Enum.Parse<SwipeDirection>(d, true); swipes.Where(r => r.Direction.HasFlag(dir)).ToList().ForEach(r => r.SendSwiped(view, dir)); };
+                Numbered(depth, new Item { Text = Texts(view), Tap = tap, Swipe = swipe }, "item: " + Texts(view) + (selected ? " (selected)" : "") + (swipe != null ? " (swipe)" : ""));
                 if (own) foreach (var child in ((IElementController)view).LogicalChildren.ToList()) Walk(child, depth + 1, false);
                 else Walk(view, depth + 1, false);
             }

@@ -51,9 +51,11 @@ namespace iTimeKeep.Stubs.Server
             });
             Add("calendarstatuspreferences/get", c => c.Subscription.CalendarStatusPreferences);
             Add("lookup/get", c => c.Subscription.Lookups.Where(l => string.Equals(l.Kind, c.Body<string>(), StringComparison.OrdinalIgnoreCase)).ToList());
+            // A Thrive goal only where a Thrive policy is set up; otherwise the user's own goal stays theirs to change.
             Add("dailygoal/get", c => new Response_ThrivePeriodGoal
             {
-                HasThriveGoal = c.Subscription.DailyGoal(c.Actor.UserId) > 0, GoalHours = c.Subscription.DailyGoal(c.Actor.UserId), FiscalYearStartMonth = 1
+                HasThriveGoal = c.Subscription.Property(c.Actor.UserId, "iTK.Thrive.Policy.IsConfigured") == "true" && c.Subscription.DailyGoal(c.Actor.UserId) > 0,
+                GoalHours = c.Subscription.DailyGoal(c.Actor.UserId), FiscalYearStartMonth = 1
             });
             Add("timecards/gettimercategoriesforuser", c => c.Subscription.TimerCategories.Select(t => new TimerCategory
             {
@@ -63,6 +65,15 @@ namespace iTimeKeep.Stubs.Server
             AddAction("profile/update", UpdateProfile);
             Add("avatar/uploadimage", UploadAvatar);
             AddAction("avatar/deleteImage", c => c.Caller.AvatarImage = "");
+            Add("support/createticket", c =>
+            {
+                var ticket = c.Body<Request_OpenSupportTicket>() ?? new Request_OpenSupportTicket();
+                if (string.IsNullOrWhiteSpace(ticket.UserMessage))
+                    throw Fault("FAILED", "Ticket not opened", "A support ticket needs a description of the problem.");
+                var number = _state.NewId();
+                ServerStandIn.Log?.Invoke("support ticket " + number + " from " + c.Caller.Email + ": " + ticket.UserMessage);
+                return new Response_OpenSupportTicket { UserMessage = "Thank you. Your support ticket number is " + number + "; we will contact you at " + c.Caller.Email + "." };
+            });
             AddAction("abbreviations/save", SaveShortcut);
             AddAction("abbreviations/delete", c => Shortcuts(c).RemoveAll(s => string.Equals(s.Anchor, c.Body<string>(), StringComparison.OrdinalIgnoreCase)));
 
@@ -81,6 +92,10 @@ namespace iTimeKeep.Stubs.Server
             Add("delegates/getprincipals", c => c.Subscription.Delegations.Where(d => d.Approved && d.DelegateUserId == c.Caller.UserId).Select(d => Summary(d.PrincipalUserId)).ToList());
             Add("delegates/getdelegates", c => c.Subscription.Delegations.Where(d => d.Approved && d.PrincipalUserId == c.Actor.UserId).Select(d => Summary(d.DelegateUserId)).ToList());
             Add("delegates/getprincipalpermissions", c => c.Subscription.Member(c.Actor.UserId).Permissions);
+            // Timekeepers of the subscription (not the caller) whose name or e-mail holds the text.
+            Add("delegates/searchprincipals", c => c.Subscription.Members.Where(m => m.UserId != c.Caller.UserId && m.Permissions.Contains("Timekeeper"))
+                .Select(m => _state.FindUser(m.UserId)).Where(u => u != null && (u.FirstName + " " + u.LastName + " " + u.Email).Contains((c.Body<Request_Search>()?.Text ?? "").Trim(), StringComparison.OrdinalIgnoreCase))
+                .Select(u => u.ToSummary()).ToList());
             AddAction("delegates/request", RequestDelegateAccess);
             AddAction("delegates/resolve", ResolveDelegateRequest);
             Add("delegates/revoke", c =>
@@ -91,6 +106,9 @@ namespace iTimeKeep.Stubs.Server
                 if (principal != c.Caller.UserId && request.DelegateUserId != c.Caller.UserId)
                     throw Fault("NOT_AUTHORIZED", "Not authorized", "Only the timekeeper or the delegate can end a delegation.");
                 c.Subscription.Delegations.RemoveAll(d => d.PrincipalUserId == principal && d.DelegateUserId == request.DelegateUserId);
+                // The delegate no longer starts working for this timekeeper.
+                if (c.Subscription.Property(request.DelegateUserId, "iTK.Delegation.DefaultPrincipalId") == principal.ToString(CultureInfo.InvariantCulture))
+                    c.Subscription.SetProperty(request.DelegateUserId, "iTK.Delegation.DefaultPrincipalId", "0");
                 return new Empty();
             });
         }

@@ -30,7 +30,7 @@ namespace iTimeKeep.Stubs.Server
                 var matter = TempMatters(c).FirstOrDefault(m => m.MatterId == request.TempMatterId) ?? throw NotFound("Temporary matter", request.TempMatterId);
                 if (string.IsNullOrWhiteSpace(request.TempMatterName))
                     throw Fault("FAILED", "Name missing", "A temporary matter needs a name.");
-                matter.MatterName = matter.MatterLabel = request.TempMatterName.Trim();
+                matter.MatterName = matter.MatterLabel = matter.ClientName = request.TempMatterName.Trim();
                 return matter;
             });
             Add("matters/tempmatters/delete", c =>
@@ -101,7 +101,7 @@ namespace iTimeKeep.Stubs.Server
             var name = (c.Body<string>() ?? "").Trim();
             if (name.Length == 0)
                 throw Fault("FAILED", "Name missing", "A temporary matter needs a name.");
-            var matter = new Matter { MatterId = "TEMP-" + _state.NewId(), MatterName = name, MatterLabel = name, ClientName = "Temporary matters", Temporary = true };
+            var matter = new Matter { MatterId = "TEMP-" + _state.NewId(), MatterName = name, MatterLabel = name, ClientName = name, Temporary = true };
             c.Subscription.Matters.Add(matter);
             c.Subscription.TempMatterOwners[matter.MatterId] = c.Actor.UserId;
             return matter;

@@ -184,7 +184,8 @@ namespace iTimeKeep.Stubs.Server
                 return AddEntry(c, request, true);
             if (stored == null)
                 throw NotFound("Time entry", incoming.TimeEntryId);
-            if (Editable(stored).Metadata.Status == TimeEntryStatus.Template)
+            // A template's timer run offline is synced here too; its other fields change through timertemplates/update.
+            if (Editable(stored).Metadata.Status == TimeEntryStatus.Template && !offline)
                 throw Fault("FAILED", "Timer template", "Timer templates are changed through timertemplates/update.");
 
             var status = stored.Metadata.Status == TimeEntryStatus.Draft && request.Submit && !request.InTimerMode ? TimeEntryStatus.Saved : stored.Metadata.Status;
@@ -212,6 +213,9 @@ namespace iTimeKeep.Stubs.Server
                 Pause(c, incoming);
                 stopped = TimerOf(incoming);
             }
+            // Saved out of timer mode (a timer ended into its hours): the timer is cleared.
+            else if (!request.InTimerMode && (IsRunning(incoming) || incoming.Metadata.TimerAccumulatedMilliseconds > 0))
+                SetPaused(c, incoming, 0, "End");
             return new Response_TimeEntryChange { ChangedTimeEntry = incoming, StoppedTimer = stopped };
         }
 

@@ -34,6 +34,22 @@ namespace iTimeKeep
             item is WorkDateCollectionFooter footer ? footer.DisplayMessage ? FooterTemplateWithMessage : FooterTemplate : HeaderTemplate;
     }
 
+    /// <summary>
+    /// Template of a calendar group header (the month's summary or a week's) or of a calendar day (a
+    /// missing-time day or a day of all time), by the type its stats are built as.
+    /// </summary>
+    public class StatsItemTemplateSelector : DataTemplateSelector
+    {
+        public DataTemplate MonthTemplate { get; set; }
+        public DataTemplate WeekTemplate { get; set; }
+        public DataTemplate MissingTimeTemplate { get; set; }
+        public DataTemplate DayTemplate { get; set; }
+
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container) =>
+            item is StatsItemGrouped group ? group.Summary is StatsItemWeeklyHeader ? WeekTemplate : MonthTemplate
+            : item is MissingTimeStatsTime ? MissingTimeTemplate : DayTemplate;
+    }
+
     /// <summary>Template of a dialog's body, by the kind of its DialogViewOption.</summary>
     public class DialogViewDataTemplateSelector : DataTemplateSelector
     {

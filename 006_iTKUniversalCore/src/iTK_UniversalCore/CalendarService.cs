@@ -48,9 +48,10 @@ namespace iTK_UniversalCore
 
         public async Task<IEnumerable<WorkStatModel>> GetWorkStatsPeriod(DateTime fromDate, DateTime toDate, string periodType)
         {
-            // The end date is capped: if toDate is today or later, tomorrow is used instead. With
-            // today 10 June, a toDate of 30 June becomes 11 June.
-            var toDateAux = DateTime.Today > toDate ? toDate : DateTime.Today.AddDays(1);
+            // The period sent ends the day after the last day wanted (the stats read its ToDate as
+            // excluded), capped at tomorrow: with today 10 June, a toDate of 30 June becomes 11 June
+            // and one of 31 May becomes 1 June.
+            var toDateAux = DateTime.Today > toDate ? toDate.AddDays(1) : DateTime.Today.AddDays(1);
 
             var timePeriod = new TimePeriod() { FromDate = iTimeKeepUtils.FormatDateOnly(fromDate), ToDate = iTimeKeepUtils.FormatDateOnly(toDateAux) };
             var apiResponse = await _alvatiaWebApiService.GetWorkStats(timePeriod);

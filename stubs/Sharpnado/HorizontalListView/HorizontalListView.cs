@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace Sharpnado.HorizontalListView.RenderedViews
@@ -11,7 +12,8 @@ namespace Sharpnado.HorizontalListView.RenderedViews
     /// <summary>
     /// A horizontally scrolling row with one view per item of ItemsSource, made from ItemTemplate
     /// (a template or a selector that gives a ViewCell or a View). New cells run the reveal
-    /// animations; with EnableDragAndDrop a cell dragged sideways moves its item in an IList source.
+    /// animations; with EnableDragAndDrop a cell dragged sideways moves its item in an IList source,
+    /// then DragAndDropEndedCommand runs with a DragAndDropInfo.
     /// CurrentIndex follows the first visible item, and setting it scrolls to that item.
     /// </summary>
     public class HorizontalListView : ScrollView
@@ -25,12 +27,18 @@ namespace Sharpnado.HorizontalListView.RenderedViews
             propertyChanged: (b, o, n) => ((HorizontalListView)b).Build());
 
         public static readonly BindableProperty EnableDragAndDropProperty = BindableProperty.Create(
-            nameof(EnableDragAndDrop), typeof(bool), typeof(HorizontalListView), false);
+            nameof(EnableDragAndDrop), typeof(bool), typeof(HorizontalListView), false,
+            propertyChanged: (b, o, n) => ((HorizontalListView)b).Build());
+
+        public static readonly BindableProperty DragAndDropEndedCommandProperty = BindableProperty.Create(
+            nameof(DragAndDropEndedCommand), typeof(ICommand), typeof(HorizontalListView));
 
         public static readonly BindableProperty CurrentIndexProperty = BindableProperty.Create(
             nameof(CurrentIndex), typeof(int), typeof(HorizontalListView), 0, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((HorizontalListView)b).ScrollToIndex((int)n));
 
+        /// <summary>Every cell of the row has this width, as the package's fixed-size cells.</summary>
+        private const double CellWidth = 120;
         private readonly StackLayout row = new StackLayout { Orientation = StackOrientation.Horizontal };
         private readonly List<object> shownItems = new List<object>();
         private bool followingScroll;
@@ -58,6 +66,12 @@ namespace Sharpnado.HorizontalListView.RenderedViews
         {
             get => (bool)GetValue(EnableDragAndDropProperty);
             set => SetValue(EnableDragAndDropProperty, value);
+        }
+
+        public ICommand DragAndDropEndedCommand
+        {
+            get => (ICommand)GetValue(DragAndDropEndedCommandProperty);
+            set => SetValue(DragAndDropEndedCommandProperty, value);
         }
 
         public int CurrentIndex
@@ -111,13 +125,17 @@ namespace Sharpnado.HorizontalListView.RenderedViews
             {
                 return;
             }
+            view.WidthRequest = CellWidth;
             // The view is laid out in the row but keeps the cell's item as its context.
             cell.BindingContextChanged += (s, e) => view.BindingContext = cell.BindingContext;
             cell.BindingContext = item;
 
-            var pan = new PanGestureRecognizer();
-            pan.PanUpdated += (s, e) => OnPan(cell, view, e);
-            view.GestureRecognizers.Add(pan);
+            if (EnableDragAndDrop)
+            {
+                var pan = new PanGestureRecognizer();
+                pan.PanUpdated += (s, e) => OnPan(cell, view, e);
+                view.GestureRecognizers.Add(pan);
+            }
 
             row.Children.Add(view);
             shownItems.Add(item);
@@ -153,7 +171,7 @@ namespace Sharpnado.HorizontalListView.RenderedViews
                     break;
                 default:
                     var from = row.Children.IndexOf(view);
-                    var step = view.Width + row.Spacing;
+                    var step = (view.Width > 0 ? view.Width : view.WidthRequest) + row.Spacing;
                     var to = step > 0 ? (int)Math.Round(from + view.TranslationX / step) : from;
                     to = Math.Max(0, Math.Min(row.Children.Count - 1, to));
                     view.TranslationX = 0;
@@ -167,6 +185,7 @@ namespace Sharpnado.HorizontalListView.RenderedViews
                         {
                             Build();
                         }
+                        DragAndDropEndedCommand?.Execute(new DragAndDropInfo { From = from, To = to, Content = item });
                     }
                     break;
             }
@@ -192,5 +211,13 @@ namespace Sharpnado.HorizontalListView.RenderedViews
             CurrentIndex = index;
             followingScroll = false;
         }
+    }
+
+    /// <summary>A finished drag: the item moved From one index To another.</summary>
+    public class DragAndDropInfo
+    {
+        public int From { get; set; }
+        public int To { get; set; }
+        public object Content { get; set; }
     }
 }

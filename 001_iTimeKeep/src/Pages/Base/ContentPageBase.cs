@@ -9,7 +9,8 @@ namespace iTimeKeep
     /// <summary>
     /// Base of the app's pages: joins a page to its view model. The view model is the binding
     /// context; it is loaded the first time the page appears, told each time the page appears
-    /// again, closed when the page is disposed, and its busy requests show the progress indicator.
+    /// (after the load the first time), closed when the page is disposed, and its busy requests
+    /// show the progress indicator.
     /// </summary>
     public abstract class ContentPageBase : ContentPage, IDisposable
     {
@@ -57,10 +58,7 @@ namespace iTimeKeep
                 _viewLoaded = true;
                 await ViewModel.LoadView.ExecuteAsync();
             }
-            else
-            {
-                await ViewModel.ExecuteAlwaysOnAppearing();
-            }
+            await ViewModel.ExecuteAlwaysOnAppearing();
         }
 
         public virtual void View_Closing(object sender, EventArgs e)

@@ -29,9 +29,15 @@ namespace iTK_UniversalCore.ViewModels
             AllowsContinuousMode = allowsContinuousMode;
             StartAndEndTime = new StartAndEndTimeViewModel("StartAndEndTime", theEntry);
             DeleteCommand = new AsyncCommand(DeleteHandler, "DeleteCommand", this);
+            SelectCategoryCommand = new AsyncCommand(() => ViewManager.PushView(new CategoryColorSelectorViewModel(CurrentTimeEntry)), "SelectCategoryCommand", this);
         }
 
         public AsyncCommand DeleteCommand { get; }
+
+        /// <summary>
+        /// Opens the category (colour) picker of the entry (CategoryColorControl's tap).
+        /// </summary>
+        public AsyncCommand SelectCategoryCommand { get; }
 
         /// <summary>
         /// Backs the start/end time control shown instead of the hours picker when the account

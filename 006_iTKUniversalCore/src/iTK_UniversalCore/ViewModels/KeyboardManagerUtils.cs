@@ -29,7 +29,7 @@ namespace iTK_UniversalCore.ViewModels
             {
                 formatFromTimeSpan = "00:01";
             }
-            else if (internalValue.TotalHours > 24) // Change only to break 24h
+            else if (internalValue.TotalHours >= 24) // Change only to break 24h
             {
                 formatFromTimeSpan = string.Format("{0}:{1}", (int)internalValue.TotalHours, internalValue.Minutes.ToString("00"));
             }

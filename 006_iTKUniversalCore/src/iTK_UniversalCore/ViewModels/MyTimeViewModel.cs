@@ -127,8 +127,8 @@ namespace iTK_UniversalCore.ViewModels
 			DeleteCommand = new AsyncCommand<TimeEntryModel>(DeleteHandler, "DeleteCommand", this);
 			ConfirmedDeleteCommand = new AsyncCommand<TimeEntryModel>(ConfirmedDeleteHandler, "ConfirmedDeleteCommand", this);
 			DuplicateCommand = new AsyncCommand<TimeEntryModel>(DuplicateHandler, "DuplicateCommand", this);
-			StartTimerCommand = new AsyncCommand<TimeEntryModel>(StartTimerHandler, "StartTimerCommand", this);
-			StopTimerCommand = new AsyncCommand<TimeEntryModel>(StopTimerHandler, "StopTimerCommand", this);
+			StartTimerCommand = new AsyncCommand<TimeEntryModel>(StartTimerHandler, "StartTimerCommand", this, true);
+			StopTimerCommand = new AsyncCommand<TimeEntryModel>(StopTimerHandler, "StopTimerCommand", this, true);
 			FilterTimecardsCommand = new AsyncCommand(FilterTimeCardsHandler, "FilterTimecardsCommand", this);
 			LoadMoreTimecardsCommand = new AsyncCommand(LoadMoreTimecardsHandler, "LoadMoreTimecardsCommand", this, false);
 			ShowMonthlyBreakdownCommand = new AsyncCommand(ShowMonthlyBreakdownHandler, "ShowMonthlyBreakdownCommand", this, false);

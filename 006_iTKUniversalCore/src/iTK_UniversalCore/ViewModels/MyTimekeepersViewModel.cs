@@ -113,6 +113,7 @@ namespace iTK_UniversalCore.ViewModels
         private void NotifySettingsChanged()
         {
             OnPropertyChanged("ShowUserSelection");
+            OnPropertyChanged("FilteredPrincipals");
             OnPropertyChanged("HasTimekeepers");
             OnPropertyChanged("HasPendingRequests");
             // Assigned through SetValue so the combined flag raises its own change event, unlike

@@ -68,15 +68,16 @@ namespace iTK_UniversalCore.ViewModels
         
         private async Task CheckAuthenticationTypeHandler()
         {
+            // Guards against a second run while one is still in progress; the flag is reset when
+            // the run ends, so the user can continue again (after a blank name, or back from the
+            // password screen).
+            if (CheckingAuthentication)
+            {
+                return;
+            }
+
             try
             {
-                // Guards against a second run while one is still in progress; the flag is reset
-                // only when an exception occurs, not after success or the blank-name return.
-                if (CheckingAuthentication)
-                {
-                    return;
-                }
-
                 iTimeKeep.Client.ViewModels.SettingsApp.Current().InDemoMode = false;
 
                 CheckingAuthentication = true;
@@ -103,10 +104,9 @@ namespace iTK_UniversalCore.ViewModels
 
                 await Navigation.NavigateNext();
             }
-            catch
+            finally
             {
                 CheckingAuthentication = false;
-                throw;
             }
         }
 

@@ -59,6 +59,7 @@ namespace iTK_UniversalCore.ViewModels
             {
                 SetValue(ref _filterText, value.ForceStraightApostrophe());
                 OnPropertyChanged("FilteredMatterSuggestions");
+                OnPropertyChanged(nameof(ShowServerSearch));
             }
 
         }
@@ -97,7 +98,7 @@ namespace iTK_UniversalCore.ViewModels
             _excludeTemporaryMatters = excludeTemporaryMatters;
             Title = title;
 
-            _matterSuggestions = _matterService.GetMatterSuggestions();
+            _matterSuggestions = _matterService.GetMatterSuggestions(_excludeTemporaryMatters);
 
         }
 
@@ -121,7 +122,7 @@ namespace iTK_UniversalCore.ViewModels
                     await ModalFactory.PopupIfError(result, ViewManager);
                 }
 
-                _matterSuggestions = _matterService.GetMatterSuggestions();
+                _matterSuggestions = _matterService.GetMatterSuggestions(_excludeTemporaryMatters);
             }
 
             OnPropertyChanged("FilteredMatterSuggestions");

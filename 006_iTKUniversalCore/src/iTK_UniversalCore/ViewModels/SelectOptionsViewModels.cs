@@ -70,11 +70,12 @@ namespace iTK_UniversalCore.ViewModels
                 // Instancing the OK command.
                 OKCommand = new AsyncCommand(async () =>
                 {
+                    // Dismissing the dialog first (as a tapped day does), so dismissing cannot
+                    // close the dialogs the caller opens once it has the date.
+                    await CloseViewHandler();
+
                     // Mark optionSelected
                     selectionDialogViewOption.DateSelected.TrySetResult(Date);
-
-                    // Dismissing the dialog.
-                    await CloseViewHandler();
                 });
             }
         }

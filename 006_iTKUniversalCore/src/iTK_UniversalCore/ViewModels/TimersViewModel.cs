@@ -317,10 +317,10 @@ namespace iTK_UniversalCore.ViewModels
             // This is read once at construction. It blocks bulk ending and makes a single end
             // pause the timer when mandatory fields are missing.
             DraftValidation = _property.ForceDraftValidation();
-            TimerSelectedCommand = new AsyncCommand<Timer>(TimerSelectedHandler, "TimerSelectedCommand", this);
+            TimerSelectedCommand = new AsyncCommand<Timer>(TimerSelectedHandler, "TimerSelectedCommand", this, true);
             EditTimerCommand = new AsyncCommand<TimeEntryModel>(EditTimerHandler, "EditTimerCommand", this);
-            StartTimerCommand = new AsyncCommand(StartTimerHandler, "StartTimerCommand", this);
-            PauseTimerCommand = new AsyncCommand(PauseTimerHandler, "PauseTimerCommand", this);
+            StartTimerCommand = new AsyncCommand(StartTimerHandler, "StartTimerCommand", this, true);
+            PauseTimerCommand = new AsyncCommand(PauseTimerHandler, "PauseTimerCommand", this, true);
             StopTimerCommand = new AsyncCommand(StopTimerHandler, "StopTimerCommand", this);
             RemoveSearchCommand = new AsyncCommand(RemoveSearchHandler, "RemoveSearchCommand", this);
             QuickTimerCommand = new AsyncCommand(QuickTimerHandler, "QuickTimerCommand", this);
@@ -661,7 +661,7 @@ namespace iTK_UniversalCore.ViewModels
             await ExecuteOffline(async () =>
                 {
                     _timerController.StartTimerInLocal(TimerSelected.TimeEntry);
-                    await _syncManager.Insert(TimerSelected.TimeEntry.TimeEntryId, TimerSelected);
+                    await _syncManager.Insert(TimerSelected.TimeEntry.TimeEntryId, TimerSelected.TimeEntry);
                 }, 
                 () => _timeEntriesService.StartTimer(TimerSelected.TimeEntry));
 

@@ -30,8 +30,9 @@ namespace iTK_UniversalCore.ViewModels
         public string AvatarUrl { get => _AvatarUrl; set => SetValue(ref _AvatarUrl, value); }
 
         /// <summary>
-        /// JSON snapshot of the user as it was when the screen opened; SaveProfile deserializes it
-        /// into a separate object so it can be compared against the edited profile.
+        /// JSON snapshot of the user as it was when the screen opened; SaveProfile compares the
+        /// edited profile's JSON with it (UserProfile has no value equality) and deserializes it for
+        /// the change event.
         /// </summary>
         private readonly string originalUser;
         /// <summary>
@@ -239,7 +240,7 @@ namespace iTK_UniversalCore.ViewModels
         private void SaveProfile()
         {
             UserProfile before = JsonConvert.DeserializeObject<UserProfile>(originalUser); // cloning
-            if (!CopyOfProfile.Equals(before))
+            if (JsonConvert.SerializeObject(CopyOfProfile) != originalUser)
             {
                 _alvatiaWebApiService.UpdateUserProfile(CopyOfProfile).FireAndForgetWithErrors();
                 EventTracker.UserProfileChanged(before, CopyOfProfile);

@@ -71,6 +71,7 @@ namespace iTimeKeep.Client.ViewModels
 
                 // Secondary flows (for example device linking)
                 .RegisterNavigationItem(() => new NavigateItemSetupVault())
+                .RegisterNavigationItem(() => new NavigateItemEula())
                 .RegisterNavigationItem(() => new NavigateItemDeviceRegistration())
 
                 // Feature flows

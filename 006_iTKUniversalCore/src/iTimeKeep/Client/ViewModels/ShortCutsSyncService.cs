@@ -31,7 +31,7 @@ namespace iTimeKeep.Client.ViewModels
         public override Task<ShortCut> Insert(ShortCut input)
         {
             return _alvatiaWebApiService.SaveShortCut(input)
-                .ContinueWith(task => ReloadGlobalInfo())
+                .ContinueWith(task => ReloadGlobalInfo(true)).Unwrap()
                 .ContinueWith(task => input);
         }
 
@@ -47,7 +47,7 @@ namespace iTimeKeep.Client.ViewModels
         public override Task<ShortCut> Delete(ShortCut input)
         {
             return _alvatiaWebApiService.DeleteShortCut(input)
-                .ContinueWith(task => ReloadGlobalInfo())
+                .ContinueWith(task => ReloadGlobalInfo(true)).Unwrap()
                 .ContinueWith(task => input);
         }
 
@@ -87,8 +87,14 @@ namespace iTimeKeep.Client.ViewModels
                 }, ExpirationDays.ShortExpirationDays);
         }
 
-        private async Task ReloadGlobalInfo()
+        /// <summary>
+        /// After a server change the cached global information is dropped first: the cache hands back
+        /// what it holds (and refreshes it in the background), which would not have the change yet.
+        /// </summary>
+        private async Task ReloadGlobalInfo(bool changedOnServer = false)
         {
+            if (changedOnServer)
+                _cacheService.FlushCache("GlobalInformation");
             await _loadCoordinator.EnsureLoadType(LoadCoordinator.LoadType.GlobalInformation, true);
         }
     }

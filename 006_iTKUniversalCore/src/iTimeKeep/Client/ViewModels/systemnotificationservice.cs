@@ -38,6 +38,7 @@ namespace iTimeKeep.Client.ViewModels
             _notificationTemplates.Enqueue(new ApplicationNotification("NO_USER_MAP", ApplicationNotification.ApplicationNotificationLevel.Error));
             _notificationTemplates.Enqueue(new ApplicationNotification("READ_ONLY", ApplicationNotification.ApplicationNotificationLevel.Error));
             _notificationTemplates.Enqueue(new ApplicationNotification("FAILED", ApplicationNotification.ApplicationNotificationLevel.Error));
+            _notificationTemplates.Enqueue(new NotificationTemplate_TIMECARD_ERRORS());
             _notificationTemplates.Enqueue(new NotificationTemplate_TIMER_LONG_RUNNING());
             _notificationTemplates.Enqueue(new NotificationTemplate_FILTER_ENGAGED());
             _notificationTemplates.Enqueue(new NotificationTemplate_TIMECARDS_NEED_REFRESH());

@@ -48,7 +48,7 @@ namespace iTimeKeep.Client.ViewModels.Services.Authentication
                 accountCredentials = new AccountCredentials
                 {
                     UserName = "demouser@demo.example",
-                    Password = "<DEMO_PASSWORD>",
+                    Password = "DEMO_PASSWORD_PLACEHOLDER",
                 };
             }
 

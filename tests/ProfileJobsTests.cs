@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using iTimeKeep.PhoneStandIn;
+using iTimeKeep.Start;
+using iTimeKeep.Stubs.Server;
+using Xunit;
+
+namespace iTimeKeep.Tests
+{
+    /// <summary>
+    /// Settings, profile, delegation, shortcuts, temporary matters and support, run from the start
+    /// on the text screen against the server stand-in, as a user reaches them through the menu.
+    /// </summary>
+    public class ProfileJobsTests : IAsyncLifetime
+    {
+        ServerStandIn _server;
+
+        public Task InitializeAsync()
+        {
+            _server = ServerStandIn.Start(0);
+            return Task.CompletedTask;
+        }
+
+        public Task DisposeAsync() => _server.StopAsync();
+
+        StandInSubscription Firm => _server.State.Subscriptions.First(s => s.SubscriptionId == 501);
+
+        static string NewDevice() => Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
+
+        static string[] SignIn(string user, string password) => new[] { "type 1 " + user, "tap Continue", "type 2 " + password, "tap Log in",
+            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "tap NOT NOW" };
+
+        /// <summary>Signs in on a new device (the app in this process) and runs the commands; returns the screen from the first of them.</summary>
+        string SignedIn(string user, string password, params string[] commands)
+        {
+            var signIn = SignIn(user, password);
+            var output = new StringWriter();
+            AppHost.Run(_server.BaseUrl, NewDevice(), new StringReader(string.Join("\n", signIn.Concat(commands)) + "\nquit\n"), output);
+            var screen = output.ToString();
+            var at = -1;
+            for (var i = 0; i <= signIn.Length; i++)
+                at = screen.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+            return screen.Substring(at);
+        }
+
+        /// <summary>The start program in a process of its own (a new start of the app on that device).</summary>
+        string Start(string device, params string[] commands)
+        {
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "iTimeKeep.Start.dll"), "--server", _server.BaseUrl, "--storage", device })
+                start.ArgumentList.Add(a);
+            using var app = Process.Start(start);
+            app.ErrorDataReceived += (s, e) => { };
+            app.BeginErrorReadLine();
+            var output = app.StandardOutput.ReadToEndAsync();
+            app.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+            app.StandardInput.Close();
+            if (!app.WaitForExit(60000)) app.Kill(true);
+            return output.Result;
+        }
+
+        static string Last(string screen, string command) => screen.Substring(screen.LastIndexOf("> " + command, StringComparison.Ordinal));
+
+        [Fact]
+        public void SettingsThemeIsKeptAcrossStarts()
+        {
+            var device = NewDevice();
+            var first = Start(device, SignIn("alex.morgan@lawfirm.example", "Timekeeper#1").Concat(new[] { "menu", "tap Settings", "tap Theme", "tap DAWN",
+                "tap Debug Information", "back", "tap Change PIN", "tap 1", "tap 2", "tap 3", "tap 4", "tap 4", "tap 3", "tap 2", "tap 1" }).ToArray());
+            Assert.Contains("row: Theme | DAWN", first);
+            Assert.Contains("row: UserName | alex.morgan@lawfirm.example", first);
+            Assert.Contains("PINs did not match", first);
+            Assert.Equal("DAWN", Firm.Property(1001, "Applications.UserTheme.ColorTheme"));
+
+            var second = Start(device, "wait 2", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "menu", "tap Settings", "look");
+            Assert.Contains("row: Theme | DAWN", Last(second, "look"));
+        }
+
+        [Fact]
+        public void ProfileFieldAndAvatarReachTheServer()
+        {
+            var photo = Path.Combine(Path.GetTempPath(), "itk-photo-" + Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            Environment.SetEnvironmentVariable("ITK_PICK_PHOTO", photo);
+            try
+            {
+                var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap Alex Morgan", "tap Location", "tap London", "back",
+                    "menu", "tap Alex Morgan", "tap Change Avatar", "tap Camera", "tap OK", "tap Change Avatar", "tap Gallery", "tap Done", "look");
+                Assert.Contains("No camera available.", screen);
+                Assert.Contains("button Location: London", Last(screen, "look"));
+                var alex = _server.State.FindUser(1001);
+                Assert.Equal("London", alex.Location.LocationName);
+                Assert.NotEmpty(alex.AvatarImage);
+                Assert.StartsWith("https://", Firm.Property(1001, "ITK.Avatar.URL"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ITK_PICK_PHOTO", null);
+            }
+        }
+
+        [Fact]
+        public void AssistantApprovedAndRemovedInMyAssistants_RemovedDelegateMustAskAgain()
+        {
+            Firm.Delegations.Add(new StandInDelegation { PrincipalUserId = 1001, DelegateUserId = 1003, RequestTime = "2026-01-05T09:00:00.000", RequestReason = "Covering for Sam" });
+            var principal = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "tap Ask Me Later", "tap NOT NOW", "menu", "tap My Assistants",
+                "tap Jordan", "tap YES", "look", "tap Sam", "tap YES", "look");
+            Assert.Contains("row: Jordan Price | Covering for Sam", principal);
+            var approved = Last(principal, "look\n");
+            Assert.Contains("row: Jordan Price | jordan.price@harborlegal.example", approved);
+            Assert.DoesNotContain("Sam Lee", approved);
+            Assert.Contains("row: Sam Lee | sam.lee@lawfirm.example", principal.Substring(0, principal.IndexOf("> tap Sam", StringComparison.Ordinal)));
+            Assert.True(Firm.Delegations.Single(d => d.DelegateUserId == 1003).Approved);
+
+            // Sam no longer works for Alex: the start asks him to pick a timekeeper, and he has to ask again.
+            var delegate_ = SignedIn("sam.lee@lawfirm.example", "Delegate#1", "look", "tap Add Timekeeper", "type 1 nobody", "tap 1", "type 1 alex", "tap 1", "tap Alex", "tap YES", "look");
+            var start = delegate_.Substring(0, delegate_.IndexOf("> tap Add Timekeeper", StringComparison.Ordinal));
+            Assert.Contains("[MyTimekeepersPage]", start);
+            Assert.Contains("You don't have any timekeepers setup yet", start);
+            Assert.Contains("No timekeepers found", delegate_);
+            var pending = Last(delegate_, "look");
+            Assert.Contains("Pending Approval", pending);
+            Assert.Contains("row: Alex Morgan", pending);
+            Assert.False(Firm.Delegations.Single(d => d.DelegateUserId == 1002).Approved);
+        }
+
+        [Fact]
+        public void ShortcutTypedInADescriptionExpands()
+        {
+            var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap My Shortcuts", "tap Add Shortcut", "tap OK",
+                "type 1 mtg", "type 2 meeting with the client", "tap Add Shortcut", "back", "tap ButtonAddTime", "type Write re mtg");
+            Assert.Contains("Enter both the shortcut and the text it stands for", screen);
+            Assert.Contains("row: mtg | meeting with the client", screen);
+            Assert.Contains("editor \"re meeting with the client\"", Last(screen, "type Write"));
+            Assert.Contains(Firm.Shortcuts[1001], s => s.Anchor == "mtg" && s.ExpandedText == "meeting with the client");
+        }
+
+        [Fact]
+        public void TemporaryMatterIsCreatedRenamedAndDeleted()
+        {
+            var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap Temporary Matters", "tap New Temporary Matter", "type 1 Smith estate", "tap Save",
+                "tap New Temporary Matter", "type 1 smith ESTATE", "tap Save", "tap OK", "back", "tap Smith", "type 1 Smith estate 2", "tap Save",
+                "tap Transfer", "tap General Advice", "tap OK", "tap Delete", "look");
+            Assert.Contains("The temporary matter smith ESTATE already exists", screen);
+            Assert.Contains("row: Smith estate 2 | Transfer | Delete", screen);
+            Assert.Contains("Smith estate 2 is not in use", screen);
+            Assert.Contains("(no rows)", Last(screen, "look"));
+            Assert.DoesNotContain(Firm.Matters, m => m.Temporary);
+        }
+
+        [Fact]
+        public void SupportOpensTheVideoCallsAndSendsATicket()
+        {
+            var phone = new List<string>();
+            var logs = new List<string>();
+            var (phoneWrite, serverLog) = (PhoneLog.Write, ServerStandIn.Log);
+            PhoneLog.Write = phone.Add;
+            ServerStandIn.Log = logs.Add;
+            try
+            {
+                var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap Support", "tap Watch Tutorial Video", "tap Call", "tap Open Ticket",
+                    "tap Send", "tap OK", "type 1 The timer does not stop", "tap Send", "tap OK");
+                Assert.Contains("Describe the problem before sending the ticket", screen);
+                Assert.Contains("Your support ticket number is", screen);
+                Assert.Contains(phone, l => l.StartsWith("[phone] open URL https://"));
+                Assert.Contains("[phone] no phone line; would call 1-555-010-0100", phone);
+                Assert.Contains(logs, l => l.Contains("alex.morgan@lawfirm.example: The timer does not stop"));
+            }
+            finally
+            {
+                (PhoneLog.Write, ServerStandIn.Log) = (phoneWrite, serverLog);
+            }
+        }
+    }
+}

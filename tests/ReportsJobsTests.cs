@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using iTimeKeep.Client;
+using iTimeKeep.Client.ViewModels;
+using iTimeKeep.Start;
+using iTimeKeep.Stubs.Server;
+using iTimeKeepContracts.v3;
+using iTK_UniversalCore;
+using iTK_UniversalCore.ViewModels;
+using Xunit;
+
+namespace iTimeKeep.Tests
+{
+    /// <summary>
+    /// Calendar, missing time, daily goal, reports, time score and alerts as the start runs them on
+    /// the text screen against the server stand-in; the figures checked against the entries the
+    /// server stores for Alex (goal 6 hours a weekday in the seed).
+    /// </summary>
+    public class ReportsJobsTests : IAsyncLifetime
+    {
+        static readonly string[] SignIn =
+        {
+            "type 1 alex.morgan@lawfirm.example", "tap Continue", "type 2 Timekeeper#1", "tap Log in",
+            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "wait 1", "tap NOT NOW", "wait 1"
+        };
+
+        ServerStandIn _server;
+        static DateTime Today => DateTime.Today;
+        static DateTime FirstOfMonth => new DateTime(Today.Year, Today.Month, 1);
+
+        public Task InitializeAsync()
+        {
+            _server = ServerStandIn.Start(0);
+            return Task.CompletedTask;
+        }
+
+        public Task DisposeAsync() => _server.StopAsync();
+
+        string Drive(params string[] commands)
+        {
+            var storage = Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
+            var output = new StringWriter();
+            AppHost.Run(_server.BaseUrl, storage, new StringReader(string.Join("\n", commands) + "\nquit\n"), output);
+            return output.ToString();
+        }
+
+        /// <summary>The screen printed after the last `command`, or after the wait that follows it.</summary>
+        static string After(string screen, string command)
+        {
+            var from = screen.LastIndexOf("> " + command + Environment.NewLine, StringComparison.Ordinal);
+            var to = screen.IndexOf(Environment.NewLine + "> ", from + 2, StringComparison.Ordinal);
+            if (to >= 0 && screen.Substring(to).StartsWith(Environment.NewLine + "> wait"))
+                (from, to) = (to, screen.IndexOf(Environment.NewLine + "> ", to + 2, StringComparison.Ordinal));
+            return to < 0 ? screen.Substring(from) : screen.Substring(from, to - from);
+        }
+
+        static int Items(string screen) => screen.Split('\n').Count(l => l.Contains("] item: "));
+
+        static string Hours(decimal hours)
+        {
+            var time = TimeSpan.FromHours((double)hours);
+            return time.TotalHours >= 24 ? $"{(int)time.TotalHours}:{time.Minutes:00}" : time.ToString(@"hh\:mm");
+        }
+
+        static string Percent(decimal value, decimal total) => total == 0 ? "(0%)" : $"({Math.Round(100 * value / total, 0)}%)";
+
+        static bool Weekday(DateTime day) => day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday;
+
+        static IEnumerable<DateTime> Days(DateTime from, DateTime to)
+        {
+            for (var day = from; day <= to; day = day.AddDays(1))
+                yield return day;
+        }
+
+        List<TimeEntry> Entries => _server.State.Subscriptions.First(s => s.SubscriptionId == 501).TimeEntries
+            .Where(t => t.OwnerUserId == 1001 && t.Metadata.Status != "Template").ToList();
+
+        decimal Stored(DateTime from, DateTime to, params string[] states) => Entries
+            .Where(t => string.CompareOrdinal(t.WorkDate, from.ToString("yyyy-MM-dd")) >= 0 && string.CompareOrdinal(t.WorkDate, to.ToString("yyyy-MM-dd")) <= 0)
+            .Where(t => states.Length == 0 || states.Contains(t.Metadata.Status)).Sum(t => t.WorkHours);
+
+        [Fact]
+        public void CalendarAndMissingTimeCountTheStoredHoursAgainstTheDailyGoal()
+        {
+            var screen = Drive(SignIn.Concat(new[] { "menu", "tap Calendar", "wait 1", "tap Missing Time", "wait 1" }).ToArray());
+
+            // All time: every day from the 1st to today, under the month's total.
+            var calendar = After(screen, "tap Calendar");
+            var total = Stored(FirstOfMonth, Today);
+            Assert.Contains("[MonthlyStatsSimpleNonBillablePage]", calendar);
+            Assert.Contains($"# {Today:MMMM} | {Hours(total)} | MONTH TO DATE".ToUpper(), calendar.ToUpper());
+            Assert.Equal(Today.Day, Items(calendar));
+
+            // Missing time: the weekdays short of the goal, and the month's goal, missing and draft hours.
+            var missing = After(screen, "tap Missing Time");
+            var days = Days(FirstOfMonth, Today).ToList();
+            var goal = 6m * days.Count(Weekday);
+            var drafts = Stored(FirstOfMonth, Today, "Draft");
+            Assert.Contains($"{Hours(goal)} | Goal | {Hours(Math.Max(0, goal - total))} | Missing {Percent(Math.Max(0, goal - total), goal)}", missing);
+            Assert.Contains($"{Hours(drafts)} | Unsubmitted {Percent(drafts, total)}", missing);
+            Assert.Equal(days.Count(d => Weekday(d) && Stored(d, d) < 6), Items(missing));
+        }
+
+        [Fact]
+        public void DailyGoalFromTheMenuIsStoredAndCountedInMissingTime()
+        {
+            // The goal keypad: [2] is 0, [10] is 8 (hours tens, then units).
+            var screen = Drive(SignIn.Concat(new[] { "menu", "tap Daily Goal", "wait 1", "tap 2", "tap 10", "tap Done", "wait 1",
+                "menu", "tap Missing Time", "wait 1" }).ToArray());
+
+            Assert.Contains("== Daily Goal [SelectValuePage] ==" + Environment.NewLine + "06:00", After(screen, "tap Daily Goal"));
+            Assert.Equal("8", _server.State.Subscriptions.First(s => s.SubscriptionId == 501).Property(1001, "iTK.Goals.DailyWorkHours"));
+            var goal = 8m * Days(FirstOfMonth, Today).Count(Weekday);
+            Assert.Contains($"{Hours(goal)} | Goal", After(screen, "tap Missing Time"));
+        }
+
+        [Fact]
+        public void ReportsShowTheStoredFiguresOfTheMonthThePreviousMonthAndTheYear()
+        {
+            var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap ButtonPeriodBackward", "wait 1",
+                "tap MISSING TIME", "wait 1", "back", "tap Year", "wait 1" }).ToArray());
+
+            // This month: submitted and released hours, their daily average, drafts, and the goal up to today not yet booked.
+            var month = After(screen, "tap Dashboard");
+            var worked = Stored(FirstOfMonth, Today, "Saved", "Final");
+            var workedDays = Days(FirstOfMonth, Today).Count(d => Stored(d, d, "Saved", "Final") > 0);
+            var drafts = Stored(FirstOfMonth, Today, "Draft");
+            var missing = Math.Max(0, 6m * Days(FirstOfMonth, Today).Count(Weekday) - worked - drafts);
+            Assert.Contains(FirstOfMonth.ToString("MMMM yyyy"), month);
+            Assert.Contains($"WORK HOURS | {Hours(worked)} hrs", month);
+            Assert.Contains($"DAILY LOAD (AVERAGE){Environment.NewLine}{Hours(workedDays == 0 ? 0 : worked / workedDays)} hrs", month);
+            Assert.Contains($"MISSING TIME | {Hours(missing)} hrs", month);
+            Assert.Contains($"INCOMPLETE | {Hours(drafts)} hrs", month);
+
+            // Back one month: its first to last day, and forward offered again.
+            var previous = After(screen, "tap ButtonPeriodBackward");
+            var from = FirstOfMonth.AddMonths(-1);
+            Assert.Contains(from.ToString("MMMM yyyy"), previous);
+            Assert.Contains($"WORK HOURS | {Hours(Stored(from, FirstOfMonth.AddDays(-1), "Saved", "Final"))} hrs", previous);
+            Assert.DoesNotContain("ButtonPeriodForward (disabled)", previous);
+            // Its missing time opens that month's calendar, to its last day.
+            var previousDays = Days(from, FirstOfMonth.AddDays(-1)).ToList();
+            var previousCalendar = After(screen, "tap MISSING TIME");
+            Assert.Contains("[CalendarFilteredPage]", previousCalendar);
+            Assert.Contains($"{Hours(6m * previousDays.Count(Weekday))} | Goal", previousCalendar);
+            Assert.Equal(previousDays.Count(d => Weekday(d) && Stored(d, d) < 6), Items(previousCalendar));
+
+            // The year: January to December, a bar a month on the chart; no attention boxes.
+            var year = After(screen, "tap Year");
+            var january = new DateTime(Today.Year, 1, 1);
+            var yearWorked = Stored(january, january.AddYears(1).AddDays(-1), "Saved", "Final");
+            Assert.Contains($"WORK HOURS | {Hours(yearWorked)} hrs", year);
+            Assert.DoesNotContain("ATTENTION REQUIRED", year);
+            var chart = ((ReportsViewModel)Factory.Resolve<IViewManager>().TopViewModel()).WorkStatChart;
+            Assert.Equal(12, chart.Entries.Select(e => e.Label).Distinct().Count());
+            Assert.Equal((float)yearWorked, chart.Entries.Cast<Charts.GroupedEntry>().Where(e => e.Order <= 2).Sum(e => e.Value), 3);
+        }
+
+        [Fact]
+        public void TimeScoreOfTheMonthOpensFromTheReportWithAPointAWeek()
+        {
+            var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap TIMESCORE", "wait 1" }).ToArray());
+
+            Assert.Contains("[TimeScoreReportsPage]", After(screen, "tap TIMESCORE"));
+            var charts = ((TimeScoreReportsViewModel)Factory.Resolve<IViewManager>().TopViewModel()).TimeScoreCharts;
+            // The server scores the month from its 1st in steps of seven days.
+            var weeks = (DateTime.DaysInMonth(Today.Year, Today.Month) + 6) / 7;
+            Assert.Equal(weeks, charts.TimeScoreChart.Entries.Count());
+            Assert.Equal(weeks, charts.VelocityChart.Entries.Count());
+            var month = Entries.Where(t => t.WorkDate.StartsWith(Today.ToString("yyyy-MM"))).ToList();
+            var contemporaneous = month.Count(t => DateTime.Parse(t.Metadata.CreatedOn, CultureInfo.InvariantCulture).ToLocalTime().Date <= DateTime.Parse(t.WorkDate, CultureInfo.InvariantCulture).AddDays(1));
+            var percentage = month.Count == 0 ? 0 : Math.Round(100.0 * contemporaneous / month.Count);
+            Assert.Equal("YES " + percentage.ToString("0") + "%", charts.PercentageChart.Entries.First().Label);
+        }
+
+        [Fact]
+        public void OfflineStartStopsOnTheFullScreenAlert()
+        {
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            try
+            {
+                var screen = Drive("wait 1", "look");
+                Assert.Contains("[AlertFullScreenPage]", After(screen, "look"));
+                Assert.Contains("No network connection", After(screen, "look"));
+            }
+            finally
+            {
+                Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+            }
+        }
+
+        [Fact]
+        public void AnEntrysAlertsShowTheMattersAlertsAndServerErrorsOutrankWarningsOnTheBar()
+        {
+            // New entry on Patent Litigation (which carries a budget alert); submitting it with no hours
+            // puts an issue on the entry, whose line opens the matter's alerts.
+            var screen = Drive(SignIn.Concat(new[] { "tap ButtonAddTime", "wait 1", "tap Matter", "wait 1", "tap Patent Litigation", "wait 1",
+                "tap Submit", "wait 1", "tap OK", "wait 1", "tap Invalid Work Hours", "wait 1" }).ToArray());
+            var alerts = After(screen, "tap Invalid Work Hours");
+            Assert.Contains("[MatterAlertsPage]", alerts);
+            Assert.Contains("item: Budget | 80% of the matter budget has been used.", alerts);
+
+            // The bar shows the first raised notification: errors (in the order BAD_CONNECTION ... FAILED) before
+            // warnings; a working answer clears the errors only.
+            var bar = Factory.Resolve<ISystemNotificationService>();
+            bar.RaiseNotification("FILTER_ENGAGED", new iTK_UniversalCore.Code.NotificationHandler_NOOP());
+            bar.RegisterServiceResponse(new GenericError { ErrorCode = "READ_ONLY", ErrorLabel = "Time entry released" });
+            bar.RegisterServiceResponse(new GenericError { ErrorCode = "BAD_LOGIN", ErrorLabel = "Sign-in expired" });
+            Assert.Equal(("BAD_LOGIN", "Sign-in expired", "Fix it!"), (bar.TopError.NotificationId, bar.TopError.Label, bar.TopError.CommandLabel));
+            bar.RegisterServiceResponse(new GenericError { ErrorCode = "OK" });
+            Assert.Equal("FILTER_ENGAGED", bar.TopError.NotificationId);
+        }
+    }
+}

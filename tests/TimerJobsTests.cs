@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using iTimeKeep.Client;
+using iTimeKeep.DeviceStandIn;
+using iTimeKeep.Start;
+using iTimeKeep.Stubs.Server;
+using iTimeKeepContracts.v3;
+using iTK_UniversalCore.Code;
+using Xunit;
+
+namespace iTimeKeep.Tests
+{
+    /// <summary>
+    /// The timer jobs as a user does them on My Time, a day's list and the Timers page, from the
+    /// start program's host, against the server stand-in (seeded with the template "Internal
+    /// meeting" on matter 9000-001 Administration). Each asserts what the screen and the server show.
+    /// </summary>
+    public class TimerJobsTests : IAsyncLifetime
+    {
+        static readonly string[] SignIn = { "type 1 alex.morgan@lawfirm.example", "tap Continue", "type 2 Timekeeper#1", "tap Log in",
+            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "tap NOT NOW" };
+        ServerStandIn _server;
+
+        public Task InitializeAsync()
+        {
+            _server = ServerStandIn.Start(0);
+            return Task.CompletedTask;
+        }
+
+        public Task DisposeAsync() => _server.StopAsync();
+
+        /// <summary>Commands for the text screen; an Action runs between two commands (something done away from the phone).</summary>
+        sealed class Script : TextReader
+        {
+            readonly Queue<object> _steps;
+            public Script(IEnumerable<object> steps) => _steps = new Queue<object>(steps.Append("quit"));
+            public override string ReadLine()
+            {
+                while (_steps.Count > 0 && _steps.Peek() is Action action) ((Action)_steps.Dequeue())();
+                return _steps.Count > 0 ? (string)_steps.Dequeue() : null;
+            }
+        }
+
+        /// <summary>Signs Alex in on a new device, runs the steps, returns the whole screen text.</summary>
+        string Drive(params object[] steps)
+        {
+            var output = new StringWriter();
+            var device = Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
+            AppHost.Run(_server.BaseUrl, device, new Script(SignIn.Concat(steps)), output);
+            return output.ToString();
+        }
+
+        /// <summary>The screen printed after the n-th (from the end) "look".</summary>
+        static string Look(string screen, int fromEnd = 1)
+        {
+            var at = screen.Length;
+            for (var i = 0; i < fromEnd; i++) at = screen.LastIndexOf("> look", at - 1, StringComparison.Ordinal);
+            var next = screen.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+            return next < 0 ? screen.Substring(at) : screen.Substring(at, next - at);
+        }
+
+        List<TimeEntry> Server(Func<TimeEntry, bool> which)
+        {
+            lock (_server.State.Sync)
+                return _server.State.Subscriptions[0].TimeEntries.Where(which).ToList();
+        }
+
+        TimeEntry Server(string description) => Server(t => t.WorkDescription == description).Single();
+
+        static bool Running(TimeEntry t) => !string.IsNullOrEmpty(t.Metadata.TimerStartingTime);
+
+        /// <summary>A draft of Alex's with a timer, stored on the server (as another device would have stored it).</summary>
+        void StoredTimer(string description, int daysAgo, int accumulatedMs, bool running = false)
+        {
+            var entry = new TimeEntry
+            {
+                OwnerUserId = 1001, MatterId = "1000-001", WorkDate = DateTime.Today.AddDays(-daysAgo).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
+                WorkDescription = description
+            };
+            lock (_server.State.Sync)
+            {
+                entry.TimeEntryId = _server.State.NewId();
+                entry.Metadata.Status = "Draft";
+                entry.Metadata.VersionId = "1";
+                entry.Metadata.SubscriptionId = 501;
+                entry.Metadata.CreatedOn = StandInState.NowUtc();
+                entry.Metadata.TimerAccumulatedMilliseconds = accumulatedMs;
+                entry.Metadata.TimerStartingTime = running ? StandInState.FormatUtc(DateTime.UtcNow.AddMinutes(-5)) : "";
+                _server.State.Subscriptions[0].TimeEntries.Add(entry);
+            }
+        }
+
+        [Fact]
+        public void MyTimeResumesAndPausesAnEntrysTimerAndANewTimerStopsTheRunningOne()
+        {
+            StoredTimer("Contract review", 0, 60000);
+            var screen = Drive("tap ButtonResumeTimer", "wait 2", "look", "tap ButtonPauseTimer", "look",
+                "tap ButtonResumeTimer", (Action)(() => Assert.True(Running(Server("Contract review")))), "tap ButtonQuickTimer", "wait 1", "look");
+            Assert.Matches(@"Contract review \|[^|]*\| 0:01:0[1-9]", Look(screen, 3)); // counting on from its minute
+            Assert.Contains("ButtonResumeTimer", Look(screen, 2));
+            Assert.Contains("Tap to edit this Timecard", Look(screen)); // the quick timer's row
+            var review = Server("Contract review");
+            Assert.False(Running(review)); // stopped by the server when the quick timer started
+            Assert.InRange(review.Metadata.TimerAccumulatedMilliseconds, 61000, 75000); // both runs added to its minute
+            Assert.Single(Server(Running));
+        }
+
+        TimeEntry Template => Server(t => t.Metadata.Status == "Template" && t.WorkDescription == "Internal meeting").Single();
+
+        [Fact]
+        public void DaysListResumesAndPausesAnEntrysTimer()
+        {
+            StoredTimer("Research memo", 0, 30000);
+            var screen = Drive("tap Calendar", "tap Today", "tap ButtonResumeTimer", "wait 2", "look",
+                (Action)(() => Assert.True(Running(Server("Research memo")))), "tap ButtonPauseTimer", "look");
+            Assert.Contains("[TimeEntriesPage]", Look(screen));
+            Assert.Matches(@"Research memo \|[^|]*\| 0:00:3[1-9]", Look(screen, 2));
+            Assert.Contains("ButtonResumeTimer", Look(screen));
+            var memo = Server("Research memo");
+            Assert.False(Running(memo));
+            Assert.InRange(memo.Metadata.TimerAccumulatedMilliseconds, 31000, 45000);
+        }
+
+        [Fact]
+        public void QuickTimerStartsANewTimerOnTheTimersPageButNotOffline()
+        {
+            var screen = Drive("menu", "tap Timers", "tap START NEW TIMER", "look", (Action)(() => Assert.Single(Server(Running))),
+                "tap Pause", "network off", "tap START NEW TIMER", "look", "tap OK", "network on");
+            Assert.Contains("[TimersPage]", Look(screen, 2));
+            Assert.Contains(". | . | .", Look(screen, 2)); // the new timer, selected and running
+            Assert.Contains("This action cannot be executed offline", Look(screen));
+            var quick = Server(t => t.Metadata.Status == "Draft" && t.Metadata.TimerAccumulatedMilliseconds > 0).Single(); // paused at the end
+            Assert.Equal(("Draft", "", DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)), (quick.Metadata.Status, quick.MatterId ?? "", quick.WorkDate));
+        }
+
+        [Fact]
+        public void LongRunningTimerNoticeOpensTheTimerWhichEndsIntoItsHours()
+        {
+            StoredTimer("Deposition prep", 1, 0, running: true); // started yesterday, still running
+            var screen = Drive("look",
+                // What the notification service checks every five minutes.
+                (Action)(() => DevicePlatform.Ui.Invoke(() => new NotificationTemplate_TIMER_LONG_RUNNING().CheckStatus())),
+                "look", "tap Show Me", "look", "tap End timer", "look");
+            Assert.DoesNotContain("Did you forget to stop a timer?", Look(screen, 4));
+            Assert.Contains("Did you forget to stop a timer?", Look(screen, 3));
+            Assert.Contains("[EditTimePage]", Look(screen, 2));
+            Assert.Contains("[MyTimePage]", Look(screen));
+            var prep = Server("Deposition prep");
+            Assert.False(Running(prep));
+            Assert.Equal(0, prep.Metadata.TimerAccumulatedMilliseconds);
+            Assert.InRange(prep.WorkHours, 0.05m, 0.2m); // its five minutes, now hours
+        }
+
+        [Fact]
+        public void TimersPageRunsPausesResumesAndEndsATemplateIntoANewEntry()
+        {
+            var screen = Drive("menu", "tap Timers", "tap 4", "look", "tap Pause",
+                (Action)(() => Assert.False(Running(Template))), "tap 4", "tap Stop", "look");
+            var running = Look(screen, 2);
+            Assert.Contains("Administration", running);
+            Assert.Contains("Internal meeting", running);
+            var ended = Server(t => t.Metadata.Status == "Draft" && t.WorkDescription == "Internal meeting").Single();
+            Assert.Equal(("9000-001", DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)), (ended.MatterId, ended.WorkDate));
+            Assert.True(ended.WorkHours > 0);
+            Assert.False(Running(ended));
+            Assert.Equal(0, Template.Metadata.TimerAccumulatedMilliseconds); // the template is ready again
+        }
+
+        [Fact]
+        public void TemplatesAreDuplicatedEditedOrderedByHandResetAndDeleted()
+        {
+            lock (_server.State.Sync)
+                Template.Metadata.TimerAccumulatedMilliseconds = 600000;
+            string copyId = null;
+            var screen = Drive("menu", "tap Timers", "tap ButtonMenu", "tap Duplicate", "tap 4", "tap Duplicate", "look",
+                "type Write Client call", "tap Save", "tap ButtonMenu", "tap Manual sort", "drag 5 -1", "tap Done",
+                (Action)(() =>
+                {
+                    copyId = Server(t => t.Metadata.Status == "Template" && t.WorkDescription == "Client call").Single().TimeEntryId;
+                    lock (_server.State.Sync)
+                        Assert.Equal(new[] { copyId, Template.TimeEntryId }, _server.State.Subscriptions[0].TimerOrder[1001]);
+                }),
+                "tap ButtonMenu", "tap Reset Timers", "tap 4", "tap Reset", // only the template with time can be reset
+                "tap ButtonMenu", "tap Delete Timers", "tap 4", "tap Delete", "look", "tap DELETE");
+            Assert.Contains("Edit timer [EditTimePage]", Look(screen, 2));
+            Assert.Contains("You are about to delete 1 entries", Look(screen));
+            Assert.Equal(0, Template.Metadata.TimerAccumulatedMilliseconds);
+            Assert.Empty(Server(t => t.TimeEntryId == copyId)); // the copy, first in the row, is gone
+        }
+
+        [Fact]
+        public void TimerResumedOfflineIsSentWhenTheConnectionReturns()
+        {
+            StoredTimer("Lease redline", 0, 90000);
+            var screen = Drive("network off", "tap ButtonResumeTimer", "wait 2", "look",
+                (Action)(() => Assert.False(Running(Server("Lease redline")))), "network on", "look", "tap OK", "wait 1");
+            Assert.Matches(@"Lease redline \|[^|]*\| 0:01:3[1-9]", Look(screen, 2)); // running on the phone
+            Assert.Contains("Your internet connection is back", Look(screen));
+            var lease = Server("Lease redline");
+            Assert.True(Running(lease));
+            Assert.Equal(90000, lease.Metadata.TimerAccumulatedMilliseconds); // counting on from where the phone started it
+        }
+    }
+}
