@@ -126,6 +126,13 @@ namespace iTimeKeep.DeviceStandIn
             foreach (var p in now.Except(Shown).ToList()) { Shown.Add(p); p.SendAppearing(); }
         }
 
+        /// <summary>Whether the shown pages differ from those sent Appearing (the app changed them off the UI thread). UI thread only.</summary>
+        internal static bool PagesChanged()
+        {
+            var now = Application.Current == null ? new List<Page>() : VisiblePages(Application.Current);
+            return now.Count != Shown.Count || now.Except(Shown).Any();
+        }
+
         /// <summary>The app's own file store (Forms keeps its image cache there): a folder in the device's storage.</summary>
         class AppStore : IIsolatedStorageFile
         {
@@ -225,6 +232,7 @@ namespace iTimeKeep.DeviceStandIn
         readonly Queue<Action> queue = new Queue<Action>();
         readonly Thread thread;
         int busy; // queued + running
+        int operations; // async void methods begun on this thread and not ended (a command awaiting a delay or an answer)
         long lastBusyTicks = Environment.TickCount64;
         internal Action AfterWork;
 
@@ -239,12 +247,14 @@ namespace iTimeKeep.DeviceStandIn
         public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
         public override void Send(SendOrPostCallback d, object state) => Invoke(() => { d(state); return 0; });
         public override SynchronizationContext CreateCopy() => this;
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
 
         public void Post(Action action)
         {
             lock (queue)
             {
-                busy++;
+                Interlocked.Increment(ref busy);
                 queue.Enqueue(action);
                 Monitor.Pulse(queue);
             }
@@ -261,17 +271,27 @@ namespace iTimeKeep.DeviceStandIn
 
         public void Invoke(Action a) => Invoke(() => { a(); return 0; });
 
-        /// <summary>Waits until no work has been queued or running for the settle time (at most maxWait).</summary>
+        /// <summary>Waits until no work has been queued or running for the settle time, no async void method is
+        /// unfinished and the app's other threads have been quiet as long (at most maxWait).</summary>
         public void WaitIdle(TimeSpan settle, TimeSpan maxWait)
         {
             var start = Environment.TickCount64;
             var end = start + (long)maxWait.TotalMilliseconds;
+            long quietSince = start, last = start;
+            var cpu = Environment.CpuUsage.TotalTime;
             while (Environment.TickCount64 < end)
             {
-                if (Volatile.Read(ref busy) == 0 && Environment.TickCount64 - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
-                // Work that never settles (an endless animation) holds the screen for 2 s at most while no request is out.
-                if (Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && Environment.TickCount64 - start >= 2000) return;
                 Thread.Sleep(20);
+                // Work off the UI thread (a request being prepared, a key being made) uses the processor: more than half a core is not quiet.
+                var now = Environment.TickCount64;
+                var used = Environment.CpuUsage.TotalTime;
+                if ((used - cpu).TotalMilliseconds > (now - last) / 2.0) quietSince = now;
+                cpu = used;
+                last = now;
+                var quiet = now - quietSince >= settle.TotalMilliseconds;
+                if (quiet && Volatile.Read(ref busy) == 0 && Volatile.Read(ref operations) == 0 && now - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
+                // Work that never settles (an endless animation or loop) holds the screen for 2 s at most while no request is out.
+                if (quiet && Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && now - start >= 2000) return;
             }
         }
 

@@ -91,6 +91,9 @@ namespace iTimeKeep.DeviceStandIn
         public void Print()
         {
             DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+            // Pages the app changed off the UI thread are sent Appearing after the next piece of work there: run one and let it settle.
+            for (var i = 0; i < 10 && DevicePlatform.Ui.Invoke(DevicePlatform.PagesChanged); i++)
+                DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
             output.Write(DevicePlatform.Ui.Invoke(Render));
             output.Flush();
         }
