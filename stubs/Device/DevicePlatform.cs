@@ -80,6 +80,7 @@ namespace iTimeKeep.DeviceStandIn
             {
                 Shown.Clear();
                 Dialogs.Clear();
+                Ui.NewApp();
                 var a = createApp();
                 a.SendStart();
                 return a;
@@ -232,7 +233,7 @@ namespace iTimeKeep.DeviceStandIn
         readonly Queue<Action> queue = new Queue<Action>();
         readonly Thread thread;
         int busy; // queued + running
-        int operations; // async void methods begun on this thread and not ended (a command awaiting a delay or an answer)
+        AppContext app;
         long lastBusyTicks = Environment.TickCount64;
         internal Action AfterWork;
 
@@ -247,8 +248,23 @@ namespace iTimeKeep.DeviceStandIn
         public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
         public override void Send(SendOrPostCallback d, object state) => Invoke(() => { d(state); return 0; });
         public override SynchronizationContext CreateCopy() => this;
-        public override void OperationStarted() => Interlocked.Increment(ref operations);
-        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
+
+        /// <summary>The context an app's work runs in: counts the app's async void methods begun and not ended (a
+        /// command awaiting a delay or an answer), so that an earlier app's, left waiting when its screen quit, holds no later screen.</summary>
+        sealed class AppContext : SynchronizationContext
+        {
+            readonly UiThread ui;
+            internal int Operations;
+            public AppContext(UiThread ui) => this.ui = ui;
+            public override void Post(SendOrPostCallback d, object state) => ui.Post(d, state);
+            public override void Send(SendOrPostCallback d, object state) => ui.Send(d, state);
+            public override SynchronizationContext CreateCopy() => this;
+            public override void OperationStarted() => Interlocked.Increment(ref Operations);
+            public override void OperationCompleted() => Interlocked.Decrement(ref Operations);
+        }
+
+        /// <summary>Gives the app about to be created a context of its own (UI thread only).</summary>
+        internal void NewApp() => SetSynchronizationContext(app = new AppContext(this));
 
         public void Post(Action action)
         {
@@ -272,7 +288,7 @@ namespace iTimeKeep.DeviceStandIn
         public void Invoke(Action a) => Invoke(() => { a(); return 0; });
 
         /// <summary>Waits until no work has been queued or running for the settle time, no async void method is
-        /// unfinished and the app's other threads have been quiet as long (at most maxWait).</summary>
+        /// unfinished, no request is out and the app's other threads have been quiet as long (at most maxWait).</summary>
         public void WaitIdle(TimeSpan settle, TimeSpan maxWait)
         {
             var start = Environment.TickCount64;
@@ -289,7 +305,7 @@ namespace iTimeKeep.DeviceStandIn
                 cpu = used;
                 last = now;
                 var quiet = now - quietSince >= settle.TotalMilliseconds;
-                if (quiet && Volatile.Read(ref busy) == 0 && Volatile.Read(ref operations) == 0 && now - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
+                if (quiet && Volatile.Read(ref busy) == 0 && (app == null || Volatile.Read(ref app.Operations) == 0) && Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && now - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
                 // Work that never settles (an endless animation or loop) holds the screen for 2 s at most while no request is out.
                 if (quiet && Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && now - start >= 2000) return;
             }

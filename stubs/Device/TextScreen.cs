@@ -70,7 +70,7 @@ namespace iTimeKeep.DeviceStandIn
                 if (cmd == "wait")
                 {
                     Thread.Sleep(TimeSpan.FromSeconds(double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1));
-                    Print();
+                    Print(true);
                     continue;
                 }
                 string error = null;
@@ -79,22 +79,45 @@ namespace iTimeKeep.DeviceStandIn
                     try { DevicePlatform.OpenLink(rest); Print(); } catch (Exception e) { output.WriteLine("? " + e.Message); }
                     continue;
                 }
-                DevicePlatform.Ui.Invoke(() => { try { error = Execute(cmd, rest); } catch (Exception e) { error = e.GetType().Name + ": " + e.Message; } });
+                void Do() { try { error = Execute(cmd, rest); } catch (Exception e) { error = e.GetType().Name + ": " + e.Message; } }
+                DevicePlatform.Ui.Invoke(Do);
+                // An item the app has not shown yet: the screen waits for it (at most 5 s), as a person would.
+                for (var waited = 0; error != null && error.StartsWith("no such item") && waited < 5000; waited += 250)
+                {
+                    Thread.Sleep(250);
+                    DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                    DevicePlatform.Ui.Invoke(() => { Render(); Do(); });
+                }
                 if (error != null) output.WriteLine("? " + error);
-                else Print();
+                else Print(cmd == "look");
                 output.Flush();
             }
             output.Flush();
         }
 
-        /// <summary>Waits for the app to settle and prints what the screen shows.</summary>
-        public void Print()
+        /// <summary>Waits for the app to settle and prints what the screen shows; steady (`look`) also waits for the
+        /// screen to stay the same over a settle time (at most ten times), so work that ends late still shows.</summary>
+        public void Print(bool steady = false)
         {
             DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
             // Pages the app changed off the UI thread are sent Appearing after the next piece of work there: run one and let it settle.
             for (var i = 0; i < 10 && DevicePlatform.Ui.Invoke(DevicePlatform.PagesChanged); i++)
                 DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
-            output.Write(DevicePlatform.Ui.Invoke(Render));
+            var screen = DevicePlatform.Ui.Invoke(Render);
+            for (var i = 0; steady && i < 10; i++)
+            {
+                Thread.Sleep(DevicePlatform.Settle);
+                DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                var again = DevicePlatform.Ui.Invoke(Render);
+                if (again == screen) break;
+                screen = again;
+            }
+            output.Write(DevicePlatform.Ui.Invoke(() =>
+            {
+                var notices = string.Concat(DevicePlatform.Notices.Select(n => "! " + n + Environment.NewLine));
+                DevicePlatform.Notices.Clear();
+                return notices + screen;
+            }));
             output.Flush();
         }
 
@@ -177,8 +200,6 @@ namespace iTimeKeep.DeviceStandIn
             items.Clear();
             lines.Clear();
             refresh = null;
-            foreach (var n in DevicePlatform.Notices) lines.Add("! " + n);
-            DevicePlatform.Notices.Clear();
             var pages = DevicePlatform.VisiblePages(app);
             var flyout = pages.OfType<FlyoutPage>().LastOrDefault();
             var page = flyout != null && flyout.IsPresented ? flyout.Flyout : pages.LastOrDefault();
