@@ -70,7 +70,7 @@ namespace iTimeKeep.DeviceStandIn
                 if (cmd == "wait")
                 {
                     Thread.Sleep(TimeSpan.FromSeconds(double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1));
-                    Print(true);
+                    Print();
                     continue;
                 }
                 string error = null;
@@ -95,8 +95,10 @@ namespace iTimeKeep.DeviceStandIn
             output.Flush();
         }
 
+        static readonly System.Text.RegularExpressions.Regex Digits = new System.Text.RegularExpressions.Regex("[0-9]+");
+
         /// <summary>Waits for the app to settle and prints what the screen shows; steady (`look`) also waits for the
-        /// screen to stay the same over a settle time (at most ten times), so work that ends late still shows.</summary>
+        /// screen to stay the same but for its numbers over a settle time (at most ten times), so work that ends late still shows.</summary>
         public void Print(bool steady = false)
         {
             DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
@@ -109,8 +111,9 @@ namespace iTimeKeep.DeviceStandIn
                 Thread.Sleep(DevicePlatform.Settle);
                 DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
                 var again = DevicePlatform.Ui.Invoke(Render);
-                if (again == screen) break;
+                var same = Digits.Replace(again, "0") == Digits.Replace(screen, "0"); // a running clock alone is steady
                 screen = again;
+                if (same) break;
             }
             output.Write(DevicePlatform.Ui.Invoke(() =>
             {
