@@ -184,7 +184,8 @@ namespace iTimeKeep.Tests
         [Fact]
         public void ReleasingSelectedEntriesAndTimeUpToAChosenDay()
         {
-            var screen = Drive("tap 11", "tap Release (1)", "tap YES", "look", "tap OK",
+            var screen = Drive("tap 11", "tap Release (1)", "tap YES",
+                (Action)(() => SpinWait.SpinUntil(() => Server("Reviewed supply agreement").Single().Metadata.Status == "Final", 15000)), "look", "tap OK",
                 (Action)(() => Stored("Call today", "Saved", 0)),
                 "menu", "tap Release Time", "tap Everything except today's time", "tap Done", "look", "tap OK", "wait 1.5", "look");
             Assert.Contains("1 Timecard(s) released", Look(screen, 3));
