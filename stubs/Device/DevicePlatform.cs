@@ -45,7 +45,7 @@ namespace iTimeKeep.DeviceStandIn
         internal static volatile bool QuitRequested;
 
         /// <summary>Sets up the platform once per process (later calls do nothing): Device.PlatformServices, Device.Info,
-        /// the idiom, system styles, Application.Properties storage, the UI thread and dialog handling.
+        /// the idiom, system styles, Application.Properties storage and the UI thread.
         /// storageFolder (default ~/.itimekeep-device) is where the device keeps secure storage, preferences and properties.</summary>
         public static void Init(string storageFolder = null, string runtimePlatform = Xamarin.Forms.Device.Android,
             TargetIdiom idiom = TargetIdiom.Phone)
@@ -62,16 +62,13 @@ namespace iTimeKeep.DeviceStandIn
                 Xamarin.Forms.Device.SetIdiom(idiom);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 DependencyService.Register<IDeserializer, PropertiesStore>();
-                MessagingCenter.Subscribe<Page, AlertArguments>(DialogSubscriber, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
-                MessagingCenter.Subscribe<Page, ActionSheetArguments>(DialogSubscriber, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
-                MessagingCenter.Subscribe<Page, PromptArguments>(DialogSubscriber, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
                 Ui.AfterWork = SyncPages;
                 IsInitialized = true;
             }
         }
 
-        /// <summary>Creates the app on the UI thread, sends start and runs the text screen on the calling thread until
-        /// `quit` or the end of input. Returns the app (still alive: its UI thread keeps running).</summary>
+        /// <summary>Creates the app on the UI thread (ending the one before, if any), sends start and runs the text screen
+        /// on the calling thread until `quit` or the end of input. Returns the app (alive until the next one starts).</summary>
         public static Application Run(Func<Application> createApp, TextReader input, TextWriter output)
         {
             Init();
@@ -81,6 +78,11 @@ namespace iTimeKeep.DeviceStandIn
                 Shown.Clear();
                 Dialogs.Clear();
                 Ui.NewApp();
+                // MessagingCenter keeps subscribers process-wide: the ended app's go with it, and the platform listens anew.
+                typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                MessagingCenter.Subscribe<Page, AlertArguments>(DialogSubscriber, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(DialogSubscriber, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
+                MessagingCenter.Subscribe<Page, PromptArguments>(DialogSubscriber, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
                 var a = createApp();
                 a.SendStart();
                 return a;
@@ -176,10 +178,11 @@ namespace iTimeKeep.DeviceStandIn
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {
                 Timer timer = null;
-                timer = new Timer(_ => Ui.Post(() =>
+                var owner = Ui.App; // the app's timers end with it
+                timer = new Timer(_ => owner.Post(__ =>
                 {
                     if (callback()) timer.Change(interval, Timeout.InfiniteTimeSpan); else timer.Dispose();
-                }), null, interval, Timeout.InfiniteTimeSpan);
+                }, null), null, interval, Timeout.InfiniteTimeSpan);
             }
         }
 
@@ -250,21 +253,30 @@ namespace iTimeKeep.DeviceStandIn
         public override SynchronizationContext CreateCopy() => this;
 
         /// <summary>The context an app's work runs in: counts the app's async void methods begun and not ended (a
-        /// command awaiting a delay or an answer), so that an earlier app's, left waiting when its screen quit, holds no later screen.</summary>
+        /// command awaiting a delay or an answer), so that an earlier app's, left waiting when its screen quit, holds no later screen.
+        /// Once a later app starts, the phone has ended this one: what it posts (continuations, timer ticks) no longer runs.</summary>
         sealed class AppContext : SynchronizationContext
         {
             readonly UiThread ui;
             internal int Operations;
+            internal volatile bool Ended;
             public AppContext(UiThread ui) => this.ui = ui;
-            public override void Post(SendOrPostCallback d, object state) => ui.Post(d, state);
+            public override void Post(SendOrPostCallback d, object state) => ui.Post(() => { if (!Ended) d(state); });
             public override void Send(SendOrPostCallback d, object state) => ui.Send(d, state);
             public override SynchronizationContext CreateCopy() => this;
             public override void OperationStarted() => Interlocked.Increment(ref Operations);
             public override void OperationCompleted() => Interlocked.Decrement(ref Operations);
         }
 
-        /// <summary>Gives the app about to be created a context of its own (UI thread only).</summary>
-        internal void NewApp() => SetSynchronizationContext(app = new AppContext(this));
+        /// <summary>Ends the app before, if any, and gives the app about to be created a context of its own (UI thread only).</summary>
+        internal void NewApp()
+        {
+            if (app != null) app.Ended = true;
+            SetSynchronizationContext(app = new AppContext(this));
+        }
+
+        /// <summary>The context of the app now running (the thread's own before the first).</summary>
+        internal SynchronizationContext App => (SynchronizationContext)app ?? this;
 
         public void Post(Action action)
         {

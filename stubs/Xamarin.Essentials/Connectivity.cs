@@ -1,5 +1,7 @@
 // Stand-in for the Xamarin.Essentials device APIs (the package's reference build throws on this machine), written from the app's calls: Connectivity, with a current value the host sets (default Internet).
 using System;
+using System.Collections.Generic;
+using System.Threading;
 
 namespace Xamarin.Essentials
 {
@@ -25,10 +27,22 @@ namespace Xamarin.Essentials
             {
                 if (current == value) return;
                 current = value;
-                ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(value));
+                var args = new ConnectivityChangedEventArgs(value);
+                (EventHandler<ConnectivityChangedEventArgs> Handler, SynchronizationContext Context)[] now;
+                lock (handlers) now = handlers.ToArray();
+                foreach (var (handler, context) in now)
+                    if (context == null) handler(null, args); else context.Post(_ => handler(null, args), null);
             }
         }
 
-        public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+        // Each handler with the main-thread context it was added on: the change reaches it there, as on a phone.
+        static readonly List<(EventHandler<ConnectivityChangedEventArgs> Handler, SynchronizationContext Context)> handlers =
+            new List<(EventHandler<ConnectivityChangedEventArgs>, SynchronizationContext)>();
+
+        public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged
+        {
+            add { lock (handlers) handlers.Add((value, SynchronizationContext.Current)); }
+            remove { lock (handlers) { var i = handlers.FindLastIndex(h => h.Handler == value); if (i >= 0) handlers.RemoveAt(i); } }
+        }
     }
 }
