@@ -1,8 +1,4 @@
 using System;
-using System.IO;
-using System.Threading.Tasks;
-using iTimeKeep.Start;
-using iTimeKeep.Stubs.Server;
 using Xunit;
 
 namespace iTimeKeep.Tests
@@ -11,25 +7,9 @@ namespace iTimeKeep.Tests
     /// The app as the start program runs it: App on the device stand-in, against the server
     /// stand-in, driven through the text screen.
     /// </summary>
-    public class AppStartTests : IAsyncLifetime
+    public class AppStartTests : AppJobTests
     {
-        ServerStandIn _server;
-
-        public Task InitializeAsync()
-        {
-            _server = ServerStandIn.Start(0);
-            return Task.CompletedTask;
-        }
-
-        public Task DisposeAsync() => _server.StopAsync();
-
-        string Drive(params string[] commands)
-        {
-            var storage = Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
-            var output = new StringWriter();
-            AppHost.Run(_server.BaseUrl, storage, new StringReader(string.Join("\n", commands) + "\nquit\n"), output);
-            return output.ToString();
-        }
+        string Drive(params string[] commands) => Run(NewDevice(), commands);
 
         [Fact]
         public void StartShowsTheSignInScreenAfterTheSplash()

@@ -8,7 +8,6 @@ using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 using iTimeKeep.DeviceStandIn;
 using iTimeKeep.Start;
-using iTimeKeep.Stubs.Server;
 using iTK_UniversalCore;
 using iTK_UniversalCore.Manager;
 using iTK_UniversalCore.ViewModels;
@@ -20,25 +19,14 @@ namespace iTimeKeep.Tests
     /// Links handed to the app as its platform does (the start's --link and the text screen's
     /// `link`), against the server stand-in; then the links' own rules.
     /// </summary>
-    public class DeepLinkTests : IAsyncLifetime
+    public class DeepLinkTests : AppJobTests
     {
-        static readonly string[] SignIn = { "type 1 alex.morgan@lawfirm.example", "tap Continue", "type 2 Timekeeper#1", "tap Log in",
-            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "wait 2", "tap NOT NOW", "wait 1" };
+        readonly string _storage = NewDevice();
 
-        ServerStandIn _server;
-        string _storage;
-
-        public Task InitializeAsync()
-        {
-            _server = ServerStandIn.Start(0);
-            _storage = Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
-            return Task.CompletedTask;
-        }
-
-        public Task DisposeAsync()
+        public override Task DisposeAsync()
         {
             ClosePopups();
-            return _server.StopAsync();
+            return base.DisposeAsync();
         }
 
         // A started phone shows no popup of an earlier app.
@@ -50,13 +38,9 @@ namespace iTimeKeep.Tests
 
         string Drive(string link, params string[] commands)
         {
-            var output = new StringWriter();
             ClosePopups();
-            AppHost.Run(_server.BaseUrl, _storage, new StringReader(string.Join("\n", commands) + "\nquit\n"), output, link);
-            return output.ToString();
+            return Run(_storage, commands, link);
         }
-
-        static string After(string screen, string command) => screen.Substring(screen.LastIndexOf("> " + command, StringComparison.Ordinal));
 
         string EntryId(string description) => _server.State.Subscriptions[0].TimeEntries.First(t => t.WorkDescription == description).TimeEntryId;
 
@@ -65,7 +49,7 @@ namespace iTimeKeep.Tests
         [Fact]
         public void StartWithAnEditLinkOpensTheEntryAfterSignIn()
         {
-            var screen = After(Drive("639925164490494319 https://links.example/edit?id=" + EntryId("Board meeting preparation"), SignIn.Append("look").ToArray()), "look");
+            var screen = Last(Drive("639925164490494319 https://links.example/edit?id=" + EntryId("Board meeting preparation"), SignIn.Append("look").ToArray()), "look");
             Assert.Contains("[EditTimePage]", screen);
             Assert.Contains("Board meeting preparation", screen);
         }
@@ -75,11 +59,11 @@ namespace iTimeKeep.Tests
         {
             var screen = Drive(null, SignIn.Concat(new[] { "link 639837559451102872 https://links.example/mytime?period=today&status=drafts", "look",
                 "link 639925164490494319 https://links.example/edit?id=999999", "wait 1" }).ToArray());
-            var filtered = After(screen, "look");
+            var filtered = Last(screen, "look");
             Assert.Contains("[MyTimePage]", filtered);
             Assert.Contains("Title search", filtered);
             Assert.DoesNotContain("Reviewed supply agreement", filtered.Substring(0, filtered.IndexOf("> link")));
-            Assert.Contains("You don't have permissions to edit the Time Entry: 999999", After(screen, "wait 1"));
+            Assert.Contains("You don't have permissions to edit the Time Entry: 999999", Last(screen, "wait 1"));
         }
 
         [Fact]
@@ -87,14 +71,14 @@ namespace iTimeKeep.Tests
         {
             _server.State.Subscriptions[0].Properties["iTK.V1Compatibility.AllowBulkDraftSubmit"] = "true";
             var screen = Drive(null, SignIn.Concat(new[] { "link 698127283101221170 https://links.example/submit-drafts", "tap YES", "tap OK", "look" }).ToArray());
-            Assert.Contains("You are about to submit 1 drafts", After(screen, "link"));
-            Assert.Matches(@"TODAY[^#]*SUBMITTED \| 2000-001: Property Purchase \| Title search", After(screen, "look"));
+            Assert.Contains("You are about to submit 1 drafts", Last(screen, "link"));
+            Assert.Matches(@"TODAY[^#]*SUBMITTED \| 2000-001: Property Purchase \| Title search", Last(screen, "look"));
         }
 
         [Fact]
         public void WidgetLinkOpensTheEditorAndThenGoesOnToMyTime()
         {
-            var screen = After(Drive("itimekeep://widget-add-time", SignIn.Take(13).Append("look").ToArray()), "look");
+            var screen = Last(Drive("itimekeep://widget-add-time", SignIn.Take(13).Append("look").ToArray()), "look");
             Assert.Contains("Add Time [EditTimePage]", screen);
             var widget = Assert.IsType<AddTimeWidgetViewModel>(Top());
 
@@ -102,7 +86,7 @@ namespace iTimeKeep.Tests
             DevicePlatform.Ui.Invoke(() => widget.CancelCommand.ExecuteAsync());
             var output = new StringWriter();
             new TextScreen(Xamarin.Forms.Application.Current, new StringReader("wait 1\ntap NOT NOW\nlook\nquit\n"), output).Run();
-            Assert.Contains("[MyTimePage]", After(output.ToString(), "look"));
+            Assert.Contains("[MyTimePage]", Last(output.ToString(), "look"));
         }
 
         /// <summary>Records what a link pushes instead of showing it.</summary>

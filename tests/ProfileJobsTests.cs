@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using iTimeKeep.PhoneStandIn;
-using iTimeKeep.Start;
 using iTimeKeep.Stubs.Server;
 using Xunit;
 
@@ -15,61 +12,29 @@ namespace iTimeKeep.Tests
     /// Settings, profile, delegation, shortcuts, temporary matters and support, run from the start
     /// on the text screen against the server stand-in, as a user reaches them through the menu.
     /// </summary>
-    public class ProfileJobsTests : IAsyncLifetime
+    public class ProfileJobsTests : AppJobTests
     {
-        ServerStandIn _server;
-
-        public Task InitializeAsync()
-        {
-            _server = ServerStandIn.Start(0);
-            return Task.CompletedTask;
-        }
-
-        public Task DisposeAsync() => _server.StopAsync();
-
         StandInSubscription Firm => _server.State.Subscriptions.First(s => s.SubscriptionId == 501);
 
-        static string NewDevice() => Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
-
-        static string[] SignIn(string user, string password) => new[] { "type 1 " + user, "tap Continue", "type 2 " + password, "tap Log in",
+        static string[] SignInAs(string user, string password) => new[] { "type 1 " + user, "tap Continue", "type 2 " + password, "tap Log in",
             "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "tap NOT NOW" };
 
         /// <summary>Signs in on a new device (the app in this process) and runs the commands; returns the screen from the first of them.</summary>
         string SignedIn(string user, string password, params string[] commands)
         {
-            var signIn = SignIn(user, password);
-            var output = new StringWriter();
-            AppHost.Run(_server.BaseUrl, NewDevice(), new StringReader(string.Join("\n", signIn.Concat(commands)) + "\nquit\n"), output);
-            var screen = output.ToString();
+            var signIn = SignInAs(user, password);
+            var screen = Run(NewDevice(), signIn.Concat(commands));
             var at = -1;
             for (var i = 0; i <= signIn.Length; i++)
                 at = screen.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
             return screen.Substring(at);
         }
 
-        /// <summary>The start program in a process of its own (a new start of the app on that device).</summary>
-        string Start(string device, params string[] commands)
-        {
-            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "iTimeKeep.Start.dll"), "--server", _server.BaseUrl, "--storage", device })
-                start.ArgumentList.Add(a);
-            using var app = Process.Start(start);
-            app.ErrorDataReceived += (s, e) => { };
-            app.BeginErrorReadLine();
-            var output = app.StandardOutput.ReadToEndAsync();
-            app.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
-            app.StandardInput.Close();
-            if (!app.WaitForExit(60000)) app.Kill(true);
-            return output.Result;
-        }
-
-        static string Last(string screen, string command) => screen.Substring(screen.LastIndexOf("> " + command, StringComparison.Ordinal));
-
         [Fact]
         public void SettingsThemeIsKeptAcrossStarts()
         {
             var device = NewDevice();
-            var first = Start(device, SignIn("alex.morgan@lawfirm.example", "Timekeeper#1").Concat(new[] { "menu", "tap Settings", "tap Theme", "tap DAWN",
+            var first = Start(device, SignInAs("alex.morgan@lawfirm.example", "Timekeeper#1").Concat(new[] { "menu", "tap Settings", "tap Theme", "tap DAWN",
                 "tap Debug Information", "back", "tap Change PIN", "tap 1", "tap 2", "tap 3", "tap 4", "tap 4", "tap 3", "tap 2", "tap 1" }).ToArray());
             Assert.Contains("row: Theme | DAWN", first);
             Assert.Contains("row: UserName | alex.morgan@lawfirm.example", first);

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeep.Client.ViewModels;
-using iTimeKeep.Start;
-using iTimeKeep.Stubs.Server;
 using iTimeKeepContracts.v3;
 using iTK_UniversalCore;
 using iTK_UniversalCore.ViewModels;
@@ -20,33 +16,12 @@ namespace iTimeKeep.Tests
     /// the text screen against the server stand-in; the figures checked against the entries the
     /// server stores for Alex (goal 6 hours a weekday in the seed).
     /// </summary>
-    public class ReportsJobsTests : IAsyncLifetime
+    public class ReportsJobsTests : AppJobTests
     {
-        static readonly string[] SignIn =
-        {
-            "type 1 alex.morgan@lawfirm.example", "tap Continue", "type 2 Timekeeper#1", "tap Log in",
-            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "wait 1", "tap NOT NOW", "wait 1"
-        };
-
-        ServerStandIn _server;
         static DateTime Today => DateTime.Today;
         static DateTime FirstOfMonth => new DateTime(Today.Year, Today.Month, 1);
 
-        public Task InitializeAsync()
-        {
-            _server = ServerStandIn.Start(0);
-            return Task.CompletedTask;
-        }
-
-        public Task DisposeAsync() => _server.StopAsync();
-
-        string Drive(params string[] commands)
-        {
-            var storage = Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
-            var output = new StringWriter();
-            AppHost.Run(_server.BaseUrl, storage, new StringReader(string.Join("\n", commands) + "\nquit\n"), output);
-            return output.ToString();
-        }
+        string Drive(params string[] commands) => Run(NewDevice(), commands);
 
         /// <summary>The screen printed after the last `command`, or after the wait that follows it.</summary>
         static string After(string screen, string command)

@@ -1,15 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 using iTimeKeep.DeviceStandIn;
-using iTimeKeep.Start;
 using iTimeKeep.Stubs.Server;
 using iTK_UniversalCore.ViewModels;
 using Xamarin.Forms;
@@ -24,60 +19,14 @@ namespace iTimeKeep.Tests
     /// phone inside the app (a web view's sign-in, the profile page's sign-out) runs the app in this
     /// process, where the step can reach it.
     /// </summary>
-    public class SignInJobsTests : IAsyncLifetime
+    public class SignInJobsTests : AppJobTests
     {
         static readonly string[] SetPin = { "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK" };
         static readonly string[] Pin = { "tap 1", "tap 2", "tap 3", "tap 4" };
         static readonly string[] WrongPin = { "tap 9", "tap 9", "tap 9", "tap 9" };
-        ServerStandIn _server;
-
-        public Task InitializeAsync()
-        {
-            _server = ServerStandIn.Start(0);
-            return Task.CompletedTask;
-        }
-
-        public Task DisposeAsync() => _server.StopAsync();
-
-        static string NewDevice() => Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
-
-        static IEnumerable<object> Steps(object[] steps) => steps.SelectMany(s => s is string[] a ? a : new[] { s });
-
-        static string Last(string screen) => screen.Substring(screen.LastIndexOf("> look", StringComparison.Ordinal));
-
-        /// <summary>The start program in a process of its own, fed the commands; a step that is a Func waits
-        /// for what it needs and then gives its command.</summary>
-        string Start(string device, params object[] steps)
-        {
-            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
-            foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "iTimeKeep.Start.dll"), "--server", _server.BaseUrl, "--storage", device })
-                start.ArgumentList.Add(a);
-            using var app = Process.Start(start);
-            var output = app.StandardOutput.ReadToEndAsync();
-            foreach (var step in Steps(steps).Append("quit"))
-            {
-                app.StandardInput.WriteLine(step is Func<string> f ? f() : (string)step);
-                app.StandardInput.Flush();
-            }
-            app.StandardInput.Close();
-            if (!app.WaitForExit(90000)) app.Kill(true);
-            return output.Result;
-        }
 
         /// <summary>The app in this process; a step that is a Func runs when the screen reads it and gives the command.</summary>
-        string Drive(string device, params object[] steps)
-        {
-            var output = new StringWriter();
-            AppHost.Run(_server.BaseUrl, device, new Script(Steps(steps).Append("quit")), output);
-            return output.ToString();
-        }
-
-        class Script : TextReader
-        {
-            readonly Queue<object> _steps;
-            public Script(IEnumerable<object> steps) { _steps = new Queue<object>(steps); }
-            public override string ReadLine() => _steps.Count == 0 ? null : _steps.Dequeue() is var s && s is Func<string> f ? f() : (string)s;
-        }
+        string Drive(string device, params object[] steps) => Run(device, steps);
 
         [Fact]
         public void CompanyProviderSignInEndsOnMyTimeAfterTheLicenceAgreementIsAccepted()

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeep.DeviceStandIn;
-using iTimeKeep.Start;
 using iTimeKeep.Stubs.Server;
 using iTimeKeepContracts.v3;
 using iTK_UniversalCore.Code;
@@ -19,49 +16,10 @@ namespace iTimeKeep.Tests
     /// start program's host, against the server stand-in (seeded with the template "Internal
     /// meeting" on matter 9000-001 Administration). Each asserts what the screen and the server show.
     /// </summary>
-    public class TimerJobsTests : IAsyncLifetime
+    public class TimerJobsTests : AppJobTests
     {
-        static readonly string[] SignIn = { "type 1 alex.morgan@lawfirm.example", "tap Continue", "type 2 Timekeeper#1", "tap Log in",
-            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "tap NOT NOW" };
-        ServerStandIn _server;
-
-        public Task InitializeAsync()
-        {
-            _server = ServerStandIn.Start(0);
-            return Task.CompletedTask;
-        }
-
-        public Task DisposeAsync() => _server.StopAsync();
-
-        /// <summary>Commands for the text screen; an Action runs between two commands (something done away from the phone).</summary>
-        sealed class Script : TextReader
-        {
-            readonly Queue<object> _steps;
-            public Script(IEnumerable<object> steps) => _steps = new Queue<object>(steps.Append("quit"));
-            public override string ReadLine()
-            {
-                while (_steps.Count > 0 && _steps.Peek() is Action action) ((Action)_steps.Dequeue())();
-                return _steps.Count > 0 ? (string)_steps.Dequeue() : null;
-            }
-        }
-
         /// <summary>Signs Alex in on a new device, runs the steps, returns the whole screen text.</summary>
-        string Drive(params object[] steps)
-        {
-            var output = new StringWriter();
-            var device = Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
-            AppHost.Run(_server.BaseUrl, device, new Script(SignIn.Concat(steps)), output);
-            return output.ToString();
-        }
-
-        /// <summary>The screen printed after the n-th (from the end) "look".</summary>
-        static string Look(string screen, int fromEnd = 1)
-        {
-            var at = screen.Length;
-            for (var i = 0; i < fromEnd; i++) at = screen.LastIndexOf("> look", at - 1, StringComparison.Ordinal);
-            var next = screen.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
-            return next < 0 ? screen.Substring(at) : screen.Substring(at, next - at);
-        }
+        string Drive(params object[] steps) => Run(NewDevice(), SignIn.Concat(steps));
 
         List<TimeEntry> Server(Func<TimeEntry, bool> which)
         {
