@@ -50,7 +50,7 @@ namespace iTimeKeep.Start
             {
                 var opened = LinkOf(text);
                 DevicePlatform.Ui.Invoke(() => Application.Current.SendSleep());
-                DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                DevicePlatform.WaitSettled();
                 DevicePlatform.Ui.Invoke(() => { SettingsApp.Current().Link = opened; Application.Current.SendResume(); });
             };
             return DevicePlatform.Run(() => new App(), input, output);

@@ -24,6 +24,8 @@ namespace iTimeKeep.DeviceStandIn
         public static string RuntimePlatform { get; private set; }
         /// <summary>How long the UI queue must stay idle before the screen is printed again.</summary>
         public static TimeSpan Settle { get; set; } = TimeSpan.FromMilliseconds(300);
+        /// <summary>Waits for the app to settle (see UiThread.WaitIdle), at most 15 s.</summary>
+        public static void WaitSettled() => Ui.WaitIdle(Settle, TimeSpan.FromSeconds(15));
         /// <summary>Popup pages shown over the app (e.g. Rg.Plugins.Popup's PopupStack), set by the host; top is last.</summary>
         public static Func<IReadOnlyList<Page>> PopupStack { get; set; } = () => Array.Empty<Page>();
         /// <summary>Closes the top popup page (the phone's back button on a popup), set by the host.</summary>
@@ -316,10 +318,10 @@ namespace iTimeKeep.DeviceStandIn
                 if ((used - cpu).TotalMilliseconds > (now - last) / 2.0) quietSince = now;
                 cpu = used;
                 last = now;
-                var quiet = now - quietSince >= settle.TotalMilliseconds;
-                if (quiet && Volatile.Read(ref busy) == 0 && (app == null || Volatile.Read(ref app.Operations) == 0) && Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && now - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
+                if (now - quietSince < settle.TotalMilliseconds || Volatile.Read(ref DevicePlatform.RequestsInFlight) > 0) continue;
+                if (Volatile.Read(ref busy) == 0 && (app == null || Volatile.Read(ref app.Operations) == 0) && now - Interlocked.Read(ref lastBusyTicks) >= settle.TotalMilliseconds) return;
                 // Work that never settles (an endless animation or loop) holds the screen for 2 s at most while no request is out.
-                if (quiet && Volatile.Read(ref DevicePlatform.RequestsInFlight) == 0 && now - start >= 2000) return;
+                if (now - start >= 2000) return;
             }
         }
 

@@ -85,7 +85,7 @@ namespace iTimeKeep.DeviceStandIn
                 for (var waited = 0; error != null && error.StartsWith("no such item") && waited < 5000; waited += 250)
                 {
                     Thread.Sleep(250);
-                    DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                    DevicePlatform.WaitSettled();
                     DevicePlatform.Ui.Invoke(() => { Render(); Do(); });
                 }
                 if (error != null) output.WriteLine("? " + error);
@@ -101,15 +101,15 @@ namespace iTimeKeep.DeviceStandIn
         /// screen to stay the same but for its numbers over a settle time (at most ten times), so work that ends late still shows.</summary>
         public void Print(bool steady = false)
         {
-            DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+            DevicePlatform.WaitSettled();
             // Pages the app changed off the UI thread are sent Appearing after the next piece of work there: run one and let it settle.
             for (var i = 0; i < 10 && DevicePlatform.Ui.Invoke(DevicePlatform.PagesChanged); i++)
-                DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                DevicePlatform.WaitSettled();
             var screen = DevicePlatform.Ui.Invoke(Render);
             for (var i = 0; steady && i < 10; i++)
             {
                 Thread.Sleep(DevicePlatform.Settle);
-                DevicePlatform.Ui.WaitIdle(DevicePlatform.Settle, TimeSpan.FromSeconds(15));
+                DevicePlatform.WaitSettled();
                 var again = DevicePlatform.Ui.Invoke(Render);
                 var same = Digits.Replace(again, "0") == Digits.Replace(screen, "0"); // a running clock alone is steady
                 screen = again;
