@@ -16,9 +16,12 @@ namespace iTimeKeep.Tests
     /// </summary>
     public abstract class AppJobTests : IAsyncLifetime
     {
-        /// <summary>Alex signs in with the password, sets the PIN 1234 and answers "NOT NOW" to notifications.</summary>
-        protected static readonly string[] SignIn = { "type 1 alex.morgan@lawfirm.example", "tap Continue", "type 2 Timekeeper#1", "tap Log in",
+        /// <summary>The user signs in with the password, sets the PIN 1234 and answers "NOT NOW" to notifications.</summary>
+        protected static string[] SignInAs(string user, string password) => new[] { "type 1 " + user, "tap Continue", "type 2 " + password, "tap Log in",
             "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "tap NOT NOW" };
+
+        /// <summary>Alex's sign-in.</summary>
+        protected static readonly string[] SignIn = SignInAs("alex.morgan@lawfirm.example", "Timekeeper#1");
 
         protected ServerStandIn _server;
 
@@ -71,7 +74,7 @@ namespace iTimeKeep.Tests
             public Script(IEnumerable<object> steps) => _steps = new Queue<object>(Flat(steps).Append("quit"));
             public override string ReadLine()
             {
-                while (_steps.Count > 0 && _steps.Peek() is Action action) ((Action)_steps.Dequeue())();
+                while (_steps.Count > 0 && _steps.Peek() is Action action) { _steps.Dequeue(); action(); }
                 if (_steps.Count == 0) return null;
                 var step = _steps.Dequeue();
                 return step is Func<string> f ? f() : (string)step;

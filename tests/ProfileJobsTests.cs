@@ -16,9 +16,6 @@ namespace iTimeKeep.Tests
     {
         StandInSubscription Firm => _server.State.Subscriptions.First(s => s.SubscriptionId == 501);
 
-        static string[] SignInAs(string user, string password) => new[] { "type 1 " + user, "tap Continue", "type 2 " + password, "tap Log in",
-            "tap 1", "tap 2", "tap 3", "tap 4", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "tap NOT NOW" };
-
         /// <summary>Signs in on a new device (the app in this process) and runs the commands; returns the screen from the first of them.</summary>
         string SignedIn(string user, string password, params string[] commands)
         {

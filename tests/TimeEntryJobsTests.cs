@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Threading;
 using iTimeKeep.DeviceStandIn;
 using iTimeKeep.Stubs.Server;
 using iTimeKeepContracts.v3;
@@ -136,8 +135,7 @@ namespace iTimeKeep.Tests
         [Fact]
         public void ReleasingSelectedEntriesAndTimeUpToAChosenDay()
         {
-            var screen = Drive("tap 11", "tap Release (1)", "tap YES",
-                (Action)(() => SpinWait.SpinUntil(() => Server("Reviewed supply agreement").Single().Metadata.Status == "Final", 15000)), "look", "tap OK",
+            var screen = Drive("tap 11", "tap Release (1)", "tap YES", "look", "tap OK",
                 (Action)(() => Stored("Call today", "Saved", 0)),
                 "menu", "tap Release Time", "tap Everything except today's time", "tap Done", "look", "tap OK", "wait 1.5", "look");
             Assert.Contains("1 Timecard(s) released", Look(screen, 3));
