@@ -354,19 +354,19 @@ namespace iTK_UniversalCore.Controllers
             ApplicationModel.Model.WearableSecureStorage.StoreInformation("WATCH_SETTINGS", realCurrent);
         }
 
-        public async Task<ServiceResponse<Response_ForgotPassword>> ResetPassword()
+        public async Task<ServiceResponse<Response_ForgotPassword>> ResetPassword(string userName)
         {
 
             // The server response is returned in both cases; the telemetry event is recorded only
             // when the status is not an error.
-            var results = await _alvatiaWebApiService.ForgotPassword(_vaultService.UserName);
+            var results = await _alvatiaWebApiService.ForgotPassword(userName);
 
             if (ITimekeep.iTimeKeepUtils.IsError(results.Status))
             {
                 return results;
             }
 
-            ITimekeep.ViewModels.TrackCustomEvents.PasswordReset(_telemetry, _vaultService.UserName);
+            ITimekeep.ViewModels.TrackCustomEvents.PasswordReset(_telemetry, userName);
 
             return results;
         }

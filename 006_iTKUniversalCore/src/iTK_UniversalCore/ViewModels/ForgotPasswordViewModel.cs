@@ -74,7 +74,7 @@ namespace iTK_UniversalCore.ViewModels
             ApplicationController applicationController = new ApplicationController();
 
             //Post the reset password request for user
-            var response = await applicationController.ResetPassword();
+            var response = await applicationController.ResetPassword(UserName);
 
             // The busy indicator is cleared before any popup so the dialog is not hidden behind
             // it.

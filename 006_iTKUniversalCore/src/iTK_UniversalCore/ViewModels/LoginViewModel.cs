@@ -153,7 +153,7 @@ namespace iTK_UniversalCore.ViewModels
                     BAD_LOGIN_counter = 0;
                     await ViewManager.OpenModalView(ModalFactory.YesNo("Forgot your password?",
                                                                        "It seems you may have forgotten your password. Would you like to reset it?",
-                                                                       async () => { await ViewManager.PushView(new ForgotPasswordViewModel()); }));
+                                                                       async () => { await ViewManager.PushView(new ForgotPasswordViewModel(UserName)); }));
                     return;
                 }
             }
@@ -177,7 +177,7 @@ namespace iTK_UniversalCore.ViewModels
             // Make sure they don't wander into DemoMode
             iTimeKeep.Client.ViewModels.SettingsApp.Current().InDemoMode = false;
 
-            await ViewManager.PushView(new ForgotPasswordViewModel());
+            await ViewManager.PushView(new ForgotPasswordViewModel(UserName));
         }
 
         private async Task ContinueNavigation(SubscriptionUserProfile selectedSubscription)
