@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using ElvaVik.iTimeKeep.SDK.v3.Models;
 using iTimeKeepContracts.v3;
+using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 
 namespace iTimeKeep.Stubs.Server
@@ -147,12 +150,41 @@ namespace iTimeKeep.Stubs.Server
             return new Response_ForgotPassword { UserMessage = "If an account exists for " + name + ", we have sent it an email with a link to reset the password." };
         }
 
+        // The URL of the sign-in page for this request (its id after the application's name).
         object SamlAuthnRequest(Call c)
         {
             var request = c.Body<Request_GetSamlAuthnRequest>() ?? new Request_GetSamlAuthnRequest();
-            if (_state.FindUser(request.Username)?.Authority != SignInInfo.Authorities.Saml2)
+            var user = _state.FindUser(request.Username);
+            if (user?.Authority != SignInInfo.Authorities.Saml2)
                 return new Response_GetSamlAuthnRequest { IsValid = false, Url = "", Message = "Single sign-on is not set up for this account." };
-            return new Response_GetSamlAuthnRequest { IsValid = true, Url = "https://services.hostedsvc.example/sso/saml/" + Uri.EscapeDataString(request.ApplicationName ?? "itk") + "/", Message = "" };
+            var id = Guid.NewGuid().ToString("N");
+            _state.SamlRequests[id] = user.UserId;
+            return new Response_GetSamlAuthnRequest { IsValid = true, Url = "https://services.hostedsvc.example/sso/saml/" + Uri.EscapeDataString(request.ApplicationName ?? "itk") + "/" + id + "/", Message = "" };
+        }
+
+        // GET sso/saml/APP/ID/...: the sign-in provider's page. The provider is a plain stand-in here: it signs in
+        // the user of the request without asking anything, and its answer sets the cookie with a device token.
+        async Task SamlSignInPage(HttpContext http)
+        {
+            var id = http.Request.Path.Value.Split('/', StringSplitOptions.RemoveEmptyEntries).ElementAtOrDefault(3) ?? "";
+            string text;
+            lock (_state.Sync)
+            {
+                if (_state.SamlRequests.Remove(id, out var userId))
+                {
+                    var device = IssueDeviceToken(new DeviceRegistration { UserId = userId, DeviceId = Guid.NewGuid().ToString("D"), MethodId = "SAML" });
+                    http.Response.Headers.SetCookie = "alvatia-authenticationtoken=" + device.AuthenticationToken + "; Path=/; Secure; HttpOnly";
+                    text = "Signed in as " + _state.FindUser(userId).Email + ". Returning to iTimeKeep.";
+                }
+                else
+                {
+                    http.Response.StatusCode = 404;
+                    text = "This sign-in request is not known or was used already. Please sign in again.";
+                }
+            }
+            ServerStandIn.Log?.Invoke("GET " + http.Request.Path + " -> " + http.Response.StatusCode);
+            http.Response.ContentType = "text/html; charset=utf-8";
+            await http.Response.WriteAsync("<html><body><p>" + WebUtility.HtmlEncode(text) + "</p></body></html>");
         }
 
         static VersionInformation Version()

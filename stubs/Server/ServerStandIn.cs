@@ -2,9 +2,10 @@
 // https://services.hostedsvc.example/rest/services/ and .../sso/services/), which cannot be had.
 // A small working replacement: it serves the routes the app's web client calls (sign-in,
 // subscriptions, properties, device registration, delegation, time entries, timers, timer
-// templates, matters and code lists, stats), keeps its state in memory, seeded from seed.json
-// beside it, and does the real work on that state (tokens, storing and versioning entries,
-// submit/release, one running timer per user, matter constraints, search, stats). It listens on
+// templates, matters and code lists, stats) and the SAML sign-in page (its sign-in provider, a
+// plain stand-in), keeps its state in memory, seeded from seed.json beside it, and does the real
+// work on that state (tokens, storing and versioning entries, submit/release, one running timer
+// per user, matter constraints, search, stats). It listens on
 // 127.0.0.1 only; the app reaches it through an HttpMessageHandler that sends the fixed hosts here.
 using System;
 using System.Collections.Generic;
@@ -164,6 +165,11 @@ namespace iTimeKeep.Stubs.Server
         public async Task Handle(HttpContext http)
         {
             var path = http.Request.Path.Value ?? "";
+            if (HttpMethods.IsGet(http.Request.Method) && path.StartsWith("/sso/saml/", StringComparison.OrdinalIgnoreCase))
+            {
+                await SamlSignInPage(http);
+                return;
+            }
             var at = path.IndexOf(Prefix, StringComparison.OrdinalIgnoreCase);
             var name = at < 0 ? path.Trim('/') : path.Substring(at + Prefix.Length).Trim('/');
             var envelope = new ServiceResponse<object>();
