@@ -43,6 +43,8 @@ namespace iTimeKeep.Start
             Factory.RegisterLazySingleton<ISecureStorage>(() => new SecureStorageForms(new LegacySecureStorage()));
             Factory.RegisterLazySingleton<IAddTimeWidgetService>(() => new AddTimeWidgetService());
             Factory.RegisterLazySingleton<IHttpMessageHandlerService>(() => new ServerAddressHandlerService(serverAddress));
+            // The platform's web views load their pages through the same handler.
+            DevicePlatform.WebHandler = () => Factory.Resolve<IHttpMessageHandlerService>().GetCustomHttpMessageHandler();
 
             // The platform stores the link before App starts; a running app gets it on coming back from the background.
             SettingsApp.Current().Link = link == null ? null : LinkOf(link);

@@ -3,10 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -36,12 +39,16 @@ namespace iTimeKeep.DeviceStandIn
         public static Func<View, Action<bool>> Touch { get; set; } = v => null;
         /// <summary>Requests the app has sent that are not answered yet, counted by the host's HTTP handler.</summary>
         public static int RequestsInFlight;
+        /// <summary>The HTTP handler web views load their pages through, set by the host (the app's own); a new one for each page.</summary>
+        public static Func<HttpMessageHandler> WebHandler { get; set; } = () => new HttpClientHandler();
 
         // UI thread only: open alerts/action sheets/prompts (oldest first), what the screen reports next (errors,
         // opened links), pages that were sent Appearing.
         internal static readonly List<object> Dialogs = new List<object>();
         internal static readonly List<string> Notices = new List<string>();
         static readonly List<Page> Shown = new List<Page>();
+        // The web views on the pages shown and their renderers.
+        static readonly ConditionalWeakTable<WebView, WebRenderer> WebViews = new ConditionalWeakTable<WebView, WebRenderer>();
         // MessagingCenter keeps its subscribers only weakly: this one lives as long as the platform.
         static readonly object DialogSubscriber = new object();
         internal static volatile bool QuitRequested;
@@ -125,10 +132,60 @@ namespace iTimeKeep.DeviceStandIn
             foreach (var p in now.OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack).Concat(now)
                          .Concat(PopupStack() ?? Array.Empty<Page>()))
                 if (!p.IsPlatformEnabled) p.IsPlatformEnabled = true;
+            foreach (var w in now.Except(Shown).SelectMany(p => p.Descendants()).OfType<WebView>()) WebViews.GetValue(w, v => new WebRenderer(v));
             // The screen lays the shown pages out at its size (375 x 667 points).
             foreach (var p in now.Where(p => p.Width <= 0)) p.Layout(new Rectangle(0, 0, 375, 667));
             foreach (var p in Shown.Where(p => !now.Contains(p)).Reverse().ToList()) { Shown.Remove(p); p.SendDisappearing(); }
             foreach (var p in now.Except(Shown).ToList()) { Shown.Add(p); p.SendAppearing(); }
+        }
+
+        /// <summary>The text of the page a web view shows. UI thread only.</summary>
+        internal static string WebText(WebView view) => WebViews.TryGetValue(view, out var r) ? r.Text : "";
+
+        /// <summary>What a web view's renderer does: loads the source when the view is shown and when the source changes.
+        /// A URL is fetched through WebHandler with the view's cookies, the answer's Set-Cookie go into them, and
+        /// Navigating and Navigated are raised as on a phone; the page's text (an HTML source's too) is kept for the screen.</summary>
+        sealed class WebRenderer : IWebViewDelegate
+        {
+            readonly WebView view;
+            internal string Text = "";
+
+            public WebRenderer(WebView view)
+            {
+                this.view = view;
+                view.PropertyChanged += (s, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) view.Source?.Load(this); };
+                view.Source?.Load(this);
+            }
+
+            public void LoadHtml(string html, string baseUrl) => Text = TextOf(html);
+
+            public async void LoadUrl(string url)
+            {
+                var source = view.Source;
+                var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url);
+                view.SendNavigating(navigating);
+                if (navigating.Cancel) return;
+                var result = WebNavigationResult.Success;
+                try
+                {
+                    var uri = new Uri(url);
+                    using var http = new HttpClient(WebHandler());
+                    using var request = new HttpRequestMessage(HttpMethod.Get, uri);
+                    var cookies = view.Cookies?.GetCookieHeader(uri);
+                    if (!string.IsNullOrEmpty(cookies)) request.Headers.Add("Cookie", cookies);
+                    using var response = await http.SendAsync(request);
+                    foreach (var cookie in response.Headers.TryGetValues("Set-Cookie", out var set) ? set : Enumerable.Empty<string>()) view.Cookies?.SetCookies(uri, cookie);
+                    Text = TextOf(await response.Content.ReadAsStringAsync());
+                }
+                catch (Exception e)
+                {
+                    result = WebNavigationResult.Failure;
+                    Text = "page not loaded: " + e.Message;
+                }
+                view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, result));
+            }
+
+            static string TextOf(string html) => WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html ?? "", "<[^>]*>", " "), @"\s+", " ")).Trim();
         }
 
         /// <summary>Whether the shown pages differ from those sent Appearing (the app changed them off the UI thread). UI thread only.</summary>

@@ -389,6 +389,9 @@ namespace iTimeKeep.DeviceStandIn
                 case ItemsView iv:
                     Collection(iv, depth);
                     return;
+                case WebView wv:
+                    Line(depth, "web page: " + DevicePlatform.WebText(wv));
+                    return;
                 case RefreshView rv:
                     if (rv.IsEnabled) refresh ??= () => rv.IsRefreshing = true;
                     if (rv.IsRefreshing) Line(depth, "(refreshing)");
