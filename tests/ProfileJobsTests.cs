@@ -39,6 +39,7 @@ namespace iTimeKeep.Tests
             Assert.Equal("DAWN", Firm.Property(1001, "Applications.UserTheme.ColorTheme"));
 
             var second = Start(device, "wait 2", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "menu", "tap Settings", "look");
+            Assert.Contains("Welcome back\nRecord your time as you work", second);
             Assert.Contains("row: Theme | DAWN", Last(second, "look"));
         }
 

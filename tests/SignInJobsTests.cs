@@ -1,13 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
 using iTimeKeep.DeviceStandIn;
 using iTimeKeep.Stubs.Server;
 using iTK_UniversalCore.ViewModels;
-using Xamarin.Forms;
 using Xunit;
 
 namespace iTimeKeep.Tests
@@ -16,8 +15,8 @@ namespace iTimeKeep.Tests
     /// The sign-in jobs as a user does them on the text screen, against the server stand-in. A start
     /// that must find what an earlier one stored runs the start program in a process of its own, as
     /// on a phone (the app's singletons live as long as its process); a step that stands in for the
-    /// phone inside the app (a web view's sign-in, the profile page's sign-out) runs the app in this
-    /// process, where the step can reach it.
+    /// phone inside the app (the profile page's sign-out) runs the app in this process, where the step
+    /// can reach it.
     /// </summary>
     public class SignInJobsTests : AppJobTests
     {
@@ -35,6 +34,7 @@ namespace iTimeKeep.Tests
             var azure = Start(NewDevice(), "type 1 casey.ortiz@lawfirm.example", "tap Continue", SetPin,
                 "look", "tap Reject", "tap Accept", "tap NOT NOW", "look");
             Assert.Contains("[EULAPage]", azure.Substring(azure.IndexOf("> look", StringComparison.Ordinal)));
+            Assert.Contains("web page: By using iTimeKeep you agree", azure);
             Assert.Contains("[MyTimePage]", Last(azure));
             Assert.Equal("3", _server.State.Subscriptions[0].Property(1004, "iTK.EULA.AcceptedVersion"));
 
@@ -46,22 +46,7 @@ namespace iTimeKeep.Tests
         [Fact]
         public void SamlSignInTakesTheTokenTheWebPageSetsAndEndsOnMyTime()
         {
-            // What the identity provider's page leaves in the web view: the cookie with a device token.
-            var token = "saml-" + Guid.NewGuid().ToString("N");
-            _server.State.DeviceTokens[token] = new DeviceRegistration { UserId = 1006, DeviceId = "saml-device", MethodId = "SAML" };
-            Func<string> signedIn = () =>
-            {
-                DevicePlatform.Ui.Invoke(() =>
-                {
-                    var web = DevicePlatform.VisiblePages(Application.Current).OfType<SamlLoginPage>().Single().FindByName<WebView>("LoginWebView");
-                    var url = new Uri(((UrlWebViewSource)web.Source).Url);
-                    web.Cookies.Add(url, new Cookie("alvatia-authenticationtoken", token));
-                    web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url.ToString(), WebNavigationResult.Success));
-                });
-                return "look";
-            };
-            var screen = Drive(NewDevice(), "type 1 morgan.hale@lawfirm.example", "tap Continue", "look", signedIn, SetPin, "tap NOT NOW", "look");
-            Assert.Contains("[SamlLoginPage]", screen);
+            var screen = Start(NewDevice(), "type 1 morgan.hale@lawfirm.example", "tap Continue", SetPin, "tap NOT NOW", "look");
             Assert.Contains("[MyTimePage]", Last(screen));
         }
 
@@ -69,18 +54,30 @@ namespace iTimeKeep.Tests
         public void GuestSignInEndsOnMyTimeInDemoMode()
         {
             var screen = Start(NewDevice(), "tap Sign in as guest", "tap NOT NOW", "look");
-            Assert.Contains("[MyTimePage]", Last(screen));
+            Assert.Contains("Drafted engagement letter", Last(screen));
         }
 
         [Fact]
         public void ForgotPasswordAsksForTheAddressThenShowsTheServersAnswer()
         {
-            // Continue without an address is refused and can then be tapped again.
-            var screen = Start(NewDevice(), "tap Continue", "tap OK", "type 1 alex.morgan@lawfirm.example", "tap Continue", "tap Forgot password?",
-                "tap Reset My Password", "tap OK", "type 1 alex.morgan@lawfirm.example", "tap Reset My Password", "look");
-            Assert.Contains("Please enter your email address and try again.", screen);
-            Assert.Contains("Please enter your email address to proceed.", screen);
-            Assert.Contains("a link has been sent to your email address", Last(screen));
+            var log = new List<string>();
+            var serverLog = ServerStandIn.Log;
+            ServerStandIn.Log = log.Add;
+            try
+            {
+                // Continue without an address is refused and can then be tapped again; the page starts with the address given.
+                var screen = Start(NewDevice(), "tap Continue", "tap OK", "type 1 alex.morgan@lawfirm.example", "tap Continue", "tap Forgot password?",
+                    "type 1", "tap Reset My Password", "tap OK", "type 1 jordan.price@harborlegal.example", "tap Reset My Password", "look");
+                Assert.Contains("Please enter your email address and try again.", screen);
+                Assert.Contains("entry \"alex.morgan@lawfirm.example\"", Last(screen, "tap Forgot password?"));
+                Assert.Contains("Please enter your email address to proceed.", screen);
+                Assert.Contains("a link has been sent to your email address", Last(screen));
+                Assert.Contains("password reset mail sent to jordan.price@harborlegal.example", log);
+            }
+            finally
+            {
+                ServerStandIn.Log = serverLog;
+            }
         }
 
         [Fact]
