@@ -1,4 +1,4 @@
-// Stands in for the phone's Xamarin.Forms platform (what Forms.Init and the iOS/Android renderers give the app): platform services, one UI thread with a work queue, page lifecycle, dialogs.
+// Stands in for the phone's Xamarin.Forms platform (what Forms.Init and the iOS/Android renderers give the app): platform services, one UI thread with a work queue, page lifecycle, dialogs, web views.
 using System;
 using System.Collections.Generic;
 using System.IO;
