@@ -91,6 +91,26 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void SubscriptionChangedInTheProfileEndsOnMyTimeInTheNewSubscription()
+        {
+            string[] signIn = { "type 1 jordan.price@harborlegal.example", "tap Continue", "type 2 Timekeeper#2", "tap Log in", "tap Harbor Legal", "tap NOT NOW" };
+            var screen = Run(NewDevice(), new object[] { signIn, "menu", "tap Jordan Price", "tap Subscription", "tap Morgan & Lee LLP",
+                SignIn.Skip(4).ToArray(), "look", "menu", "tap Jordan Price", "look" }); // Morgan & Lee asks for a PIN; the password is not asked again
+            Assert.Contains("[MyTimePage]", Look(screen, 2));
+            Assert.Contains("Subscription: Morgan & Lee LLP", Look(screen));
+        }
+
+        [Fact]
+        public void TimekeeperSwitchedFromTheMenuEndsOnMyTimeForTheNewTimekeeper()
+        {
+            Firm.Delegations.Add(new StandInDelegation { PrincipalUserId = 1009, DelegateUserId = 1002, Approved = true });
+            var screen = SignedIn("sam.lee@lawfirm.example", "Delegate#1", "menu", "tap Alex Morgan", "tap Demo User", "tap 1", "tap 2", "tap 3", "tap 4", "tap NOT NOW", "look", "menu");
+            Assert.Contains("[MyTimePage]", Look(screen));
+            Assert.DoesNotContain("Title search", Look(screen));
+            Assert.Contains("tap: Demo User", Last(screen, "menu"));
+        }
+
+        [Fact]
         public void ShortcutTypedInADescriptionExpands()
         {
             var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap My Shortcuts", "tap Add Shortcut", "tap OK",

@@ -93,7 +93,7 @@ namespace iTK_UniversalCore
 
             Factory.RegisterLazySingleton<IConnectivityService>(() => new ConnectivityService());
 
-            Factory.RegisterLazySingleton<IAuthenticationService>(() => new AuthenticationService());
+            Factory.Register<IAuthenticationService>(() => new AuthenticationService());
 
             Factory.RegisterLazySingleton<ICacheService>(() => new CacheService());
             Factory.RegisterLazySingleton<IRoundingService>(() => new RoundingService());
