@@ -98,6 +98,7 @@ namespace iTimeKeep.Tests
             var screen = Run(NewDevice(), new object[] { signIn, "menu", "tap Jordan Price", "tap Subscription", "tap Morgan & Lee LLP",
                 SignIn.Skip(4).ToArray(), "look", "menu", "tap Jordan Price", "look" }); // Morgan & Lee asks for a PIN; the password is not asked again
             Assert.Contains("[MyTimePage]", Look(screen, 2));
+            Assert.Contains("Lease review for the firm", Look(screen, 2));
             Assert.Contains("Subscription: Morgan & Lee LLP", Look(screen));
         }
 
@@ -108,6 +109,7 @@ namespace iTimeKeep.Tests
             var screen = SignedIn("sam.lee@lawfirm.example", "Delegate#1", "menu", "tap Alex Morgan", "tap Demo User", "tap 1", "tap 2", "tap 3", "tap 4", "tap NOT NOW", "look", "menu");
             Assert.Contains("[MyTimePage]", Look(screen));
             Assert.DoesNotContain("Title search", Look(screen));
+            Assert.Contains("Drafted engagement letter", Look(screen));
             Assert.Contains("tap: Demo User", Last(screen, "menu"));
         }
 
