@@ -171,13 +171,15 @@ namespace iTimeKeep.Tests
         [Fact]
         public void AnEntrysAlertsShowTheMattersAlertsAndServerErrorsOutrankWarningsOnTheBar()
         {
-            // New entry on Patent Litigation (which carries a budget alert); submitting it with no hours
-            // puts an issue on the entry, whose line opens the matter's alerts.
-            var screen = Drive(SignIn.Concat(new[] { "tap ButtonAddTime", "wait 1", "tap Matter", "wait 1", "tap Patent Litigation", "wait 1",
-                "tap Submit", "wait 1", "tap OK", "wait 1", "tap Invalid Work Hours", "wait 1" }).ToArray());
-            var alerts = After(screen, "tap Invalid Work Hours");
-            Assert.Contains("[MatterAlertsPage]", alerts);
-            Assert.Contains("item: Budget | 80% of the matter budget has been used.", alerts);
+            // New entry on Patent Litigation: its budget alert shows once the matter is chosen and stays beside the issue
+            // that submitting with no hours puts on the entry; the issues line opens both.
+            var screen = Drive(SignIn.Concat(new[] { "tap ButtonAddTime", "wait 1", "tap Matter", "wait 1", "tap Patent Litigation", "wait 1", "look",
+                "tap Submit", "wait 1", "tap OK", "wait 1", "tap Multiple Errors & Alerts!", "wait 1" }).ToArray());
+            Assert.Contains("] Budget (tap)", After(screen, "look"));
+            var alerts = After(screen, "tap Multiple Errors & Alerts!");
+            Assert.Contains("[AlertsPage]", alerts);
+            Assert.Contains("item: Invalid Work Hours | Work Hours Cannot Be Zero | Error", alerts);
+            Assert.Contains("item: Budget | 80% of the matter budget has been used. | Warning", alerts);
 
             // The bar shows the first raised notification: errors (in the order BAD_CONNECTION ... FAILED) before
             // warnings; a working answer clears the errors only.

@@ -5,8 +5,8 @@ namespace iTK_UniversalCore.ViewModels
 {
     /// <summary>
     /// Lists the issues of a time entry (matter alerts, OCG results, errors) grouped by kind.
-    /// Matter alerts come in through TimeCardIssueExtensions.ToTimeCardIssues. Nothing opens this
-    /// view yet.
+    /// Matter alerts come in through TimeCardIssueExtensions.ToTimeCardIssues. The editor's issues
+    /// line opens it.
     /// </summary>
     public class AlertsViewModel : ViewModelBase
     {

@@ -229,6 +229,7 @@ namespace iTK_UniversalCore.ViewModels
                 await ModalFactory.PopupIfError(result.Status, ViewManager);
             }
 
+            CurrentTimeEntry.AddTimeCardIssuesRangeAndNotify(CurrentTimeEntry.TheMatterConstraints.MatterAlerts.ToTimeCardIssues(), IssueType.Matter);
             CurrentTimeEntry.NotifyMatterConstraintsChanged();
         }
 
@@ -320,7 +321,7 @@ namespace iTK_UniversalCore.ViewModels
 
         protected virtual Task ShowAlertsHandler()
         {
-            return ViewManager.PushView(new MatterAlertsViewModel(CurrentTimeEntry.TheMatterConstraints.MatterAlerts));
+            return ViewManager.PushView(new AlertsViewModel(CurrentTimeEntry.TimeCardIssues));
         }
 
         #endregion
@@ -450,8 +451,8 @@ namespace iTK_UniversalCore.ViewModels
         }
 
         /// <summary>
-        /// Runs the matter constraint and OCG checks afresh; any error is shown and blocks the save,
-        /// warnings do not.
+        /// Runs the matter constraint and OCG checks afresh, keeping the matter's alerts; any error is
+        /// shown and blocks the save, warnings do not.
         /// </summary>
         protected async Task<bool> ValidateTimeEntry()
         {
@@ -461,6 +462,7 @@ namespace iTK_UniversalCore.ViewModels
 
             await _validateService.ValidateMatterConstraints(CurrentTimeEntry);
             await _validateService.ValidateOcg(CurrentTimeEntry);
+            CurrentTimeEntry.TimeCardIssues = CurrentTimeEntry.TimeCardIssues.Concat(CurrentTimeEntry.TheMatterConstraints.MatterAlerts.ToTimeCardIssues() ?? none).ToList();
 
             OcgNarrativeIssues = CurrentTimeEntry.TimeCardIssues
                 .Where(i => i.Type == IssueType.OCG)
