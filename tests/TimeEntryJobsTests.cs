@@ -80,11 +80,11 @@ namespace iTimeKeep.Tests
         [Fact]
         public void EditingAnEntrySendsItsNewValues()
         {
-            var screen = Drive("tap 6", "tap Hours | 00:30", "tap 2", "tap 3", "tap 2", "tap 2", "tap Done",
+            var screen = Drive("tap 6", "tap Hours | 00:30", "tap 2", "tap 3", "tap 7", "tap 2", "tap Done",
                 "type Write Title search and report", "tap Save", "look");
-            Assert.Contains("DRAFT | 2000-001: Property Purchase | Title search and report | 01:00", Look(screen));
+            Assert.Contains("DRAFT | 2000-001: Property Purchase | Title search and report | 01:50", Look(screen));
             var edited = Assert.Single(Server("Title search and report"));
-            Assert.Equal((1m, "Draft"), (edited.WorkHours, edited.Metadata.Status));
+            Assert.Equal((110m, "Draft"), (Math.Round(edited.WorkHours * 60), edited.Metadata.Status));
             Assert.Empty(Server("Title search"));
         }
 

@@ -153,9 +153,7 @@ namespace iTK_UniversalCore.ViewModels
 
             if (timeFormat != "DECIMAL")
             {
-                // The conversion goes through double, so very small fractions can round to a
-                // different minute.
-                var ts = TimeSpan.FromHours((double)hoursValue);
+                var ts = hoursValue.ToTimeSpan();
 
                 return FormatHHMM(ts);
             }
