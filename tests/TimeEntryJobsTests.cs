@@ -67,14 +67,14 @@ namespace iTimeKeep.Tests
         public void AddingAnEntryShowsWhatTheMatterStillNeedsThenSubmitsIt()
         {
             var screen = Drive("tap ButtonAddTime", "tap Submit", "tap OK",
-                "tap Matter", "type 1 acme", "tap Search all matters", "tap Patent Litigation",
+                "tap Matter", "type 1 acme", "tap Search all matters", "tap Patent Litigation", "tap Work date | Today", $"type date {Day(10)}", "tap Done",
                 "tap Hours | 00:00", "tap 2", "tap 3", "tap 5", "tap 2", "tap Done", "type Write Drafted the motion",
                 "tap Submit", "look", "tap OK", "tap Task", "tap Pleadings", "tap Submit", "look");
             Assert.Contains("Please select a matter before continuing.", screen);
             Assert.Contains("Task Cannot Be Empty", Look(screen, 2));
-            Assert.Contains("SUBMITTED | 1000-002: Patent Litigation | Drafted the motion | 01:30", Look(screen));
+            Assert.Contains("SUBMITTED | 1000-002: Patent Litigation | Drafted the motion | 01:30", Look(screen)); // before the period: under Older Entries
             var added = Assert.Single(Server("Drafted the motion")); // nothing was sent while the task was missing
-            Assert.Equal(("1000-002", "L210", 1.5m, "Saved", Day(0)), (added.MatterId, added.SelectionId0, added.WorkHours, added.Metadata.Status, added.WorkDate));
+            Assert.Equal(("1000-002", "L210", 1.5m, "Saved", Day(10)), (added.MatterId, added.SelectionId0, added.WorkHours, added.Metadata.Status, added.WorkDate));
         }
 
         [Fact]

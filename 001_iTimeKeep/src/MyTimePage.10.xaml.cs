@@ -60,7 +60,7 @@ namespace iTimeKeep
                 FormattedString formattedString = new FormattedString();
 
                 Span span = new Span();
-                span.FontFamily = (string)FindResource("FontAwesomeSolid");
+                span.FontFamily = GetAppResource<string>("FontAwesomeSolid");
                 // A dynamic resource lets the color follow later changes to PrimaryAccentColor,
                 // unlike the one-time lookups done through FindResource.
                 span.SetDynamicResource(Span.TextColorProperty, "PrimaryAccentColor");
