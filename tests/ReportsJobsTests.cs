@@ -96,6 +96,8 @@ namespace iTimeKeep.Tests
         [Fact]
         public void ReportsShowTheStoredFiguresOfTheMonthThePreviousMonthAndTheYear()
         {
+            var title = Entries.Single(t => t.WorkDescription == "Title search"); // today's, submitted on the non-billable matter
+            (title.MatterId, title.Metadata.Status) = ("9000-001", "Saved");
             var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap ButtonPeriodBackward", "wait 1",
                 "tap MISSING TIME", "wait 1", "back", "tap Year", "wait 1" }).ToArray());
 
@@ -110,6 +112,7 @@ namespace iTimeKeep.Tests
             Assert.Contains($"DAILY LOAD (AVERAGE){Environment.NewLine}{Hours(workedDays == 0 ? 0 : worked / workedDays)} hrs", month);
             Assert.Contains($"MISSING TIME | {Hours(missing)} hrs", month);
             Assert.Contains($"INCOMPLETE | {Hours(drafts)} hrs", month);
+            Assert.Contains($"NON-BILLABLE{Environment.NewLine}{Hours(title.WorkHours)} hrs", month);
 
             // Back one month: its first to last day, and forward offered again.
             var previous = After(screen, "tap ButtonPeriodBackward");

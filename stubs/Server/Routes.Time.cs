@@ -373,8 +373,9 @@ namespace iTimeKeep.Stubs.Server
                 decimal Hours(params string[] states) => entries.Where(t => states.Contains(t.Metadata.Status)).Sum(t => t.WorkHours);
                 decimal Done(Func<TimeEntry, bool> which) => entries.Where(t => t.Metadata.Status == TimeEntryStatus.Saved || t.Metadata.Status == TimeEntryStatus.Final).Where(which).Sum(t => t.WorkHours);
                 stats.TimeEntryCount.Add(entries.Count);
-                stats.WorkHours_Billable.Add(Done(t => t.Billable));
-                stats.WorkHours_NonBillable.Add(Done(t => !t.Billable));
+                bool Billable(TimeEntry t) => c.Subscription.Matter(t.MatterId)?.Billable ?? t.Billable; // the matter's flag: the app always sends true
+                stats.WorkHours_Billable.Add(Done(Billable));
+                stats.WorkHours_NonBillable.Add(Done(t => !Billable(t)));
                 stats.WorkHours_Accountable.Add(Done(t => t.Accountable));
                 stats.WorkHours_Incomplete.Add(Hours(TimeEntryStatus.Draft));
                 stats.WorkHours_Error.Add(Hours(TimeEntryStatus.SaveError));
