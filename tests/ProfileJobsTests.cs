@@ -91,13 +91,15 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void ShortcutTypedInADescriptionExpands()
+        public void ShortcutsTypedInADescriptionExpandAndAreSaved()
         {
             var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap My Shortcuts", "tap Add Shortcut", "tap OK",
-                "type 1 mtg", "type 2 meeting with the client", "tap Add Shortcut", "back", "tap ButtonAddTime", "type Write re mtg");
+                "type 1 mtg", "type 2 meeting with the client", "tap Add Shortcut", "type 1 rvw", "type 2 reviewed", "tap Add Shortcut", "back",
+                "tap 6", "type Write rvw re mtg", "tap Save");
             Assert.Contains("Enter both the shortcut and the text it stands for", screen);
             Assert.Contains("row: mtg | meeting with the client", screen);
-            Assert.Contains("editor \"re meeting with the client\"", Last(screen, "type Write"));
+            Assert.Contains("editor \"reviewed re meeting with the client\"", Last(screen, "type Write"));
+            Assert.Contains(Firm.TimeEntries, t => t.WorkDescription == "reviewed re meeting with the client");
             Assert.Contains(Firm.Shortcuts[1001], s => s.Anchor == "mtg" && s.ExpandedText == "meeting with the client");
         }
 

@@ -27,7 +27,7 @@ namespace iTimeKeep
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value;
+            return Convert(value, targetType, parameter, culture);
         }
 
         private string CheckAbbreviations(string currentText)
@@ -40,7 +40,8 @@ namespace iTimeKeep
             List<Tuple<string, int>> differences = oldText.GetDifferenceInWordsComparingWith(currentFormattedText);
             if (differences.Any())
             {
-                foreach (var difference in differences)
+                // From the last word back, so each position still indexes the text before it.
+                foreach (var difference in differences.OrderByDescending(d => d.Item2))
                 {
                     string expandedAbbreviation = string.Empty;
                     // The lookup key is lower-cased. A miss leaves expandedAbbreviation null, so
