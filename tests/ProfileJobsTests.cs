@@ -28,7 +28,7 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void SettingsThemeIsKeptAcrossStarts()
+        public void SettingsThemeIsKeptAcrossStartsOneOfThemOffline()
         {
             var device = NewDevice();
             var first = Start(device, SignInAs("alex.morgan@lawfirm.example", "Timekeeper#1").Concat(new[] { "menu", "tap Settings", "tap Theme", "tap DAWN",
@@ -38,7 +38,7 @@ namespace iTimeKeep.Tests
             Assert.Contains("PINs did not match", first);
             Assert.Equal("DAWN", Firm.Property(1001, "Applications.UserTheme.ColorTheme"));
 
-            var second = Start(device, "wait 2", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "menu", "tap Settings", "look");
+            var second = Start(device, "wait 2", "network off", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "network on", "menu", "tap Settings", "look");
             Assert.Contains("row: Theme | DAWN", Last(second, "look"));
         }
 

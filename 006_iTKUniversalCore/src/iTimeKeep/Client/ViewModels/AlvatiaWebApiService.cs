@@ -120,11 +120,13 @@ namespace iTimeKeep.Client.ViewModels
         public async Task<ServiceResponse<GlobalInformation>> GetGlobalInformation()
         {
             // The key is the type name. Unlike the other cached calls, this factory does not
-            // register the status with the notification service.
+            // register the status with the notification service. Offline with nothing cached, the
+            // cache gives null, answered here as a lost connection.
             return await _cacheService.GetAndUpdateLocalCache(nameof(GlobalInformation), () =>
             {
                 return ((iTimeKeepClient)GetItkClient()).GetGlobalInformation();
-            }, ExpirationDays.ShortExpirationDays);
+            }, ExpirationDays.ShortExpirationDays)
+                ?? new ServiceResponse<GlobalInformation> { Status = new GenericError { ErrorCode = "BAD_CONNECTION", ErrorLabel = "No Connection", ErrorDescription = "The device is offline." } };
         }
 
         /// <summary>
