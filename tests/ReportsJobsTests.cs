@@ -96,6 +96,8 @@ namespace iTimeKeep.Tests
         [Fact]
         public void ReportsShowTheStoredFiguresOfTheMonthThePreviousMonthAndTheYear()
         {
+            var title = Entries.Single(t => t.WorkDescription == "Title search"); // today's, submitted on the non-billable matter
+            (title.MatterId, title.Metadata.Status) = ("9000-001", "Saved");
             var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap ButtonPeriodBackward", "wait 1",
                 "tap MISSING TIME", "wait 1", "back", "tap Year", "wait 1" }).ToArray());
 
@@ -110,6 +112,7 @@ namespace iTimeKeep.Tests
             Assert.Contains($"DAILY LOAD (AVERAGE){Environment.NewLine}{Hours(workedDays == 0 ? 0 : worked / workedDays)} hrs", month);
             Assert.Contains($"MISSING TIME | {Hours(missing)} hrs", month);
             Assert.Contains($"INCOMPLETE | {Hours(drafts)} hrs", month);
+            Assert.Contains($"NON-BILLABLE{Environment.NewLine}{Hours(title.WorkHours)} hrs", month);
 
             // Back one month: its first to last day, and forward offered again.
             var previous = After(screen, "tap ButtonPeriodBackward");
@@ -171,13 +174,15 @@ namespace iTimeKeep.Tests
         [Fact]
         public void AnEntrysAlertsShowTheMattersAlertsAndServerErrorsOutrankWarningsOnTheBar()
         {
-            // New entry on Patent Litigation (which carries a budget alert); submitting it with no hours
-            // puts an issue on the entry, whose line opens the matter's alerts.
-            var screen = Drive(SignIn.Concat(new[] { "tap ButtonAddTime", "wait 1", "tap Matter", "wait 1", "tap Patent Litigation", "wait 1",
-                "tap Submit", "wait 1", "tap OK", "wait 1", "tap Invalid Work Hours", "wait 1" }).ToArray());
-            var alerts = After(screen, "tap Invalid Work Hours");
-            Assert.Contains("[MatterAlertsPage]", alerts);
-            Assert.Contains("item: Budget | 80% of the matter budget has been used.", alerts);
+            // New entry on Patent Litigation: its budget alert shows once the matter is chosen and stays beside the issue
+            // that submitting with no hours puts on the entry; the issues line opens both.
+            var screen = Drive(SignIn.Concat(new[] { "tap ButtonAddTime", "wait 1", "tap Matter", "wait 1", "tap Patent Litigation", "wait 1", "look",
+                "tap Submit", "wait 1", "tap OK", "wait 1", "tap Multiple Errors & Alerts!", "wait 1" }).ToArray());
+            Assert.Contains("] Budget (tap)", After(screen, "look"));
+            var alerts = After(screen, "tap Multiple Errors & Alerts!");
+            Assert.Contains("[AlertsPage]", alerts);
+            Assert.Contains("item: Invalid Work Hours | Work Hours Cannot Be Zero | Error", alerts);
+            Assert.Contains("item: Budget | 80% of the matter budget has been used. | Warning", alerts);
 
             // The bar shows the first raised notification: errors (in the order BAD_CONNECTION ... FAILED) before
             // warnings; a working answer clears the errors only.
