@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using iTimeKeep.Client;
@@ -44,8 +43,6 @@ namespace iTimeKeep.Tests
 
         string EntryId(string description) => _server.State.Subscriptions[0].TimeEntries.First(t => t.WorkDescription == description).TimeEntryId;
 
-        static ViewModelBase Top() => DevicePlatform.Ui.Invoke(() => Factory.Resolve<IViewManager>().TopViewModel());
-
         [Fact]
         public void StartWithAnEditLinkOpensTheEntryAfterSignIn()
         {
@@ -78,15 +75,10 @@ namespace iTimeKeep.Tests
         [Fact]
         public void WidgetLinkOpensTheEditorAndThenGoesOnToMyTime()
         {
-            var screen = Last(Drive("itimekeep://widget-add-time", SignIn.Take(13).Append("look").ToArray()), "look");
-            Assert.Contains("Add Time [EditTimePage]", screen);
-            var widget = Assert.IsType<AddTimeWidgetViewModel>(Top());
-
-            // The sign-in's "Loading" is still shown over it (the home page would clear it): Cancel under it.
-            DevicePlatform.Ui.Invoke(() => widget.CancelCommand.ExecuteAsync());
-            var output = new StringWriter();
-            new TextScreen(Xamarin.Forms.Application.Current, new StringReader("wait 1\ntap NOT NOW\nlook\nquit\n"), output).Run();
-            Assert.Contains("[MyTimePage]", Last(output.ToString(), "look"));
+            var screen = Drive("itimekeep://widget-add-time", SignIn.Take(13).Concat(new[] { "look", "tap Cancel", "tap NOT NOW", "look" }).ToArray());
+            Assert.Contains("Add Time [EditTimePage]", Look(screen, 2));
+            Assert.DoesNotContain("Loading", Look(screen, 2));
+            Assert.Contains("[MyTimePage]", Look(screen));
         }
 
         /// <summary>Records what a link pushes instead of showing it.</summary>

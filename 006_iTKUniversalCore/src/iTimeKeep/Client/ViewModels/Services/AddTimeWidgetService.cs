@@ -52,6 +52,7 @@ namespace iTimeKeep.Client.ViewModels.Services
 			// Clears the stored link before navigating, so the same link is not handled twice.
 			SettingsApp.Current().Link = null;
 			var timeEntryModel = _timeEntriesService.CreateTimeEntryModel(date: null, createdFrom: link.Referral);
+			_viewManager.TopViewModel()?.RequestBusyIndicator(false);
 			_viewManager.NavigationFromWidget(new AddTimeWidgetViewModel(timeEntryModel, next));
 			return true;
 		}
