@@ -52,14 +52,17 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void MyTimeLinkFiltersTheListAndAnEntryNotSeenIsAnswered()
+        public void MyTimeLinkFiltersTheListAndEditLinksOpenTheEntryOrAreAnswered()
         {
             var screen = Drive(null, SignIn.Concat(new[] { "link 639837559451102872 https://links.example/mytime?period=today&status=drafts", "look",
+                "link 697384195941030880 https://links.example/calendar?date=20240131", "link 639925164490494319 https://links.example/edit?id=" + EntryId("Board meeting preparation"), "look",
                 "link 639925164490494319 https://links.example/edit?id=999999", "wait 1" }).ToArray());
-            var filtered = Last(screen, "look");
+            var filtered = Look(screen, 2);
             Assert.Contains("[MyTimePage]", filtered);
             Assert.Contains("Title search", filtered);
-            Assert.DoesNotContain("Reviewed supply agreement", filtered.Substring(0, filtered.IndexOf("> link")));
+            Assert.DoesNotContain("Reviewed supply agreement", filtered);
+            Assert.Contains("[TimeEntriesPage]", Last(screen, "link 697384195941030880"));
+            Assert.Matches(@"\[EditTimePage\][^>]*Board meeting preparation", Look(screen));
             Assert.Contains("You don't have permissions to edit the Time Entry: 999999", Last(screen, "wait 1"));
         }
 

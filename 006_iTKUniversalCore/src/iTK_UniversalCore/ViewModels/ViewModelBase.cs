@@ -17,6 +17,7 @@ namespace iTK_UniversalCore.ViewModels
         private readonly IMessengerService _messengerService;
         private bool _offline;
         private ConnectivityMessage connectivityMessage;
+        private bool _poppingToRootForLink;
 
 
         /// <summary>
@@ -136,15 +137,19 @@ namespace iTK_UniversalCore.ViewModels
         }
 
         /// <summary>
-        /// Nothing happens without a pending link; the link itself is not cleared here.
+        /// Nothing happens without a pending link; the link itself is not cleared here. On resume this
+        /// runs more than once (the page's appearing, then the re-runs after the lock screen's pop): only
+        /// the first pass goes back to My Time, as a later one would pop the page the link opened there.
         /// </summary>
         protected virtual async Task ProcessQuickLink()
         {
-            if (SettingsApp.Current().Link == null)
+            if (SettingsApp.Current().Link == null || _poppingToRootForLink)
                 return;
+            _poppingToRootForLink = true;
 
             this.Log().Debug("QuickLink: Navigating back to MyTimePage to process link");
             await ViewManager.PopToRootAsync();
+            _poppingToRootForLink = false;
         }
 
         #region Command handlers
