@@ -60,7 +60,9 @@ namespace iTimeKeep.Client.Services
         DeviceId = settingsFound.DeviceId
       };
 
-      var accountv3 = new ElvaVik.iTimeKeep.SDK.v3.iTimeKeep.iTimeKeepAccount("iTimeKeep.AppleWatch", credentials, options);
+      // The account sets the process's shared HTTP handler: the registered one, as the phone's account does.
+      var accountv3 = new ElvaVik.iTimeKeep.SDK.v3.iTimeKeep.iTimeKeepAccount("iTimeKeep.AppleWatch", credentials, options,
+        Factory.Resolve<IHttpMessageHandlerService>().GetCustomHttpMessageHandler());
       var client = new iTimeKeepClient_Private(accountv3) { SimulateNoInternet = false };
 
       // The subscription must be set before any request, so calls go to that subscription's base
