@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using iTimeKeepContracts.v3;
 using iTimeKeepContracts.v3.Settings.iTimeKeepSettings;
 
@@ -24,6 +25,16 @@ namespace iTimeKeep.Stubs.Server
                 return WithMatters(c, Own(c).Where(t => ids.Contains(t.TimeEntryId)));
             });
             Add("timecards/add", c => AddEntry(c, c.Body<Request_TimeEntryChange>(), false));
+            Add("timecards/addbytext", c =>
+            {
+                // An entry from a spoken or typed text (the watch's): its leading hours, e.g. "1.5 hours", and the rest as
+                // its description, stored as the actor's draft for today.
+                var text = Regex.Match(c.Body<Request_TimeEntryText>()?.Text ?? "", @"^\s*(?:(\d+(?:\.\d+)?)\s*(?:hours?|hrs?|h)?\b)?\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                var entry = new TimeEntry { WorkDate = StandInState.FormatDate(DateTime.Today), WorkDescription = text.Groups[2].Value.Trim() };
+                if (text.Groups[1].Success)
+                    entry.WorkHours = decimal.Parse(text.Groups[1].Value, CultureInfo.InvariantCulture);
+                return AddEntry(c, new Request_TimeEntryChange { Entry = entry }, false);
+            });
             Add("timecards/SyncAddFromOffline", c => AddEntry(c, c.Body<Request_TimeEntryChange>(), true));
             Add("timecards/update", c => UpdateEntry(c, false));
             Add("timecards/SyncUpdateFromOffline", c => UpdateEntry(c, true));
