@@ -53,7 +53,25 @@ namespace iTimeKeep.Start
                 DevicePlatform.WaitSettled();
                 DevicePlatform.Ui.Invoke(() => { SettingsApp.Current().Link = opened; Application.Current.SendResume(); });
             };
+            DevicePlatform.Watch = Watch;
             return DevicePlatform.Run(() => new App(), input, output);
+        }
+
+        /// <summary>The paired watch: the app's own watch client, with the settings the phone stored for it, adds an entry
+        /// from the text (`add TEXT`) or reads today's figures (`stats`); returns what came back.</summary>
+        static string Watch(string command)
+        {
+            var watch = new Watch_iTimeKeepServices(Factory.Resolve<IWearableSecureStorage>());
+            if (command == "stats")
+            {
+                var stats = watch.GetWatchData().GetAwaiter().GetResult();
+                return stats.Status.IsError() ? stats.Status.ErrorCode + " " + stats.Status.ErrorDescription
+                    : $"today {stats.Response.WorkHours_TodayTotal} h billable, daily goal {stats.Response.WorkHours_DailyGoal} h";
+            }
+            if (!command.StartsWith("add ")) throw new ArgumentException("watch add TEXT | watch stats");
+            var added = watch.AddTimeEntryFromTextAsync(command.Substring(4)).GetAwaiter().GetResult();
+            return added.Status.IsError() ? added.Status.ErrorCode + " " + added.Status.ErrorDescription
+                : $"{added.Response.ChangedTimeEntry.Metadata.Status} {added.Response.ChangedTimeEntry.WorkHours} h: {added.Response.ChangedTimeEntry.WorkDescription}";
         }
 
         /// <summary>"[ID] URL" as a DeepLink; the add-time widget's URL alone is the widget's link.</summary>

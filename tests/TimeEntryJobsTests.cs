@@ -45,17 +45,18 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void MyTimeShowsThePeriodByDayRefreshesLoadsMoreDaysAndOpensADay()
+        public void MyTimeShowsThePeriodByDayRefreshesWithTheWatchsDraftLoadsMoreDaysAndOpensADay()
         {
-            var screen = Drive("look", (Action)(() => Stored("Call with opposing counsel", "Saved", 0)), "refresh", "look",
+            var screen = Drive("look", "watch add 1.5 hours drafted lease review for Acme", "refresh", "look",
                 "tap LOAD MORE", "look", "tap Calendar", "tap Yesterday", "look");
             var first = Look(screen, 4);
             Assert.Contains("TODAY | 00:30 | 00:30", first);
             Assert.Contains("YESTERDAY | 01:30 | 01:30", first);
             Assert.True(first.IndexOf("Title search", StringComparison.Ordinal) < first.IndexOf("Reviewed supply agreement", StringComparison.Ordinal));
             Assert.DoesNotContain("Board meeting preparation", first); // ten days ago: before the period
-            Assert.Contains("Call with opposing counsel", Look(screen, 3));
-            Assert.Contains("TODAY | 00:45 | 00:45", Look(screen, 3));
+            Assert.Contains("DRAFT | drafted lease review for Acme | 01:30", Look(screen, 3));
+            Assert.Contains("TODAY | 02:00 | 02:00", Look(screen, 3));
+            Assert.Equal(1.5m, Assert.Single(Server("drafted lease review for Acme")).WorkHours);
             Assert.Contains("General Advice | Board meeting preparation | 03:00", Look(screen, 2));
             var day = Look(screen);
             Assert.Contains("[TimeEntriesPage]", day);

@@ -32,6 +32,8 @@ namespace iTimeKeep.DeviceStandIn
         public static Func<Task> PopPopupAsync { get; set; } = () => Task.CompletedTask;
         /// <summary>The phone opens a link to the app (the text screen's `link`), set by the host; called off the UI thread.</summary>
         public static Action<string> OpenLink { get; set; }
+        /// <summary>The paired watch (the text screen's `watch add TEXT|stats`): what it answers, set by the host; called off the UI thread.</summary>
+        public static Func<string, string> Watch { get; set; }
         /// <summary>The platform's touch effects, set by the host: for a view, what pressing (true) and releasing (false) it sends; null when it has none.</summary>
         public static Func<View, Action<bool>> Touch { get; set; } = v => null;
         /// <summary>Requests the app has sent that are not answered yet, counted by the host's HTTP handler.</summary>

@@ -14,7 +14,7 @@ namespace iTimeKeep.DeviceStandIn
     public sealed class TextScreen
     {
         public const string Help = "commands: look | tap N|text | type N text | toggle N | pick N option | swipe N left|right | hold N | drag N by | answer button | network on|off | " +
-                                   "back | menu | refresh | sleep | resume | link [ID] URL | wait S | quit";
+                                   "back | menu | refresh | sleep | resume | link [ID] URL | watch add TEXT|stats | wait S | quit";
 
         /// <summary>One numbered thing on the screen and what the commands do to it.</summary>
         sealed class Item
@@ -77,6 +77,11 @@ namespace iTimeKeep.DeviceStandIn
                 if (cmd == "link" && DevicePlatform.OpenLink != null)
                 {
                     try { DevicePlatform.OpenLink(rest); Print(); } catch (Exception e) { output.WriteLine("? " + e.Message); }
+                    continue;
+                }
+                if (cmd == "watch" && DevicePlatform.Watch != null)
+                {
+                    try { output.WriteLine("watch: " + DevicePlatform.Watch(rest)); } catch (Exception e) { output.WriteLine("? " + e.Message); }
                     continue;
                 }
                 void Do() { try { error = Execute(cmd, rest); } catch (Exception e) { error = e.GetType().Name + ": " + e.Message; } }
