@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using iTimeKeep.Client;
@@ -44,8 +43,6 @@ namespace iTimeKeep.Tests
 
         string EntryId(string description) => _server.State.Subscriptions[0].TimeEntries.First(t => t.WorkDescription == description).TimeEntryId;
 
-        static ViewModelBase Top() => DevicePlatform.Ui.Invoke(() => Factory.Resolve<IViewManager>().TopViewModel());
-
         [Fact]
         public void StartWithAnEditLinkOpensTheEntryAfterSignIn()
         {
@@ -55,14 +52,17 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void MyTimeLinkFiltersTheListAndAnEntryNotSeenIsAnswered()
+        public void MyTimeLinkFiltersTheListAndEditLinksOpenTheEntryOrAreAnswered()
         {
             var screen = Drive(null, SignIn.Concat(new[] { "link 639837559451102872 https://links.example/mytime?period=today&status=drafts", "look",
+                "link 697384195941030880 https://links.example/calendar?date=20240131", "link 639925164490494319 https://links.example/edit?id=" + EntryId("Board meeting preparation"), "look",
                 "link 639925164490494319 https://links.example/edit?id=999999", "wait 1" }).ToArray());
-            var filtered = Last(screen, "look");
+            var filtered = Look(screen, 2);
             Assert.Contains("[MyTimePage]", filtered);
             Assert.Contains("Title search", filtered);
-            Assert.DoesNotContain("Reviewed supply agreement", filtered.Substring(0, filtered.IndexOf("> link")));
+            Assert.DoesNotContain("Reviewed supply agreement", filtered);
+            Assert.Contains("[TimeEntriesPage]", Last(screen, "link 697384195941030880"));
+            Assert.Matches(@"\[EditTimePage\][^>]*Board meeting preparation", Look(screen));
             Assert.Contains("You don't have permissions to edit the Time Entry: 999999", Last(screen, "wait 1"));
         }
 
@@ -78,15 +78,10 @@ namespace iTimeKeep.Tests
         [Fact]
         public void WidgetLinkOpensTheEditorAndThenGoesOnToMyTime()
         {
-            var screen = Last(Drive("itimekeep://widget-add-time", SignIn.Take(13).Append("look").ToArray()), "look");
-            Assert.Contains("Add Time [EditTimePage]", screen);
-            var widget = Assert.IsType<AddTimeWidgetViewModel>(Top());
-
-            // The sign-in's "Loading" is still shown over it (the home page would clear it): Cancel under it.
-            DevicePlatform.Ui.Invoke(() => widget.CancelCommand.ExecuteAsync());
-            var output = new StringWriter();
-            new TextScreen(Xamarin.Forms.Application.Current, new StringReader("wait 1\ntap NOT NOW\nlook\nquit\n"), output).Run();
-            Assert.Contains("[MyTimePage]", Last(output.ToString(), "look"));
+            var screen = Drive("itimekeep://widget-add-time", SignIn.Take(13).Concat(new[] { "look", "tap Cancel", "tap NOT NOW", "look" }).ToArray());
+            Assert.Contains("Add Time [EditTimePage]", Look(screen, 2));
+            Assert.DoesNotContain("Loading", Look(screen, 2));
+            Assert.Contains("[MyTimePage]", Look(screen));
         }
 
         /// <summary>Records what a link pushes instead of showing it.</summary>
