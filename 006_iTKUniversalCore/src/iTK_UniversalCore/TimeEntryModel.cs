@@ -1673,6 +1673,8 @@ namespace iTK_UniversalCore
 			OnPropertyChanged("CanResumeTimer");
 			OnPropertyChanged("CanStopTimer");
 			OnPropertyChanged("CanNudgeTimer");
+			OnPropertyChanged("CanEndTimer");
+			OnPropertyChanged("EndTimerVisible");
 			OnPropertyChanged("IsInTimerMode");
 			OnPropertyChanged("IsSubmittable");
 			OnPropertyChanged("TotalTimerRunningTimeInMs");

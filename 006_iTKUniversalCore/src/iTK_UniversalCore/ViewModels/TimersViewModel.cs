@@ -792,7 +792,10 @@ namespace iTK_UniversalCore.ViewModels
             }
 
             TimerSelected.TimeEntry.WorkDescription = WorkDescriptionChanged;
-            await _timeEntriesService.AddTimeEntryOrSubmit(TimerSelected.TimeEntry, false);
+            if (TimerSelected.TimeEntry.IsTemplate)
+                await _timerService.UpdateTemplate(TimerSelected.TimeEntry);
+            else
+                await _timeEntriesService.AddTimeEntryOrSubmit(TimerSelected.TimeEntry, false);
         }
 
         private Task CancelChangeEditWorkHandler()
@@ -1194,7 +1197,7 @@ namespace iTK_UniversalCore.ViewModels
 
         private async Task AcceptDragAndDropHandler()
         {
-            // Each recorded move takes the timer at the From index in Timers and puts it back at
+            // Each recorded move takes the timer moved to the To index in Timers and puts it at
             // that same index in _allTimers. The resulting _allTimers order is then sent to the
             // server.
             _reorderTimers.ForEach(ReOrderTimer);
@@ -1346,16 +1349,16 @@ namespace iTK_UniversalCore.ViewModels
         }
 
         /// <summary>
-        /// The argument is read by reflection for a "From" property. If it is missing or not a
-        /// number, from is 0 and the first row is recorded.
+        /// The argument is read by reflection for a "To" property (the list has already moved the
+        /// timer there). If it is missing or not a number, to is 0 and the first row is recorded.
         /// </summary>
         private Task ReorderTimerHandler(object arg)
         {
             if (arg == null)
                 return Task.CompletedTask;
-            int.TryParse(arg.GetType().GetProperty("From")?.GetValue(arg)?.ToString(), out var from);
-            var filter = Timers[from];
-            _reorderTimers.Add(new Tuple<Timer, int>(filter, from));
+            int.TryParse(arg.GetType().GetProperty("To")?.GetValue(arg)?.ToString(), out var to);
+            var filter = Timers[to];
+            _reorderTimers.Add(new Tuple<Timer, int>(filter, to));
             return Task.CompletedTask;
         }
 

@@ -257,6 +257,7 @@ namespace iTimeKeep.Client.ViewModels
                 CreatedThroughIntelligentTeam = modelEntry.CreatedFromIntelligentTeams
             };
             modelEntryRequestApi.TimerTemplateAlias = modelEntry.TimerTemplateAlias;
+            modelEntryRequestApi.CategoryId = modelEntry.CategoryId;
             return modelEntryRequestApi;
         }
 
