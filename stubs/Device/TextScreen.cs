@@ -193,6 +193,7 @@ namespace iTimeKeep.DeviceStandIn
                 case AlertArguments a: a.SetResult(button != null && button == a.Accept); break;
                 case ActionSheetArguments s: s.SetResult(button ?? s.Cancel); break;
                 case PromptArguments p: p.SetResult(button == p.Accept ? PromptText.GetValueOrDefault(p, p.InitialValue ?? "") : null); break;
+                case IList<MenuItem> actions: (actions.FirstOrDefault(m => m.Text == button) as IMenuItemController)?.Activate(); break;
             }
         }
 
@@ -271,6 +272,11 @@ namespace iTimeKeep.DeviceStandIn
                     var text = PromptText.GetValueOrDefault(p, p.InitialValue ?? "");
                     Numbered(0, new Item { Text = text, Type = v => PromptText[p] = v }, $"entry \"{text}\"{Hint(p.Placeholder)}");
                     Buttons(p.Accept, p.Cancel);
+                    break;
+                case IList<MenuItem> actions:
+                    lines.Add("-- actions --");
+                    foreach (var m in actions)
+                        Numbered(0, new Item { Text = m.Text, Tap = () => Answer(dialog, m.Text) }, m.Text);
                     break;
             }
         }
@@ -429,8 +435,10 @@ namespace iTimeKeep.DeviceStandIn
         {
             Action tap = group < 0 ? () => lv.NotifyRowTapped(index, cell) : () => lv.NotifyRowTapped(group, index, cell);
             var text = CellText(cell);
-            var item = new Item { Text = text, Tap = tap, Type = cell is EntryCell ec ? v => ec.Text = v : null };
-            Numbered(depth, item, "row: " + text + (cell.BindingContext != null && Equals(cell.BindingContext, lv.SelectedItem) ? " (selected)" : ""));
+            // A long press on a row with context actions shows them, as a phone does.
+            var item = new Item { Text = text, Tap = tap, Type = cell is EntryCell ec ? v => ec.Text = v : null,
+                Touch = cell.HasContextActions ? pressed => { if (!pressed) DevicePlatform.Dialogs.Add(cell.ContextActions); } : null };
+            Numbered(depth, item, "row: " + text + (cell.BindingContext != null && Equals(cell.BindingContext, lv.SelectedItem) ? " (selected)" : "") + (cell.HasContextActions ? " (hold)" : ""));
             if (cell is ViewCell vc && vc.View != null) Walk(vc.View, depth + 1, false);
         }
 
