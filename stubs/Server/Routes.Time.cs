@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using iTimeKeepContracts.v3;
 using iTimeKeepContracts.v3.Settings.iTimeKeepSettings;
+using static iTimeKeepContracts.v3.WellKnownProperties.TimerHistoryConstants;
 
 namespace iTimeKeep.Stubs.Server
 {
@@ -66,9 +67,9 @@ namespace iTimeKeep.Stubs.Server
                 var entry = Editable(OwnEntry(c, request.TimeEntryInfo?.TimeEntryId));
                 var start = StandInState.ParseUtc(request.StartingTimeUTC);
                 if (start != null)
-                    Run(c, entry, start.Value, request.AccumulatedMilliseconds);
+                    Run(c, entry, start.Value, request.AccumulatedMilliseconds, Actions.SetTimer, Nudge(request.AccumulatedMilliseconds));
                 else
-                    SetPaused(c, entry, request.AccumulatedMilliseconds, "Set");
+                    SetPaused(c, entry, request.AccumulatedMilliseconds, Actions.SetTimer, Nudge(request.AccumulatedMilliseconds));
                 return TimerOf(entry);
             });
             Add("timecards/gettimerhistory", c => new Response_GetTimerHistory { TimerHistory = History(c, OwnEntry(c, c.Body<string>())).OrderByDescending(h => h.HistoryId).ToList() });
@@ -78,7 +79,7 @@ namespace iTimeKeep.Stubs.Server
                 var request = c.Body<Request_RestoreTimer>() ?? new Request_RestoreTimer();
                 var entry = Editable(OwnEntry(c, request.TimeEntryInfo?.TimeEntryId));
                 var record = History(c, entry).FirstOrDefault(h => h.HistoryId == request.HistoryId) ?? throw NotFound("Timer history record", request.HistoryId.ToString(CultureInfo.InvariantCulture));
-                SetPaused(c, entry, record.AccumulatedMilliseconds ?? 0, "Restore");
+                SetPaused(c, entry, record.AccumulatedMilliseconds ?? 0, Actions.SetTimer, ActionDetail.RestoreTimer + " " + record.HistoryId.ToString(CultureInfo.InvariantCulture));
                 return TimerOf(entry);
             });
 
@@ -207,7 +208,7 @@ namespace iTimeKeep.Stubs.Server
             if (offline && clientStart != null && status != TimeEntryStatus.Saved)
                 stopped = Run(c, incoming, clientStart.Value, clientAccumulated);
             else if (offline)
-                SetPaused(c, incoming, clientAccumulated, "Set");
+                SetPaused(c, incoming, clientAccumulated, Actions.SetTimer, Nudge(clientAccumulated));
             else if (status == TimeEntryStatus.Saved && IsRunning(incoming))
             {
                 Pause(c, incoming);
@@ -215,7 +216,7 @@ namespace iTimeKeep.Stubs.Server
             }
             // Saved out of timer mode (a timer ended into its hours): the timer is cleared.
             else if (!request.InTimerMode && (IsRunning(incoming) || incoming.Metadata.TimerAccumulatedMilliseconds > 0))
-                SetPaused(c, incoming, 0, "End");
+                SetPaused(c, incoming, 0, Actions.SetTimer, ActionDetail.NudgeResetToZero);
             return new Response_TimeEntryChange { ChangedTimeEntry = incoming, StoppedTimer = stopped };
         }
 
@@ -270,36 +271,39 @@ namespace iTimeKeep.Stubs.Server
             };
         }
 
-        // Starts the entry's timer; the actor's other running timer stops (one runs at a time) and
-        // is returned, else null.
-        TimerInfo Run(Call c, TimeEntry entry, DateTime startUtc, int accumulated)
+        // Starts the entry's timer (recorded as its first start, or a resume, unless the action is
+        // given); the actor's other running timer stops (one runs at a time) and is returned, else null.
+        TimerInfo Run(Call c, TimeEntry entry, DateTime startUtc, int accumulated, string action = Actions.StartTimer, string detail = null)
         {
             TimerInfo stopped = null;
             foreach (var other in Own(c).Where(t => t != entry && IsRunning(t)).ToList())
             {
-                Pause(c, other);
+                Pause(c, other, ActionDetail.SystemStopForRunningTimer);
                 stopped = TimerOf(other);
             }
             entry.Metadata.TimerStartingTime = StandInState.FormatUtc(startUtc > DateTime.UtcNow ? DateTime.UtcNow : startUtc);
             entry.Metadata.TimerAccumulatedMilliseconds = Math.Max(0, accumulated);
-            Record(c, entry, "Start");
+            Record(c, entry, action, detail ?? (accumulated > 0 && History(c, entry).Count > 0 ? ActionDetail.ResumeTimer : ActionDetail.StartNewTimer));
             return stopped;
         }
 
         // Stops a running timer, adding the time it ran to its accumulated milliseconds.
-        void Pause(Call c, TimeEntry entry)
+        void Pause(Call c, TimeEntry entry, string detail = ActionDetail.StopTimer)
         {
             var started = StandInState.ParseUtc(entry.Metadata.TimerStartingTime);
             if (started != null)
-                SetPaused(c, entry, (int)Math.Min(int.MaxValue, entry.Metadata.TimerAccumulatedMilliseconds + Math.Max(0, (DateTime.UtcNow - started.Value).TotalMilliseconds)), "Stop");
+                SetPaused(c, entry, (int)Math.Min(int.MaxValue, entry.Metadata.TimerAccumulatedMilliseconds + Math.Max(0, (DateTime.UtcNow - started.Value).TotalMilliseconds)), Actions.StopTimer, detail);
         }
 
-        void SetPaused(Call c, TimeEntry entry, int accumulated, string action)
+        void SetPaused(Call c, TimeEntry entry, int accumulated, string action, string detail)
         {
             entry.Metadata.TimerStartingTime = "";
             entry.Metadata.TimerAccumulatedMilliseconds = Math.Max(0, accumulated);
-            Record(c, entry, action);
+            Record(c, entry, action, detail);
         }
+
+        // A timer set to a value is a nudge, or a reset when the value is zero.
+        static string Nudge(int accumulated) => accumulated > 0 ? ActionDetail.NudgeTimer : ActionDetail.NudgeResetToZero;
 
         List<TimerHistory> History(Call c, TimeEntry entry)
         {
@@ -308,12 +312,14 @@ namespace iTimeKeep.Stubs.Server
             return list;
         }
 
-        void Record(Call c, TimeEntry entry, string action)
+        // The action ("start", "stop", "set") and its detail, which the app shows ("start timer",
+        // "resume", "stop", "system stop", "nudge", "reset to zero", "restore to history N").
+        void Record(Call c, TimeEntry entry, string action, string detail)
         {
             History(c, entry).Add(new TimerHistory
             {
                 HistoryId = int.Parse(_state.NewId(), CultureInfo.InvariantCulture), TimerAction = action,
-                TimerActionValue = entry.Metadata.TimerAccumulatedMilliseconds.ToString(CultureInfo.InvariantCulture),
+                TimerActionValue = detail,
                 StartingTimeUtc = StandInState.ParseUtc(entry.Metadata.TimerStartingTime), AccumulatedMilliseconds = entry.Metadata.TimerAccumulatedMilliseconds,
                 ActionOn = DateTime.UtcNow, ActionBy = c.Caller.UserId
             });

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
 using iTimeKeep.Client.ViewModels;
+using iTimeKeepContracts.v3;
 
 namespace iTK_UniversalCore.ViewModels
 {
@@ -12,6 +13,7 @@ namespace iTK_UniversalCore.ViewModels
     public class EditTimeViewModel : EditTimeViewModelBase
     {
         private readonly ISmartTeamService _smartTeamService;
+        private readonly ITimerHistoryService _timerHistoryService;
 
         public EditTimeViewModel(TimeEntryModel theEntry,
             bool allowsContinuousMode = false,
@@ -30,6 +32,9 @@ namespace iTK_UniversalCore.ViewModels
             StartAndEndTime = new StartAndEndTimeViewModel("StartAndEndTime", theEntry);
             DeleteCommand = new AsyncCommand(DeleteHandler, "DeleteCommand", this);
             SelectCategoryCommand = new AsyncCommand(() => ViewManager.PushView(new CategoryColorSelectorViewModel(CurrentTimeEntry)), "SelectCategoryCommand", this);
+            TimerHistoryCommand = new AsyncCommand(() => ViewManager.PushView(new TimerHistoryViewModel(new TimeEntryVersion { TimeEntryId = CurrentTimeEntry.TimeEntryId, VersionId = CurrentTimeEntry.VersionId })), "TimerHistoryCommand", this);
+            _timerHistoryService = Factory.Resolve<ITimerHistoryService>();
+            _timerHistoryService.OnRevertTimerHistory += TimerHistoryReverted;
         }
 
         public AsyncCommand DeleteCommand { get; }
@@ -38,6 +43,20 @@ namespace iTK_UniversalCore.ViewModels
         /// Opens the category (colour) picker of the entry (CategoryColorControl's tap).
         /// </summary>
         public AsyncCommand SelectCategoryCommand { get; }
+
+        /// <summary>
+        /// Opens the timer history of the entry (shown for timers only).
+        /// </summary>
+        public AsyncCommand TimerHistoryCommand { get; }
+
+        /// <summary>
+        /// A revert in the timer history puts the entry's timer back, stopped, as the server does.
+        /// </summary>
+        void TimerHistoryReverted(string timeEntryId, int timeInMiliSeconds)
+        {
+            if (timeEntryId == CurrentTimeEntry.TimeEntryId)
+                CurrentTimeEntry.SetTimer(timeInMiliSeconds);
+        }
 
         /// <summary>
         /// Backs the start/end time control shown instead of the hours picker when the account
@@ -130,6 +149,7 @@ namespace iTK_UniversalCore.ViewModels
         public override void Dispose()
         {
             StartAndEndTime.Dispose();
+            _timerHistoryService.OnRevertTimerHistory -= TimerHistoryReverted;
             base.Dispose();
         }
     }
