@@ -58,7 +58,12 @@ namespace iTK_UniversalCore
         public static async Task ShowCalendarView(this IViewManager viewManager, ISubscriptionService subscriptionService, bool isMissingTime = false)
         {
             var isLegacyInfrastructure = subscriptionService.CurrentSubscriptionInfo.Subscription.Version.BillingSystemAPI.BillingAPI < 3 || subscriptionService.CurrentSubscriptionInfo.Subscription.Version.BillingSystemAPI.Backend < 1;
-            await viewManager.PushView(new MonthlyStatsSimpleNonBillableViewModel(isLegacyInfrastructure, isMissingTime, true));
+            var calendar = new MonthlyStatsSimpleNonBillableViewModel(isLegacyInfrastructure, false, true);
+            await viewManager.PushView(calendar);
+            // Missing time goes the way of the calendar's Missing Time button, which asks for a
+            // daily goal first when there is none.
+            if (isMissingTime)
+                await calendar.ShowMissingTimeCommand.ExecuteAsync();
         }
 
         /// <summary>
