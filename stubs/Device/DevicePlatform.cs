@@ -80,6 +80,8 @@ namespace iTimeKeep.DeviceStandIn
                 Shown.Clear();
                 Dialogs.Clear();
                 Ui.NewApp();
+                // The ended app's popups go with it.
+                for (var open = PopupStack().Count; open > 0; open--) PopPopupAsync();
                 // MessagingCenter keeps subscribers process-wide: the ended app's go with it, and the platform listens anew.
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
                 MessagingCenter.Subscribe<Page, AlertArguments>(DialogSubscriber, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
