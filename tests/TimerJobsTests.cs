@@ -135,19 +135,46 @@ namespace iTimeKeep.Tests
                 Template.Metadata.TimerAccumulatedMilliseconds = 600000;
             string copyId = null;
             var screen = Drive("menu", "tap Timers", "tap ButtonMenu", "tap Duplicate", "tap 4", "tap Duplicate", "look",
-                "type Write Client call", "tap Save", "tap ButtonMenu", "tap Manual sort", "drag 5 -1", "tap Done",
+                "type Write Client call", "tap 7", "tap Client work", "tap Save", // with a timer category
+                "tap ButtonMenu", "tap Duplicate", "tap 4", "tap Duplicate", "type Write Court filing", "tap Save",
+                "tap ButtonMenu", "tap Manual sort", "drag 6 -2", "tap Done", // the last copy two places up
                 (Action)(() =>
                 {
-                    copyId = Server(t => t.Metadata.Status == "Template" && t.WorkDescription == "Client call").Single().TimeEntryId;
+                    copyId = Server("Court filing").TimeEntryId;
                     lock (_server.State.Sync)
-                        Assert.Equal(new[] { copyId, Template.TimeEntryId }, _server.State.Subscriptions[0].TimerOrder[1001]);
+                        Assert.Equal(new[] { copyId, Template.TimeEntryId, Server("Client call").TimeEntryId }, _server.State.Subscriptions[0].TimerOrder[1001]);
                 }),
                 "tap ButtonMenu", "tap Reset Timers", "tap 4", "tap Reset", // only the template with time can be reset
-                "tap ButtonMenu", "tap Delete Timers", "tap 4", "tap Delete", "look", "tap DELETE");
+                "tap ButtonMenu", "tap Delete Timers", "tap 4", "tap Delete", "look", "tap DELETE",
+                "tap 5", "tap Edit", "type 9 Client call notes", "tap Save"); // the copy's description in the page header
             Assert.Contains("Edit timer [EditTimePage]", Look(screen, 2));
             Assert.Contains("You are about to delete 1 entries", Look(screen));
             Assert.Equal(0, Template.Metadata.TimerAccumulatedMilliseconds);
             Assert.Empty(Server(t => t.TimeEntryId == copyId)); // the copy, first in the row, is gone
+            Assert.Equal(1, Server("Client call notes").CategoryId); // its category kept through both saves
+        }
+
+        [Fact]
+        public void EditPageShowsEndTimerOnStartAndTheTimerHistoryRevertsTheTimer()
+        {
+            var screen = Drive("tap 6", "tap Start timer", "look", "tap Pause timer", "tap Resume timer", "wait 2", "tap Pause timer",
+                "tap Timer history", "look", "hold 3", "tap Revert to this point", "tap YES", "tap Cancel", "look");
+            Assert.Contains("End timer", Look(screen, 3)); // at once, not on the page's next opening
+            Assert.Matches(@"Timer paused[^\n]*\n.*Timer resumed[^\n]*\n.*Timer paused[^\n]*\n.*Timer started", Look(screen, 2));
+            var search = Server("Title search");
+            List<TimerHistory> history;
+            lock (_server.State.Sync)
+                history = _server.State.Subscriptions[0].TimerHistory[search.TimeEntryId];
+            Assert.Equal("restore to history " + history[1].HistoryId, history.Last().TimerActionValue);
+            Assert.Equal(history[1].AccumulatedMilliseconds, search.Metadata.TimerAccumulatedMilliseconds); // back to the first pause
+            Assert.Matches(@"Title search \|[^|]*\| " + ((long)search.Metadata.TimerAccumulatedMilliseconds).ToTimerFormatFromMilliseconds(), Look(screen));
+        }
+
+        [Fact]
+        public void MenusMissingTimeAsksForADailyGoalAsTheCalendarDoes()
+        {
+            var screen = Drive("menu", "tap Daily Goal", "tap Clear", "tap Done", "menu", "tap Missing Time", "look");
+            Assert.Contains("To find missing time you must setup a daily goal", Look(screen));
         }
 
         [Fact]
