@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using iTimeKeep.Client;
@@ -46,8 +47,6 @@ namespace iTimeKeep.Start
             // The platform's web views load their pages through the same handler.
             DevicePlatform.WebHandler = () => Factory.Resolve<IHttpMessageHandlerService>().GetCustomHttpMessageHandler();
 
-            // The platform stores the link before App starts; a running app gets it on coming back from the background.
-            SettingsApp.Current().Link = link == null ? null : LinkOf(link);
             DevicePlatform.OpenLink = text =>
             {
                 var opened = LinkOf(text);
@@ -56,7 +55,15 @@ namespace iTimeKeep.Start
                 DevicePlatform.Ui.Invoke(() => { SettingsApp.Current().Link = opened; Application.Current.SendResume(); });
             };
             DevicePlatform.Watch = Watch;
-            return DevicePlatform.Run(() => new App(), input, output);
+            return DevicePlatform.Run(() =>
+            {
+                // A phone starts the app in a new process: the app's own singletons from an app run before in this one go.
+                foreach (var type in new[] { typeof(ApplicationModel), typeof(SettingsApp), typeof(SettingsUser) })
+                    type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Single(f => f.FieldType == type).SetValue(null, null);
+                // The platform stores the link before App starts; a running app gets it on coming back from the background.
+                SettingsApp.Current().Link = link == null ? null : LinkOf(link);
+                return new App();
+            }, input, output);
         }
 
         /// <summary>The paired watch: the app's own watch client, with the settings the phone stored for it, adds an entry
