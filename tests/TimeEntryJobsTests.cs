@@ -162,12 +162,16 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void ChoosingACategoryColourSetsItOnTheServer()
+        public void ChoosingACategoryColourSetsItOnTheServerAndChoosingItAgainClearsIt()
         {
-            var screen = Drive("tap 6", "tap 7", "look", "tap Admin", "look");
-            Assert.Contains("Client work", Look(screen, 2));
-            Assert.Contains("| Admin", Look(screen));
-            Assert.Equal(2, Assert.Single(Server("Title search")).CategoryId);
+            int? chosen = null;
+            var screen = Drive("tap 6", "tap 7", "look", "tap Admin", "look", (Action)(() => chosen = Assert.Single(Server("Title search")).CategoryId),
+                "tap 7", "tap Admin", "look");
+            Assert.Contains("Client work", Look(screen, 3));
+            Assert.Contains("| Admin", Look(screen, 2));
+            Assert.Equal(2, chosen);
+            Assert.Contains("| None | Description", Look(screen));
+            Assert.Null(Assert.Single(Server("Title search")).CategoryId);
         }
 
         [Fact]

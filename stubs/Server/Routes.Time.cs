@@ -40,6 +40,7 @@ namespace iTimeKeep.Stubs.Server
             {
                 var request = c.Body<Request_SetCategory>() ?? new Request_SetCategory();
                 var entry = OwnEntry(c, request.TimeEntryId);
+                if (request.CategoryId == 0) request.CategoryId = null; // the app clears with 0
                 if (request.CategoryId != null && c.Subscription.TimerCategories.All(t => t.CategoryId != request.CategoryId))
                     throw NotFound("Timer category", request.CategoryId.ToString());
                 entry.CategoryId = request.CategoryId;
