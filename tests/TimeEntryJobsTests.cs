@@ -71,6 +71,7 @@ namespace iTimeKeep.Tests
                 "tap Hours | 00:00", "tap 2", "tap 3", "tap 5", "tap 2", "tap Done", "type Write Drafted the motion",
                 "tap Submit", "look", "tap OK", "tap Task", "tap Pleadings", "tap Submit", "look");
             Assert.Contains("Please select a matter before continuing.", screen);
+            Assert.Contains("Task | Pleadings - Drafting and filing pleadings", Last(screen, "tap Pleadings"));
             Assert.Contains("Task Cannot Be Empty", Look(screen, 2));
             Assert.Contains("SUBMITTED | 1000-002: Patent Litigation | Drafted the motion | 01:30", Look(screen));
             var added = Assert.Single(Server("Drafted the motion")); // nothing was sent while the task was missing
