@@ -149,17 +149,18 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void FilteringShowsTheChosenStatusUntilTheNotificationBarClearsIt()
+        public void FilteringShowsTheChosenStatusUntilTheNotificationBarClearsItAndSaysAtOnceWhenNothingMatches()
         {
             var screen = Drive("tap ButtonFilterTimecards", "tap Status | All", "tap Drafts", "tap Done", "look",
                 // the notification service checks the filter every five minutes; here the check runs at once
                 (Action)(() => DevicePlatform.Ui.Invoke(() => new NotificationTemplate_FILTER_ENGAGED().CheckStatus())),
-                "look", "tap Clear", "look");
-            Assert.Contains("Title search", Look(screen, 3));
-            Assert.DoesNotContain("Reviewed supply agreement", Look(screen, 3));
-            Assert.Contains("Filters are active", Look(screen, 2));
-            Assert.Contains("Reviewed supply agreement", Look(screen));
-            Assert.DoesNotContain("Filters are active", Look(screen));
+                "look", "tap Clear", "look", "tap ButtonFilterTimecards", "tap Status | All", "tap Released |", "tap Done", "look", "tap Clear filter");
+            Assert.Contains("Title search", Look(screen, 4));
+            Assert.DoesNotContain("Reviewed supply agreement", Look(screen, 4));
+            Assert.Contains("Filters are active", Look(screen, 3));
+            Assert.Contains("Reviewed supply agreement", Look(screen, 2));
+            Assert.DoesNotContain("Filters are active", Look(screen, 2));
+            Assert.Contains("Filter did not return any results", Look(screen)); // nothing released in the period
         }
 
         [Fact]

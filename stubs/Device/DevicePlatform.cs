@@ -86,6 +86,7 @@ namespace iTimeKeep.DeviceStandIn
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(DialogSubscriber, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
                 MessagingCenter.Subscribe<Page, PromptArguments>(DialogSubscriber, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
                 var a = createApp();
+                a.ModalPopped += Popped;
                 a.SendStart();
                 return a;
             });
@@ -116,7 +117,7 @@ namespace iTimeKeep.DeviceStandIn
         }
 
         /// <summary>What a renderer does as pages come and go: marks them platform-enabled and sends
-        /// Disappearing/Appearing. Runs on the UI thread after each piece of work.</summary>
+        /// Disappearing/Appearing. Runs on the UI thread after each piece of work and, as on a phone, during a pop.</summary>
         static void SyncPages()
         {
             var app = Application.Current;
@@ -124,12 +125,19 @@ namespace iTimeKeep.DeviceStandIn
             var now = VisiblePages(app);
             foreach (var p in now.OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack).Concat(now)
                          .Concat(PopupStack() ?? Array.Empty<Page>()))
-                if (!p.IsPlatformEnabled) p.IsPlatformEnabled = true;
+                if (!p.IsPlatformEnabled)
+                {
+                    p.IsPlatformEnabled = true;
+                    if (p is NavigationPage n) { n.Popped += Popped; n.PoppedToRoot += Popped; }
+                }
             // The screen lays the shown pages out at its size (375 x 667 points).
             foreach (var p in now.Where(p => p.Width <= 0)) p.Layout(new Rectangle(0, 0, 375, 667));
             foreach (var p in Shown.Where(p => !now.Contains(p)).Reverse().ToList()) { Shown.Remove(p); p.SendDisappearing(); }
             foreach (var p in now.Except(Shown).ToList()) { Shown.Add(p); p.SendAppearing(); }
         }
+
+        /// <summary>A pop raises the revealed page's Appearing before the pop's task ends (a pop off the UI thread waits for the next piece of work there).</summary>
+        static void Popped(object sender, EventArgs e) { if (Ui.IsCurrent) SyncPages(); }
 
         /// <summary>Whether the shown pages differ from those sent Appearing (the app changed them off the UI thread). UI thread only.</summary>
         internal static bool PagesChanged()
