@@ -80,7 +80,7 @@ namespace iTimeKeep.Start
 
     /// <summary>
     /// Hands the app an HTTP handler that sends the requests for the hosts the code names
-    /// (all under .example) to the given server address instead.
+    /// (all under .example) to the given server address instead, and fails them while the device has no network.
     /// </summary>
     public class ServerAddressHandlerService : IHttpMessageHandlerService
     {
@@ -111,6 +111,9 @@ namespace iTimeKeep.Start
                 {
                     request.RequestUri = new UriBuilder(request.RequestUri) { Scheme = _server.Scheme, Host = _server.Host, Port = _server.Port }.Uri;
                 }
+                // With no network a phone's requests fail.
+                if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
+                    throw new HttpRequestException("Network is unreachable");
                 // The screen waits for answers the app is waiting on.
                 Interlocked.Increment(ref DevicePlatform.RequestsInFlight);
                 try { return await base.SendAsync(request, cancellationToken); }

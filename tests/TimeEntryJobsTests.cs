@@ -188,5 +188,13 @@ namespace iTimeKeep.Tests
             Assert.Contains("Your internet connection is back", Look(screen, 2));
             Assert.Single(Server("Title search offline"));
         }
+
+        [Fact]
+        public void ANewEntrysTimerDoesNotStartOffline()
+        {
+            var screen = Drive("tap ButtonAddTime", "network off", "type Write Timer offline", "tap Start timer", "look", "tap OK", "network on");
+            Assert.Contains("This Entry was not saved", Look(screen)); // the request fails as on a phone
+            Assert.Empty(Server("Timer offline"));
+        }
     }
 }
