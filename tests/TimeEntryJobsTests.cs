@@ -177,16 +177,20 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void AnEntrySavedOfflineIsQueuedAndSentWhenTheConnectionReturns()
+        public void EntriesSavedOfflineAreQueuedAndSentWhenTheConnectionReturns()
         {
+            // New entries start on the last used matter (offline, matters can't be searched).
+            lock (_server.State.Sync) _server.State.Subscriptions[0].Properties["ITK.DefaultToLastUsedMatter"] = "true";
+            var descriptions = new[] { "Title search offline", "First offline", "Second offline" };
             var sentWhileOffline = true;
-            var screen = Drive("tap 6", "network off", "type Write Title search offline", "tap Save", "look",
-                (Action)(() => sentWhileOffline = Server("Title search offline").Any()),
+            var screen = Drive("tap 6", "network off", "type Write Title search offline", "toggle 10", "tap Save",
+                "type Write First offline", "tap Submit", "type Write Second offline", "toggle 10", "tap Submit", "look",
+                (Action)(() => sentWhileOffline = descriptions.Any(d => Server(d).Any())),
                 "network on", "look", "tap OK", "look");
-            Assert.Contains("Title search offline", Look(screen, 3)); // kept on the phone
+            Assert.All(descriptions, d => Assert.Contains(d, Look(screen, 3))); // kept on the phone
             Assert.False(sentWhileOffline);
             Assert.Contains("Your internet connection is back", Look(screen, 2));
-            Assert.Single(Server("Title search offline"));
+            Assert.All(descriptions, d => Assert.Single(Server(d)));
         }
 
         [Fact]

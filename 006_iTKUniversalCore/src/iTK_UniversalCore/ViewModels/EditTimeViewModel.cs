@@ -115,7 +115,7 @@ namespace iTK_UniversalCore.ViewModels
 
         /// <summary>
         /// In continuous mode with "save and add new" chosen, the screen is replaced by an editor
-        /// for a new entry on the same date.
+        /// for a new entry on the same date, offline if this one is (it missed the connection change).
         /// </summary>
         protected override Task AfterSave()
         {
@@ -124,7 +124,7 @@ namespace iTK_UniversalCore.ViewModels
 
             var next = _timeEntriesService.CreateTimeEntryModel(CurrentTimeEntry.WorkDateAsDate, CurrentTimeEntry.CreatedFrom);
             next.SaveAndAddNew = true;
-            return ViewManager.ReplaceView(new EditTimeViewModel(next, true));
+            return ViewManager.ReplaceView(new EditTimeViewModel(next, true) { Offline = Offline });
         }
 
         public override void Dispose()

@@ -443,6 +443,10 @@ namespace iTK_UniversalCore.ViewModels
             if (!await ValidateTimeEntry())
                 return false;
 
+            // Offline, a new entry is queued under its local id (as AddNewTimecardAsync keys it), so
+            // a second new entry does not replace it in the queue.
+            if (Offline && string.IsNullOrWhiteSpace(CurrentTimeEntry.TimeEntryId))
+                CurrentTimeEntry.TimeEntryId = CurrentTimeEntry.GenerateLocalTimeEntryId();
             await ExecuteOffline(
                 () => _syncManager.Insert(CurrentTimeEntry.TimeEntryId, CurrentTimeEntry),
                 () => _timeEntriesService.AddTimeEntryOrSubmit(CurrentTimeEntry));
