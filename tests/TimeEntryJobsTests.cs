@@ -72,6 +72,7 @@ namespace iTimeKeep.Tests
                 "tap Hours | 00:00", "tap 2", "tap 3", "tap 5", "tap 2", "tap Done", "type Write Drafted the motion",
                 "tap Submit", "look", "tap OK", "tap Task", "tap Pleadings", "tap Submit", "look");
             Assert.Contains("Please select a matter before continuing.", screen);
+            Assert.Contains("Task | Pleadings - Drafting and filing pleadings", Last(screen, "tap Pleadings"));
             Assert.Contains("Task Cannot Be Empty", Look(screen, 2));
             Assert.Contains("SUBMITTED | 1000-002: Patent Litigation | Drafted the motion | 01:30", Look(screen)); // before the period: under Older Entries
             var added = Assert.Single(Server("Drafted the motion")); // nothing was sent while the task was missing
@@ -149,39 +150,56 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
-        public void FilteringShowsTheChosenStatusUntilTheNotificationBarClearsIt()
+        public void FilteringShowsTheChosenStatusUntilTheNotificationBarClearsItAndSaysAtOnceWhenNothingMatches()
         {
             var screen = Drive("tap ButtonFilterTimecards", "tap Status | All", "tap Drafts", "tap Done", "look",
                 // the notification service checks the filter every five minutes; here the check runs at once
                 (Action)(() => DevicePlatform.Ui.Invoke(() => new NotificationTemplate_FILTER_ENGAGED().CheckStatus())),
-                "look", "tap Clear", "look");
-            Assert.Contains("Title search", Look(screen, 3));
-            Assert.DoesNotContain("Reviewed supply agreement", Look(screen, 3));
-            Assert.Contains("Filters are active", Look(screen, 2));
-            Assert.Contains("Reviewed supply agreement", Look(screen));
-            Assert.DoesNotContain("Filters are active", Look(screen));
+                "look", "tap Clear", "look", "tap ButtonFilterTimecards", "tap Status | All", "tap Released |", "tap Done", "look", "tap Clear filter");
+            Assert.Contains("Title search", Look(screen, 4));
+            Assert.DoesNotContain("Reviewed supply agreement", Look(screen, 4));
+            Assert.Contains("Filters are active", Look(screen, 3));
+            Assert.Contains("Reviewed supply agreement", Look(screen, 2));
+            Assert.DoesNotContain("Filters are active", Look(screen, 2));
+            Assert.Contains("Filter did not return any results", Look(screen)); // nothing released in the period
         }
 
         [Fact]
-        public void ChoosingACategoryColourSetsItOnTheServer()
+        public void ChoosingACategoryColourSetsItOnTheServerAndChoosingItAgainClearsIt()
         {
-            var screen = Drive("tap 6", "tap 7", "look", "tap Admin", "look");
-            Assert.Contains("Client work", Look(screen, 2));
-            Assert.Contains("| Admin", Look(screen));
-            Assert.Equal(2, Assert.Single(Server("Title search")).CategoryId);
+            int? chosen = null;
+            var screen = Drive("tap 6", "tap 7", "look", "tap Admin", "look", (Action)(() => chosen = Assert.Single(Server("Title search")).CategoryId),
+                "tap 7", "tap Admin", "look");
+            Assert.Contains("Client work", Look(screen, 3));
+            Assert.Contains("| Admin", Look(screen, 2));
+            Assert.Equal(2, chosen);
+            Assert.Contains("| None | Description", Look(screen));
+            Assert.Null(Assert.Single(Server("Title search")).CategoryId);
         }
 
         [Fact]
-        public void AnEntrySavedOfflineIsQueuedAndSentWhenTheConnectionReturns()
+        public void EntriesSavedOfflineAreQueuedAndSentWhenTheConnectionReturns()
         {
+            // New entries start on the last used matter (offline, matters can't be searched).
+            lock (_server.State.Sync) _server.State.Subscriptions[0].Properties["ITK.DefaultToLastUsedMatter"] = "true";
+            var descriptions = new[] { "Title search offline", "First offline", "Second offline" };
             var sentWhileOffline = true;
-            var screen = Drive("tap 6", "network off", "type Write Title search offline", "tap Save", "look",
-                (Action)(() => sentWhileOffline = Server("Title search offline").Any()),
+            var screen = Drive("tap 6", "network off", "type Write Title search offline", "toggle 10", "tap Save",
+                "type Write First offline", "tap Submit", "type Write Second offline", "toggle 10", "tap Submit", "look",
+                (Action)(() => sentWhileOffline = descriptions.Any(d => Server(d).Any())),
                 "network on", "look", "tap OK", "look");
-            Assert.Contains("Title search offline", Look(screen, 3)); // kept on the phone
+            Assert.All(descriptions, d => Assert.Contains(d, Look(screen, 3))); // kept on the phone
             Assert.False(sentWhileOffline);
             Assert.Contains("Your internet connection is back", Look(screen, 2));
-            Assert.Single(Server("Title search offline"));
+            Assert.All(descriptions, d => Assert.Single(Server(d)));
+        }
+
+        [Fact]
+        public void ANewEntrysTimerDoesNotStartOffline()
+        {
+            var screen = Drive("tap ButtonAddTime", "network off", "type Write Timer offline", "tap Start timer", "look", "tap OK", "network on");
+            Assert.Contains("This Entry was not saved", Look(screen)); // the request fails as on a phone
+            Assert.Empty(Server("Timer offline"));
         }
     }
 }

@@ -97,6 +97,7 @@ namespace iTimeKeep.DeviceStandIn
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(DialogSubscriber, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
                 MessagingCenter.Subscribe<Page, PromptArguments>(DialogSubscriber, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
                 var a = createApp();
+                a.ModalPopped += Popped;
                 a.SendStart();
                 return a;
             });
@@ -127,7 +128,7 @@ namespace iTimeKeep.DeviceStandIn
         }
 
         /// <summary>What a renderer does as pages come and go: marks them platform-enabled and sends
-        /// Disappearing/Appearing. Runs on the UI thread after each piece of work.</summary>
+        /// Disappearing/Appearing. Runs on the UI thread after each piece of work and, as on a phone, during a pop.</summary>
         static void SyncPages()
         {
             var app = Application.Current;
@@ -135,7 +136,11 @@ namespace iTimeKeep.DeviceStandIn
             var now = VisiblePages(app);
             foreach (var p in now.OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack).Concat(now)
                          .Concat(PopupStack() ?? Array.Empty<Page>()))
-                if (!p.IsPlatformEnabled) p.IsPlatformEnabled = true;
+                if (!p.IsPlatformEnabled)
+                {
+                    p.IsPlatformEnabled = true;
+                    if (p is NavigationPage n) { n.Popped += Popped; n.PoppedToRoot += Popped; }
+                }
             foreach (var w in now.Except(Shown).SelectMany(p => p.Descendants()).OfType<WebView>()) WebViews.GetValue(w, v => new WebRenderer(v));
             // The screen lays the shown pages out at its size (375 x 667 points).
             foreach (var p in now.Where(p => p.Width <= 0)) p.Layout(new Rectangle(0, 0, 375, 667));
@@ -191,6 +196,9 @@ namespace iTimeKeep.DeviceStandIn
 
             static string TextOf(string html) => WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html ?? "", "<[^>]*>", " "), @"\s+", " ")).Trim();
         }
+
+        /// <summary>A pop raises the revealed page's Appearing before the pop's task ends (a pop off the UI thread waits for the next piece of work there).</summary>
+        static void Popped(object sender, EventArgs e) { if (Ui.IsCurrent) SyncPages(); }
 
         /// <summary>Whether the shown pages differ from those sent Appearing (the app changed them off the UI thread). UI thread only.</summary>
         internal static bool PagesChanged()
