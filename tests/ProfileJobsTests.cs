@@ -38,9 +38,13 @@ namespace iTimeKeep.Tests
             Assert.Contains("PINs did not match", first);
             Assert.Equal("DAWN", Firm.Property(1001, "Applications.UserTheme.ColorTheme"));
 
-            var second = Start(device, "wait 2", "network off", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "network on", "menu", "tap Settings", "look");
+            var second = Start(device, "wait 2", "tap 1", "tap 2", "tap 3", "tap 4", "tap OK", "menu", "tap Settings", "look");
             Assert.Contains("Welcome back\nRecord your time as you work", second);
             Assert.Contains("row: Theme | DAWN", Last(second, "look"));
+
+            // Offline after the PIN: the app's offline notice, then the sign-in page (not the splash's Loading for good).
+            var offline = Start(device, "wait 2", "network off", "tap 1", "tap 2", "tap 3", "tap 4", "look");
+            Assert.Matches(@"\[SSOLoginPage\][^>]*No Connection", Last(offline));
         }
 
         [Fact]
