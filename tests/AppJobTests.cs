@@ -25,13 +25,21 @@ namespace iTimeKeep.Tests
 
         protected ServerStandIn _server;
 
+        /// <summary>What the server stand-in logged during the test (calls, mails, tickets).</summary>
+        protected readonly List<string> ServerLog = new List<string>();
+
         public virtual Task InitializeAsync()
         {
             _server = ServerStandIn.Start(0);
+            ServerStandIn.Log = line => { lock (ServerLog) ServerLog.Add(line); }; // the server answers on several threads
             return Task.CompletedTask;
         }
 
-        public virtual Task DisposeAsync() => _server.StopAsync();
+        public virtual Task DisposeAsync()
+        {
+            ServerStandIn.Log = null;
+            return _server.StopAsync();
+        }
 
         protected static string NewDevice() => Path.Combine(Path.GetTempPath(), "itk-device-" + Guid.NewGuid().ToString("N"));
 

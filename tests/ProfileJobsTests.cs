@@ -147,10 +147,8 @@ namespace iTimeKeep.Tests
         public void SupportOpensTheVideoCallsAndSendsATicket()
         {
             var phone = new List<string>();
-            var logs = new List<string>();
-            var (phoneWrite, serverLog) = (PhoneLog.Write, ServerStandIn.Log);
+            var phoneWrite = PhoneLog.Write;
             PhoneLog.Write = phone.Add;
-            ServerStandIn.Log = logs.Add;
             try
             {
                 var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap Support", "tap Watch Tutorial Video", "tap Call", "tap Open Ticket",
@@ -159,11 +157,11 @@ namespace iTimeKeep.Tests
                 Assert.Contains("Your support ticket number is", screen);
                 Assert.Contains(phone, l => l.StartsWith("[phone] open URL https://"));
                 Assert.Contains("[phone] no phone line; would call 1-555-010-0100", phone);
-                Assert.Contains(logs, l => l.Contains("alex.morgan@lawfirm.example: The timer does not stop"));
+                Assert.Contains(ServerLog, l => l.Contains("alex.morgan@lawfirm.example: The timer does not stop"));
             }
             finally
             {
-                (PhoneLog.Write, ServerStandIn.Log) = (phoneWrite, serverLog);
+                PhoneLog.Write = phoneWrite;
             }
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using iTimeKeep.Client;
 using iTimeKeep.Client.Services;
@@ -60,24 +59,14 @@ namespace iTimeKeep.Tests
         [Fact]
         public void ForgotPasswordAsksForTheAddressThenShowsTheServersAnswer()
         {
-            var log = new List<string>();
-            var serverLog = ServerStandIn.Log;
-            ServerStandIn.Log = log.Add;
-            try
-            {
-                // Continue without an address is refused and can then be tapped again; the page starts with the address given.
-                var screen = Start(NewDevice(), "tap Continue", "tap OK", "type 1 alex.morgan@lawfirm.example", "tap Continue", "tap Forgot password?",
-                    "type 1", "tap Reset My Password", "tap OK", "type 1 jordan.price@harborlegal.example", "tap Reset My Password", "look");
-                Assert.Contains("Please enter your email address and try again.", screen);
-                Assert.Contains("entry \"alex.morgan@lawfirm.example\"", Last(screen, "tap Forgot password?"));
-                Assert.Contains("Please enter your email address to proceed.", screen);
-                Assert.Contains("a link has been sent to your email address", Last(screen));
-                Assert.Contains("password reset mail sent to jordan.price@harborlegal.example", log);
-            }
-            finally
-            {
-                ServerStandIn.Log = serverLog;
-            }
+            // Continue without an address is refused and can then be tapped again; the page starts with the address given.
+            var screen = Start(NewDevice(), "tap Continue", "tap OK", "type 1 alex.morgan@lawfirm.example", "tap Continue", "tap Forgot password?",
+                "type 1", "tap Reset My Password", "tap OK", "type 1 jordan.price@harborlegal.example", "tap Reset My Password", "look");
+            Assert.Contains("Please enter your email address and try again.", screen);
+            Assert.Contains("entry \"alex.morgan@lawfirm.example\"", Last(screen, "tap Forgot password?"));
+            Assert.Contains("Please enter your email address to proceed.", screen);
+            Assert.Contains("a link has been sent to your email address", Last(screen));
+            Assert.Contains("password reset mail sent to jordan.price@harborlegal.example", ServerLog);
         }
 
         [Fact]
