@@ -382,14 +382,21 @@ namespace iTimeKeep
 
         /// <summary>
         /// Spans that match the point with a tolerance of 40 take the gesture before the label's
-        /// own elements, which makes small single-digit spans easier to tap. Several spans may
-        /// match at once.
+        /// own elements, which makes small single-digit spans easier to tap. When several spans
+        /// match, only the one directly under the point (or else the first match) is returned.
         /// </summary>
         public override System.Collections.Generic.IList<GestureElement> GetChildElements(Point point)
         {
             var childElements =
                 FormattedText.Spans.Where(span => span.GetRectangleForSpan().Contains(point, 40))
                 .OfType<GestureElement>().ToList();
+
+            if (childElements.Count > 1)
+            {
+                var hit = childElements.OfType<Span>()
+                    .FirstOrDefault(span => span.GetRectangleForSpan().Contains(point, 0));
+                childElements = new System.Collections.Generic.List<GestureElement> { hit ?? childElements[0] };
+            }
 
             if (childElements.Count > 0)
                 return childElements;
