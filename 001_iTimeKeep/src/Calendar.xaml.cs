@@ -288,7 +288,7 @@ namespace iTimeKeep
 
             var dateStart = dStart;
             var dateEnd = dEnd;
-            var days      = (dateEnd - dateStart).Days;
+            var days      = (dateEnd - dateStart).Days + 1;
 
             dateAux = dateStart;
 
@@ -399,7 +399,7 @@ namespace iTimeKeep
         private DayOfWeek GetDayOfWeekForPropertyInverse()
         {
             return _propertyService.DayOfWeekFormatString() == @"SUNDAY"
-                ? DayOfWeek.Monday
+                ? DayOfWeek.Saturday
                 : DayOfWeek.Sunday;
         }
 
