@@ -81,13 +81,13 @@ namespace iTimeKeep
         }
 
         /// <summary>
-        /// Pops the page itself through the navigation it was given, then returns false so the
-        /// platform still handles the back press as well.
+        /// Pops the page itself through the navigation it was given, then returns true so the
+        /// platform does not handle the back press as well.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
             navigation.PopAsync();
-            return false;
+            return true;
         }
     }
 
@@ -157,6 +157,8 @@ namespace iTimeKeep
 
         async Task OpenOptions(INavigation navigation)
         {
+            (SearchBar.Parent as Layout<View>)?.Children.Remove(SearchBar);
+            (Options.Parent as Layout<View>)?.Children.Remove(Options);
             var st = new StackLayout();
 
             // WithSearchBar is read on each open, so a change after construction takes effect on
