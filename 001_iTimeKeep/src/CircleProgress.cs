@@ -71,11 +71,10 @@ namespace iTimeKeep
             var canvas = args.Surface.Canvas;
 
             var size = Math.Min(info.Width, info.Height);
-            var maxSize = Math.Max(info.Width, info.Height);
 
-            // Centres the square drawing across a wider view: 300 by 200 shifts right by 50. The
-            // division is integer, so an odd difference loses half a pixel.
-            canvas.Translate((maxSize - size) / 2, 0);
+            // Centres the square drawing in a wider or taller view: 300 by 200 shifts right by 50,
+            // 200 by 300 down by 50. The division is integer, so an odd difference loses half a pixel.
+            canvas.Translate((info.Width - size) / 2, (info.Height - size) / 2);
 
             // Clear ignores the current transform, so the whole surface is cleared despite the
             // translation.
