@@ -15,7 +15,7 @@ namespace iTimeKeep
         private readonly StackLayout _selectionList;
 
         public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(ExpandanbleCell), null, BindingMode.OneWay, null,
-           (b, o, n) => (b as ExpandanbleCell)._title.Text = n.ToString());
+           (b, o, n) => (b as ExpandanbleCell)._title.Text = n?.ToString());
 
         public static readonly BindableProperty ValueProperty = BindableProperty.Create("Value", typeof(string), typeof(ExpandanbleCell), null, BindingMode.OneWay, null,
            (b, o, n) => (b as ExpandanbleCell).ChangeValue());
