@@ -232,7 +232,7 @@ namespace iTimeKeep
                     {
                         nav.RemovePage(PageToRemove);
                     }
-                    (PageToRemove as ContentPageBase).Dispose();
+                    (PageToRemove as ContentPageBase)?.Dispose();
                 }
             }
         }
@@ -268,9 +268,9 @@ namespace iTimeKeep
                 return;
             if (nav.ModalStack.IsNotNullOrEmpty())
             {
-                foreach (var p in nav.ModalStack)
+                while (nav.ModalStack.Count > 0)
                 {
-                    nav.RemovePage(p);
+                    var p = await nav.PopModalAsync();
                     (p as ContentPageBase).Dispose();
                 }
             }
