@@ -5,6 +5,7 @@ namespace iTimeKeep
     {
         public MonthlyStatsSimpleNonBillableTemplateHeader()
         {
+            InitializeComponent();
         }
     }
 }
