@@ -78,8 +78,7 @@ namespace iTimeKeep
             // leaves exactly one subscription.
             this.ViewModel.PropertyChanged += ViewModel_PropertyChanged;
 
-            // Unlike the other handlers this one is never detached, so each appearance adds
-            // another handler to the home page.
+            // Like the other handlers this one is detached in OnDisappearing.
             NavHelper.GetHomePage().IsPresentedChanged += HomePagePresentedChanged;
 
             Model.TheTimescoreRefreshHelper.PropertyChanged += TheTimescoreRefreshHelper_PropertyChanged;
@@ -111,6 +110,11 @@ namespace iTimeKeep
             }
 
             this.ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
+
+            // After a sign-out MainPage is no longer the home page, so there is none to detach from.
+            var homePage = NavHelper.GetHomePage();
+            if (homePage != null)
+                homePage.IsPresentedChanged -= HomePagePresentedChanged;
 
             Model.TheTimescoreRefreshHelper.PropertyChanged -= TheTimescoreRefreshHelper_PropertyChanged;
         }
