@@ -26,10 +26,10 @@ namespace iTimeKeep.Pages.Controls
         public event EventHandler<EventArgs> PickerClosed;
 
         /// <summary>
-        /// The change callback calls ToString on the new value, so setting null throws.
+        /// The change callback passes the new value, which may be null, straight to the caption label.
         /// </summary>
         public static readonly BindableProperty TextLiteralPickerProperty =
-            BindableProperty.Create("TextLiteralPicker", typeof(string), typeof(TimePickerSelector), string.Empty, BindingMode.OneWay, null, (b, o, n) => { ((TimePickerSelector)b).TextLiteralPickerChanged(n.ToString()); });
+            BindableProperty.Create("TextLiteralPicker", typeof(string), typeof(TimePickerSelector), string.Empty, BindingMode.OneWay, null, (b, o, n) => { ((TimePickerSelector)b).TextLiteralPickerChanged((string)n); });
 
         public static readonly BindableProperty ValueTimePickerProperty = BindableProperty.Create("ValueTimePicker", typeof(DateTime?), typeof(TimePickerSelector), null, BindingMode.OneWay, null, (b, o, n) => { ((TimePickerSelector)b).ValueTimePickerChanged((DateTime?)n); });
 		
