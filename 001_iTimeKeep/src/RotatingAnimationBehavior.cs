@@ -24,7 +24,11 @@ namespace iTimeKeep
                 return;
 
             // There is no effect before attach or after detach.
-            _bindableView?.RotateTo(double.MaxValue, 250);
+            if (_bindableView == null)
+                return;
+
+            _bindableView.Rotation = 0;
+            _bindableView.RotateTo(360, 250);
         }
 
         protected override void OnAttachedTo(View bindable)
