@@ -38,11 +38,23 @@ namespace iTimeKeep
                 return function();
             }
 
-            // Off the main thread this returns at once without waiting for function, and
-            // exceptions it throws are not seen by the caller.
-            Device.BeginInvokeOnMainThread(async () => await function());
+            // Off the main thread the returned task completes when function does, and
+            // exceptions it throws are passed on to the caller.
+            var completion = new TaskCompletionSource<object>();
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                try
+                {
+                    await function();
+                    completion.SetResult(null);
+                }
+                catch (System.Exception exception)
+                {
+                    completion.SetException(exception);
+                }
+            });
 
-            return Task.FromResult(0);
+            return completion.Task;
         }
         
         public static async Task<T> RunOnMainThreadAsync<T>(System.Func<Task<T>> function)
