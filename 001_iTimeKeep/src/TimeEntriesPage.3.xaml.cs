@@ -8,6 +8,8 @@ namespace iTimeKeep
 {
     public partial class TimeEntriesPage : ContentPageBase<TimeEntriesViewModel>
     {
+        private TimeEntriesViewModel _viewModel;
+
         public TimeEntriesPage()
         {
             InitializeComponent();
@@ -54,6 +56,8 @@ namespace iTimeKeep
         {
             try
             {
+                if (BindingContext == null && _viewModel != null)
+                    BindingContext = _viewModel;
 
                 // OnBegin runs here only when no connection is set; the constructor normally
                 // assigns one.
@@ -75,6 +79,7 @@ namespace iTimeKeep
 
         protected override void OnDisappearing()
         {
+            _viewModel = BindingContext;
             BindingContext = null;
 
             base.OnDisappearing();
