@@ -24,11 +24,12 @@ namespace iTimeKeep.Client
                 // Remember the position so the entry can be put back in the same place after the
                 // duplicates sharing its id are removed.
                 var index = timerHistoryItems.IndexOf(reverted);
-                // Throws if no history has the target id, because FirstOrDefault then yields null
-                // before ActionOn is read.
-                reverted.RevertedFromDate =
-                    timerHistories.FirstOrDefault(x => x.HistoryId == reverted.RevertedToTimerHistoryId).ActionOn
-                        .ToLocalTime();
+                // Left unset if no history has the target id, because FirstOrDefault then yields null
+                // and ActionOn cannot be read.
+                var revertedTo =
+                    timerHistories.FirstOrDefault(x => x.HistoryId == reverted.RevertedToTimerHistoryId);
+                if (revertedTo != null)
+                    reverted.RevertedFromDate = revertedTo.ActionOn.ToLocalTime();
                 // Removes every item with this id, including duplicates, and the reinsert below
                 // leaves one copy at the original position.
                 timerHistoryItems.RemoveAll(x => x.Id == reverted.Id);
