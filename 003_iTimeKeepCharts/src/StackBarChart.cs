@@ -32,14 +32,14 @@ namespace iTimeKeep.Charts {
             if (Entries == null) {
                 return;
             }
-            var footerLabels = Entries.GroupBy(x => x.Label).Select(grp => grp.Key).ToArray();
+            var footerLabels = Entries.OrderBy(x => (x as GroupedEntry)?.Order ?? 0).GroupBy(x => x.Label).Select(grp => grp.Key).ToArray();
             var footerSizes = MeasureLabels(footerLabels);
             var footerHeight = CalculateFooterHeaderHeight(footerSizes, LabelOrientation);
 
 
             var numbers = Entries.Select(x => x.ValueLabel).ToArray();
 
-            var headerLabels = Entries.GroupBy(x => x.Label).Select(grp => grp.Sum(x => Convert.ToDouble(x.ValueLabel)).ToString("0.0")).ToArray();
+            var headerLabels = Entries.GroupBy(x => x.Label).Select(grp => grp.Sum(x => x.Value).ToString("0.0")).ToArray();
             var headerSizes = MeasureLabels(headerLabels);
             var headerHeight = CalculateFooterHeaderHeight(headerSizes, Orientation.Horizontal);
 
@@ -65,7 +65,7 @@ namespace iTimeKeep.Charts {
             }
             else {
                 // Value is read as decimal hours, e.g. 1.5 shows as "1:30".
-                return Utils.ToTimeSpan(Convert.ToDecimal(valueLabel)).ToString(@"h\:mm");
+                return Utils.ToTimeSpan(decimal.Parse(valueLabel, NumberStyles.Float, CultureInfo.CurrentCulture)).ToString(@"h\:mm");
             }
         }
 
@@ -179,7 +179,7 @@ namespace iTimeKeep.Charts {
             var entriesByLabel = items.OrderBy(x => x.Order).GroupBy(x => x.Label);
             // Every column is scaled against the tallest stack, so the largest total fills
             // itemSize.Height; magnitudes are used so negative values still stack upward.
-            var maxSum = entriesByLabel.Max(x => x.Sum(y => Math.Abs(y.Value)));
+            var maxSum = entriesByLabel.Select(x => x.Sum(y => Math.Abs(y.Value))).DefaultIfEmpty(0).Max();
             for (var items1 = 0; items1 < entriesByLabel.Count(); items1++) {
                 var x = Margin + items1 * (itemSize.Width + Margin);
 
@@ -204,9 +204,9 @@ namespace iTimeKeep.Charts {
             if (!(Entries is IEnumerable<GroupedEntry> items)) {
                 return points.ToArray();
             }
-            // Grouped without the Order sort, so column order follows original entry order; this
-            // matches the footer labels, which group the same way.
-            var entriesByLabel = items.GroupBy(x => x.Label);
+            // Grouped after the Order sort, so column order follows Order; this matches
+            // CalculateBars and the footer labels, which group the same way.
+            var entriesByLabel = items.OrderBy(x => x.Order).GroupBy(x => x.Label);
             for (var i = 0; i < entriesByLabel.Count(); i++) {
                 // X is the centre of column i, matching the column placement in CalculateBars.
                 var x = Margin + (itemSize.Width / 2) + (i * (itemSize.Width + Margin));
