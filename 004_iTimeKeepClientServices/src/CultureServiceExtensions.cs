@@ -34,7 +34,7 @@ namespace iTimeKeep.Client.Services
             if (firstDayOfWeek == DayOfWeek.Monday)
                 return DayOfWeek.Sunday;
             else
-                return DayOfWeek.Monday;
+                return DayOfWeek.Saturday;
         }
 
     }
