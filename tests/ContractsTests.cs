@@ -33,7 +33,8 @@ namespace iTimeKeep.Tests
             Assert.False(fresh.IsExpiredOrWillExpireSoon(120));
             Assert.False(fresh.IsNotYetValid());
             Assert.True(new QuickJWT(Token(now + 60, now - 10)).IsExpiredOrWillExpireSoon(120));
-            Assert.True(new QuickJWT(Token(now + 3600, null)).IsNotYetValid());
+            Assert.True(new QuickJWT(Token(now + 3600, now + 600)).IsNotYetValid());
+            Assert.False(new QuickJWT(Token(now + 3600, null)).IsNotYetValid());
             Assert.True(new QuickJWT("").IsExpiredOrWillExpireSoon());
         }
 

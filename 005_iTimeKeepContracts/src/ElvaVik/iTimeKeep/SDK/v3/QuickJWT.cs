@@ -15,13 +15,15 @@ namespace ElvaVik.iTimeKeep.SDK.v3
 
             var jwt_helper = JWTHelper.DecodeClaims(token);
             // exp and nbf are Unix seconds. For example, exp 1000000000 gives 2001-09-09 01:46:40
-            // UTC. A missing or zero claim leaves the default date in place.
+            // UTC. A missing or zero exp leaves the default date in place; a missing or zero nbf sets no start limit.
             var exp = jwt_helper.GetClaim<long>("exp", 0);
             if (exp > 0)
                 Date_exp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds((double)exp);
             var nbf = jwt_helper.GetClaim<long>("nbf", 0);
             if (nbf > 0)
                 Date_nbf = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds((double)nbf);
+            else
+                Date_nbf = DateTime.MinValue;
 
             Claims = jwt_helper.Claims;
             Token = token;
