@@ -119,7 +119,7 @@ namespace iTK_UniversalCore.Controllers
             TimerInfo info = new TimerInfo();
             info.TimeEntryInfo.TimeEntryId = theEntry.TimeEntryId;
             info.TimeEntryInfo.VersionId = theEntry.VersionId;
-            info.AccumulatedMilliseconds = totalTimerAccumulatedMilliseconds;
+            info.AccumulatedMilliseconds = Math.Max(0, totalTimerAccumulatedMilliseconds);
             // A stopped timer sends an empty starting time rather than a formatted date.
             info.StartingTimeUTC = theEntry.TimerStartingTime.HasValue ? iTimeKeepUtils.FormatUTCDateTime(theEntry.TimerStartingTime.Value) : "";
 
@@ -278,14 +278,18 @@ namespace iTK_UniversalCore.Controllers
                 // made it here, it's a Template, so no more work.
                 return Utils.CreateOKResponse();
             }
-            else if (!this.InitiateTimecardOperation(theEntry))
-            {
-                return Utils.CreateOKResponse();
-            }
-
             // An entry with no id was never saved on the server, so there is nothing to stop
             // there.
-            if (string.IsNullOrWhiteSpace(theEntry.TimeEntryId))
+            else if (string.IsNullOrWhiteSpace(theEntry.TimeEntryId))
+            {
+                if (theEntry.IsTimerRunning)
+                {
+                    this.StopTimerLocally(theEntry);
+                }
+
+                return Utils.CreateOKResponse();
+            }
+            else if (!this.InitiateTimecardOperation(theEntry))
             {
                 return Utils.CreateOKResponse();
             }
