@@ -19,6 +19,8 @@ namespace iTK_UniversalCore
 		private readonly IPropertyService _propertyService;
 		private readonly ITelemetry _telemetry;
 		private int _principalUserId;
+		private List<string> _assistantOwnPermissions;
+		private SubscriptionUserProfile _assistantOwnPermissionsOf;
 
 		//
 		// CONSTRUCTOR
@@ -68,6 +70,7 @@ namespace iTK_UniversalCore
 			PrincipalUserId = 0;
 			DelegationEnabled = false;
 			DefaultPrincipalId = 0;
+			_assistantOwnPermissionsOf = null;
 		}
 
 		public int PrincipalUserId
@@ -171,10 +174,16 @@ namespace iTK_UniversalCore
 			//
 			// combine the permissions from assistant and principal
 			//
-			var assistantPermissions = _subscriptionService.CurrentSubscriptionInfo.Permissions;
+			// The own list is read again once another profile (a new selection or reload) is current.
+			if (_assistantOwnPermissionsOf != _subscriptionService.CurrentSubscriptionInfo)
+			{
+				_assistantOwnPermissionsOf = _subscriptionService.CurrentSubscriptionInfo;
+				_assistantOwnPermissions = _assistantOwnPermissionsOf.Permissions.ToList();
+			}
+			var assistantPermissions = _assistantOwnPermissions;
 			var principalPermissions = await _alvatiaWebApiService.GetPrincipalPermissions();
-			// Union keeps each permission once; repeated calls only add permissions and never
-			// remove ones the assistant held before switching.
+			// Union keeps each permission once; each call combines the assistant's own
+			// permissions with those of the current principal only.
 			_subscriptionService.CurrentSubscriptionInfo.Permissions =
 				principalPermissions.Union(assistantPermissions).ToList();
 		}
