@@ -28,8 +28,8 @@ namespace iTK_UniversalCore
         public int Order { get { return 1; } }
 
         /// <summary>
-        /// On a rooted device the alert is pushed and the exception tracked, yet next still runs,
-        /// so startup continues past this check.
+        /// On a rooted device the alert is pushed and the exception tracked, and next is not run,
+        /// so startup stops at this check.
         /// </summary>
         public async Task Invoke(Func<Task> next)
         {
@@ -37,6 +37,7 @@ namespace iTK_UniversalCore
             {
                 await _viewManager.PushView(new iTK_UniversalCore.ViewModels.AlertFullScreenViewModel("iTimeKeep cannot be executed in a jail-broken device"));
                 _telemetryService.TrackException(new RootUserException());
+                return;
             }
             await next();
         }
