@@ -77,8 +77,8 @@ namespace iTK_UniversalCore
         }
 
         /// <summary>
-        /// Unlike the other calls, a client that throws here is not caught: the exception reaches
-        /// the caller and the clients after it are skipped.
+        /// As with the other calls, a client that throws here is caught and logged, and the clients
+        /// after it still receive the page view.
         /// </summary>
         public void TrackPageView(string pageName)
         {
@@ -87,7 +87,14 @@ namespace iTK_UniversalCore
 
             foreach (var client in clients)
             {
-                client.TrackPageView(pageName);
+                try
+                {
+                    client.TrackPageView(pageName);
+                }
+                catch (Exception ex)
+                {
+                    Log(ex);
+                }
             }
         }
 
