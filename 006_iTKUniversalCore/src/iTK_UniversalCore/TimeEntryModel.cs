@@ -1707,7 +1707,7 @@ namespace iTK_UniversalCore
 			}
 			set
 			{
-				// The new controller is dereferenced without a check, so assigning null throws.
+				// A null controller is accepted and simply leaves no handler attached.
 				if (value != _pendingOperation)
 				{
 					// The old handler is detached first so a replaced controller stops raising
@@ -1715,7 +1715,8 @@ namespace iTK_UniversalCore
 					if (_pendingOperation != null)
 						_pendingOperation.PropertyChanged -= ServerOperationResultChanged;
 					_pendingOperation = value;
-					_pendingOperation.PropertyChanged += ServerOperationResultChanged;
+					if (_pendingOperation != null)
+						_pendingOperation.PropertyChanged += ServerOperationResultChanged;
 					OnPropertyChanged("PendingOperation");
 					OnPropertyChanged("HasServerOperationPending");
 					OnPropertyChanged("BallIconSource");
