@@ -62,16 +62,21 @@ namespace iTK_UniversalCore.ViewModels
         {
             RequestBusyIndicator(true, "Loading Data");
 
-            AllTime = null;
-            MissingTime = null;
+            try
+            {
+                AllTime = null;
+                MissingTime = null;
 
-            await LoadStats();
+                await LoadStats();
 
-            // StatsBreakdown is raised by name after the stats are replaced, so the card list
-            // rebinds once per reload.
-            OnPropertyChanged("StatsBreakdown");
-
-            RequestBusyIndicator(false, "");
+                // StatsBreakdown is raised by name after the stats are replaced, so the card list
+                // rebinds once per reload.
+                OnPropertyChanged("StatsBreakdown");
+            }
+            finally
+            {
+                RequestBusyIndicator(false, "");
+            }
         }
 
         private async Task LoadStats()
