@@ -202,7 +202,7 @@ namespace iTK_UniversalCore.ViewModels
                                     // Only leaf items (IsItem) whose SelectionId equals the
                                     // suggested value can produce a tile, so a group entry is
                                     // never offered.
-                                    var smSelItem = GetSelectionListItems(selField.SelectionListId).AllItems.Where((c) => c.IsItem== true && c.SelectionId == suggestion.Value).FirstOrDefault();
+                                    var smSelItem = GetSelectionListItems(selField.SelectionListId)?.AllItems.Where((c) => c.IsItem== true && c.SelectionId == suggestion.Value).FirstOrDefault();
 
                                     if (smSelItem != null)
                                     {
