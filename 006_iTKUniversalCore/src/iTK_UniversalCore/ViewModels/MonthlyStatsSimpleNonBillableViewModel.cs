@@ -408,7 +408,7 @@ namespace iTK_UniversalCore.ViewModels
             AllTime = null;
             MissingTime = null;
 
-            _messengerService.Unsubscribe<string>(this, "RefreshStatsInCalendar");
+            _messengerService.Unsubscribe<TimeEntryModel>(this, "RefreshStatsInCalendar");
             _messengerService.Unsubscribe<string>(this, "TIMEENTRY_DELETED");
             base.Dispose();
         }//Dispose
