@@ -184,6 +184,7 @@ namespace iTK_UniversalCore.ViewModels
                 return;
             }
             GetPrincipals();
+            FilterPrincipals();
             GetPendingRequests();
             NotifySettingsChanged();
         }
