@@ -136,8 +136,7 @@ namespace iTK_UniversalCore.ViewModels
 
 		public static ProcessKeyboardRaiseMethods ProcessKeyboardPressUtilsKeyboardDecimalCalculator(this KeyboardManagerCalculatorDecimal keyboard, KeyboardManager.Buttons buttonNumber)
 		{
-			// The current value is captured before any reset, so a digit in 10-19 mode adds to the
-			// old value.
+			// The current value is captured before any reset.
 			decimal currentValue = Math.Abs(keyboard.Value);
 			// The first key after a finished value starts a new entry. The sign key is exempt, so
 			// it can flip the finished value.
@@ -153,7 +152,7 @@ namespace iTK_UniversalCore.ViewModels
 				{
 					if (keyboard.InLongHoursMode)
 					{
-						currentValue = currentValue + (10 + (int)buttonNumber);
+						currentValue = 10 + (int)buttonNumber;
 					}
 					else
 					{
@@ -393,7 +392,7 @@ namespace iTK_UniversalCore.ViewModels
 			// Digits after step 3 change nothing, but the value is still written back.
 			if (keyboard.ButtonStep < 4)
 			{
-				int currentHoursTens = timeSpanValue.Hours / 10;
+				int currentHoursTens = (int)timeSpanValue.TotalHours / 10;
 				int currentMinutesTens = timeSpanValue.Minutes / 10;
 				if (keyboard.InLongHoursMode && keyboard.ButtonStep <= 1)
 				{
