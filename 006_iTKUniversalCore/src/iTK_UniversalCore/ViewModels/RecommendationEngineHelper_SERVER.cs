@@ -224,8 +224,11 @@ namespace iTK_UniversalCore.ViewModels
 			if (suggestion.Locator.CharacterOffsetBegin == suggestion.Locator.CharacterOffsetEnd)
 				return true;
 
-			// Compared case-insensitively and trimmed. Substring throws
-			// ArgumentOutOfRangeException if the text is now shorter than the locator end.
+			// Compared case-insensitively and trimmed. A text now shorter than the locator end
+			// makes the suggestion invalid.
+			if (suggestion.Locator.CharacterOffsetEnd > latestText.Text.Length)
+				return false;
+
 			if (latestText.Text.Substring(suggestion.Locator.CharacterOffsetBegin, suggestion.Locator.CharacterOffsetEnd - suggestion.Locator.CharacterOffsetBegin).ToLower().Trim() == suggestion.Locator.Text.ToLower().Trim())
 				return true;
 
