@@ -95,9 +95,9 @@ namespace iTK_UniversalCore.ViewModels
 
         private Task ReleaseTimeSelectedHandler(ReleaseItem arg)
         {
-            // Clears only options that pass the filter, so a hidden option can stay selected along
-            // with the new one.
-            FilteredOptions.Foreach(i => i.Selected = false);
+            // Clears every option, including ones hidden by the filter, so only the new one stays
+            // selected.
+            Options.Foreach(i => i.Selected = false);
 
             arg.Selected = true;
 
@@ -145,7 +145,7 @@ namespace iTK_UniversalCore.ViewModels
                     break;
                 case ReleaseTimeOption.LastWeek:
                     var week = DatePeriodHelper.GetCurrentWeek(_propertyService.DayOfWeekFormat());
-                    start = week.FromDate;
+                    start = week.FromDate.AddDays(-1);
                     break;
                 case ReleaseTimeOption.LastMonth:
                     var month = DatePeriodHelper.GetCurrentMonth();
