@@ -95,9 +95,15 @@ namespace iTK_UniversalCore.ViewModels
             await base.OnViewLoaded();
 
             RequestBusyIndicator(true, "Loading");
-            // Forces a server reload on open; later reloads use the cached data.
-            await LoadTempMatters(null, true);
-            RequestBusyIndicator(false);
+            try
+            {
+                // Forces a server reload on open; later reloads use the cached data.
+                await LoadTempMatters(null, true);
+            }
+            finally
+            {
+                RequestBusyIndicator(false);
+            }
         }
 
         /// <summary>
