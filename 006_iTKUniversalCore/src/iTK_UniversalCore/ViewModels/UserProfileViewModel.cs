@@ -420,8 +420,7 @@ namespace iTK_UniversalCore.ViewModels
         private async Task ChangeAvatarHandler()
         {
             string string64Image = string.Empty;
-            // Reset to false only once a non-empty photo reaches UpdateAvatar; after a cancel or
-            // an empty result it stays true.
+            // Reset to false once the picker flow finishes, whether or not a photo was chosen.
             _disableProtectiveView = true;
             var action = await _crossDialog.DisplayActionSheet("Change Avatar", "Cancel", "Cancel", string.Empty, new string[] { "Camera", "Gallery" });
             switch (action)
@@ -441,6 +440,7 @@ namespace iTK_UniversalCore.ViewModels
                     });
                     break;
             }
+            _disableProtectiveView = false;
         }
 
         private async Task UpdateAvatar(string string64Image)
