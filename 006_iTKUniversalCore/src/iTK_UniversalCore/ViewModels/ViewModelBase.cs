@@ -308,6 +308,8 @@ namespace iTK_UniversalCore.ViewModels
 			{
 				RequestBusyIndicator(false, "");
 				await ViewManager.LogAndDisplayError(e);
+				if (continueWithInCaseOfError != null)
+					await continueWithInCaseOfError();
 			}
 
 		}
@@ -368,11 +370,17 @@ namespace iTK_UniversalCore.ViewModels
 						"Your internet connection is back. We need to save the changes made during your offline period", async () =>
 						{
 							RequestBusyIndicator(true, "Synchronizing");
-							await syncManager.SyncPendingItems();
-							// Cleared after a completed sync so later appearances do not prompt
-							// again; if the sync throws, the message stays and the prompt returns.
-							connectivityMessage = null;
-							RequestBusyIndicator(false, "");
+							try
+							{
+								await syncManager.SyncPendingItems();
+								// Cleared after a completed sync so later appearances do not prompt
+								// again; if the sync throws, the message stays and the prompt returns.
+								connectivityMessage = null;
+							}
+							finally
+							{
+								RequestBusyIndicator(false, "");
+							}
 
 						}));
 
