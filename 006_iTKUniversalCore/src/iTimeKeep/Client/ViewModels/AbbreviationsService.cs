@@ -63,9 +63,9 @@ namespace iTimeKeep.Client.ViewModels
 
             foreach (var anAbbreviation in list)
             {
-                // The check uses the anchor as typed, but the key is stored lower-cased, so
+                // The check and the stored key both use the lower-cased anchor, so
                 // lookups made later are case-insensitive.
-                if (!ExpandingAbbreviations.ContainsKey(anAbbreviation.Anchor))
+                if (!ExpandingAbbreviations.ContainsKey(anAbbreviation.Anchor.ToLower()))
                 {
                     ExpandingAbbreviations.AddOrUpdate(
                         anAbbreviation.Anchor.ToLower(),
