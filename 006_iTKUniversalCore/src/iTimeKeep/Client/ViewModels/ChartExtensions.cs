@@ -136,11 +136,11 @@ namespace iTimeKeep.Client.ViewModels
                 case PeriodMode.Monthly:
                     result = data
                         .Select(x => new { x.Date, x.WorkHoursBillable, x.WorkHoursNonBillable, x.WorkHoursIncomplete, x.WorkHoursError })
-                        .OrderBy(x => x.Date.Month)
-                        .GroupBy(x => x.Date.ToString("MMM"))
+                        .OrderBy(x => x.Date)
+                        .GroupBy(x => new DateTime(x.Date.Year, x.Date.Month, 1))
                         .Select(gx => new WorkStatChartData
                         {
-                            Key = gx.Key,
+                            Key = gx.Key.ToString("MMM"),
                             Billable = gx.Sum(y => y.WorkHoursBillable),
                             NonBillable = gx.Sum(y => y.WorkHoursNonBillable),
                             Errors = gx.Sum(y => y.WorkHoursError),
@@ -223,11 +223,11 @@ namespace iTimeKeep.Client.ViewModels
                 case PeriodMode.Monthly:
                     result = data.TimeScoreItems
                         .Select(x => new { x.DateFrom, x.ScoreInfo.Velocity})
-                        .OrderBy(x => x.DateFrom.Month)
-                        .GroupBy(x => x.DateFrom.ToString("MMM"))
+                        .OrderBy(x => x.DateFrom)
+                        .GroupBy(x => new DateTime(x.DateFrom.Year, x.DateFrom.Month, 1))
                         .Select((gx) => new VelocityChartData
                         {
-                            Key = gx.Key,
+                            Key = gx.Key.ToString("MMM"),
                             Velocity = gx.Select(y => y.Velocity).FirstOrDefault(),
                         });
                     break;
@@ -310,10 +310,10 @@ namespace iTimeKeep.Client.ViewModels
                     result = data.TimeScoreItems
                         .Select(x => new { x.DateFrom, x.ScoreInfo.TimeScore})
                         .OrderBy(x => x.DateFrom)
-                        .GroupBy(x => x.DateFrom.ToString("MMM"))
+                        .GroupBy(x => new DateTime(x.DateFrom.Year, x.DateFrom.Month, 1))
                         .Select((gx) => new TimeScoreChartData
                         {
-                            Key = gx.Key,
+                            Key = gx.Key.ToString("MMM"),
                             TimeScore = gx.Select(y => y.TimeScore).FirstOrDefault(),
                         });
                     break;
