@@ -54,7 +54,7 @@ namespace iTimeKeep.Client.ViewModels
         [UsedImplicitly]
         public Task<TimeEntryModel> DuplicateTimer(TimeEntryModel timeEntry)
         {
-            // newEntry is changed here but never returned; both branches below work from
+            // newEntry is changed here; the template branch below works from
             // timeEntry.
             var newEntry = timeEntry.DuplicateEntry(true, "MyTimeItemDuplicated");
 
@@ -65,8 +65,8 @@ namespace iTimeKeep.Client.ViewModels
                 return DuplicateTemplate(timeEntry);
             }
             newEntry.SetTimer(1);
-            // The paused timer is created from the source entry, not from newEntry.
-            return _timerService.CreatePausedTimer(timeEntry);
+            // The paused timer is created from newEntry, not from the source entry.
+            return _timerService.CreatePausedTimer(newEntry);
         }
 
         private Task<TimeEntryModel> DuplicateTemplate(TimeEntryModel timeEntry)
