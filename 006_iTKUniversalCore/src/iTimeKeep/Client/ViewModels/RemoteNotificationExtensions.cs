@@ -34,6 +34,8 @@ namespace iTimeKeep.Client.ViewModels
                                         {
                                             await executeIfActivate();
                                         }
+
+                                        remoteNotifications.NavigateToSettings();
                                     }));
                                 }
                                 else
