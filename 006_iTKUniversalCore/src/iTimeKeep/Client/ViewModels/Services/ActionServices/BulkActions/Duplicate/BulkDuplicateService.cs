@@ -18,7 +18,9 @@ namespace iTimeKeep.Client.ViewModels.Services.ActionServices.BulkActions.Duplic
 
 		public async Task<int> BulkDuplicate(IEnumerable<TimeEntryModel> entries, DateTime date)
 		{
-			return entries.Select(async e => await DuplicateEntry(e, date)).Count();
+			var tasks = entries.Select(e => DuplicateEntry(e, date)).ToList();
+			await Task.WhenAll(tasks);
+			return tasks.Count;
 		}
 
 		private async Task DuplicateEntry(TimeEntryModel timeEntryModel, DateTime date)
