@@ -89,14 +89,14 @@ namespace iTimeKeep.Client.ViewModels.Services.StartEndTimeEntry
                     throw new StartTimeGreaterThatEndTimeException();
                 }
 
-                // EndTime is computed from the current WorkHours, before it is replaced by
-                // workHoursChanged.
-                timeEntryModel.EndTime = timeEntryModel.StartTime + TimeSpan.FromHours((double)timeEntryModel.WorkHours);
+                // EndTime is computed from workHoursChanged, which then replaces the current
+                // WorkHours.
+                timeEntryModel.EndTime = timeEntryModel.StartTime + TimeSpan.FromHours((double)workHoursChanged);
                 timeEntryModel.WorkHours = workHoursChanged;
             }
             else if (timeEntryModel.EndTime != null)
             {
-                timeEntryModel.StartTime = timeEntryModel.EndTime - TimeSpan.FromHours((double)timeEntryModel.WorkHours);
+                timeEntryModel.StartTime = timeEntryModel.EndTime - TimeSpan.FromHours((double)workHoursChanged);
                 timeEntryModel.WorkHours = workHoursChanged;
             }
 
