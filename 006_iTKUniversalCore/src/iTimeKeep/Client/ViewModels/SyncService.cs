@@ -75,7 +75,9 @@ namespace iTimeKeep.Client.ViewModels
             }
 
             //To avoid data collision we should only delete in the most recent list registered
-            await DeleteAllItemsAlreadySync(GetServiceUniqueId(), elements);
+            List<SyncItem<T>> latest = await GetItemsInQueue(GetServiceUniqueId());
+            latest.RemoveAll(x => elements.Any(e => e.AlreadySync && e.Key.Equals(x.Key)));
+            await DeleteAllItemsAlreadySync(GetServiceUniqueId(), latest);
         }
 
         public async Task<bool> IsSomethingPendingToSync()
