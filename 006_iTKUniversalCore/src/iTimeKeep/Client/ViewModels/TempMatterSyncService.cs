@@ -44,7 +44,7 @@ namespace iTimeKeep.Client.ViewModels
         public override Task<Matter> Delete(Matter input)
         {
             return _alvatiaWebApiService.DeleteTemporaryMatter(input.MatterId)
-                .ContinueWith(task => input);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); return input; });
         }
 
         /// <summary>
