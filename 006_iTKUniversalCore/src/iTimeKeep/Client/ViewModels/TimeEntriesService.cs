@@ -37,7 +37,7 @@ namespace iTimeKeep.Client.ViewModels
         List<TimeEntryModel> _cache;
         /// <summary>
         /// Dates already fetched for the worked view, as added by AddDateRange; ExistsDateRange
-        /// only checks that both end dates are present.
+        /// checks that every day of the range is present.
         /// </summary>
         List<DateTime> _ranges;
 
@@ -82,17 +82,19 @@ namespace iTimeKeep.Client.ViewModels
 					// it recorded, so the check below does not fetch it a second time.
 					if (_cache.IsNullOrEmpty())
 					{
-						_ranges.AddDateRange(fromDate,toDate);
 						var entries = await GetTimeEntries(fromDate, toDate);
 						_cache.AddRange(entries.Response.Select(TimeEntryModel.NewFromEntry));
+						_ranges.AddDateRange(fromDate,toDate);
 					}
-					// A range counts as loaded when both its end dates are in _ranges, so a new
-					// range whose ends were both covered by earlier loads is not fetched again.
+					// A range counts as loaded when every day of it is in _ranges, so a new
+					// range fully covered by earlier loads is not fetched again.
 					if (!ExistsDateRange(fromDate, toDate))
 					{
-						_ranges.AddDateRange(fromDate, toDate);
 						var entries = await GetTimeEntries(fromDate, toDate);
-						_cache.AddRange(entries.Response.Select(TimeEntryModel.NewFromEntry));
+						var fetched = entries.Response.Select(TimeEntryModel.NewFromEntry).ToList();
+						_cache.RemoveAll(x => fetched.Any(y => y.TimeEntryId.Equals(x.TimeEntryId)));
+						_cache.AddRange(fetched);
+						_ranges.AddDateRange(fromDate, toDate);
 					}
 
 					// now we will load the timecards from managers
@@ -241,7 +243,12 @@ namespace iTimeKeep.Client.ViewModels
 
 	    bool ExistsDateRange(DateTime fromDate, DateTime toDate)
 	    {
-	        return _ranges.Contains(fromDate) && _ranges.Contains(toDate);
+	        for (var day = fromDate; day <= toDate; day = day.AddDays(1))
+	        {
+	            if (!_ranges.Contains(day))
+	                return false;
+	        }
+	        return _ranges.Contains(toDate);
 	    }
 
 	    /// <summary>
