@@ -345,10 +345,10 @@ namespace iTimeKeep.Client.ViewModels
             DateTime toAuxDate = _fromDate.AddDays(daysRange) > _toDate ? _toDate : _fromDate.AddDays(daysRange);
             try
             {
-                // Loads the range in windows of daysRange days. Each window clears the list before
-                // adding its groups, so after the loop the list holds only the last window's
-                // entries. Example: 1 Jan to 20 Feb with 32 days runs 1 Jan–2 Feb, then 3 Feb–20
-                // Feb, and shows only the second.
+                // Loads the range in windows of daysRange days. The list is cleared once before the
+                // loop, so after the loop it holds the entries of every window. Example: 1 Jan to
+                // 20 Feb with 32 days runs 1 Jan–2 Feb, then 3 Feb–20 Feb, and shows both.
+                TimeEntriesGrouped?.Clear();
                 while (toAuxDate <= _toDate)
                 {
                     this.Log()
@@ -366,7 +366,6 @@ namespace iTimeKeep.Client.ViewModels
                     {
                         TimeEntriesGrouped = new System.Collections.ObjectModel.ObservableCollection<GroupedTimeEntries>();
                     }
-                    TimeEntriesGrouped.Clear();
                     foreach (var group in groupedTimeEntries)
                     {
                         TimeEntriesGrouped.Add(group.ToGroupedTimeEntry(_type, group.Key, group.Key ?? ""));
