@@ -174,9 +174,9 @@ namespace iTimeKeep.Client.ViewModels
         private async Task SubmitTimeCardsSelectedHandler() {
             if(SelectedTimeCardsToSubmit.IsNullOrEmpty()) { return; }
             await ViewManager.OpenModalView(ModalFactory.TwoButtons("Submit", $"You are about to submit {SelectedTimeCardsToSubmit.Count()} Draft(s). Do you wish to continue?", "YES", "CANCEL", executeIfPositive: async () => {
-                // This call is not awaited, so the confirm callback finishes before the submission
-                // does. Any exception from ProcessToBulkSubmit is not seen by this callback.
-                ProcessToBulkSubmit();
+                // The submission is awaited, and an error clears the busy indicator, tells the user
+                // and restores the normal state.
+                await ExecuteWithPossibleError(ProcessToBulkSubmit, BackToNormalStateAfterOperatingWithSelectedTimeCards);
             }));
         }
 
