@@ -62,9 +62,9 @@ namespace iTimeKeep.Client.ViewModels
         /// </summary>
         public static void AddTimeCardIssuesRangeAndNotify(this TimeEntryModel timeEntryModel, List<TimeCardIssue> issues, IssueType type)
         {
-            // Reference or Equals check on the current list; this throws when TimeCardIssues is
+            // Reference or Equals check on the current list; skipped when TimeCardIssues is
             // null.
-            if (timeEntryModel.TimeCardIssues.Equals(issues))
+            if (timeEntryModel.TimeCardIssues?.Equals(issues) == true)
             {
                 return;
             }
