@@ -69,18 +69,22 @@ namespace iTimeKeep.Client.ViewModels
         public override Task<TimeEntryModel> Delete(TimeEntryModel input)
         {
             return _deleteEntryService.Delete(input)
-                .ContinueWith(task => input);
+                .ContinueWith(task =>
+                {
+                    task.GetAwaiter().GetResult();
+                    return input;
+                });
         }
 
         /// <summary>
-        /// Offline, the local time card always drops the entry by key; only inserts put the new
-        /// version back, so updates leave it absent.
+        /// Offline, the local time card always drops the entry by key; inserts and updates put the
+        /// new version back.
         /// </summary>
         public override Task<TimeEntryModel> NoConnectionExecution(SyncItem<TimeEntryModel> input)
         {
             _timeCardManager.TimeEntries.Remove(input.Key);
 
-            if (input.SyncType == SyncType.Insert)
+            if (input.SyncType == SyncType.Insert || input.SyncType == SyncType.Update)
             {
                 _timeCardManager.TimeEntries.Add(input.Item);
             }
