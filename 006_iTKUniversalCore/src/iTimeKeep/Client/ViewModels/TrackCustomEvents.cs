@@ -605,12 +605,12 @@ namespace iTimeKeep.Client.ViewModels
                 // Convert.ChangeType throws when the value does not implement IConvertible and is
                 // not already of the property's type, so a property of such a type aborts the walk
                 // and drops any remaining changes.
-                var oldVal = Convert.ChangeType(original.GetPropValue(p.Name), p.PropertyType);
-                var newVal = Convert.ChangeType(updated.GetPropValue(p.Name), p.PropertyType);
+                var oldVal = ChangeToPropertyType(original.GetPropValue(p.Name), p.PropertyType);
+                var newVal = ChangeToPropertyType(updated.GetPropValue(p.Name), p.PropertyType);
 
                 // A null Namespace here would throw, so a property type declared outside any
                 // namespace is not expected.
-                if (p.PropertyType.IsClass && !p.PropertyType.Namespace.Contains("System"))
+                if (p.PropertyType.IsClass && !p.PropertyType.Namespace.Contains("System") && oldVal != null && newVal != null)
                 {
                     telemetry.ObjectUpdated(oldVal, newVal, eventName);
                     continue;
@@ -632,6 +632,16 @@ namespace iTimeKeep.Client.ViewModels
                 telemetry.TrackEvent(data);
             }
         } 
+
+        private static object ChangeToPropertyType(object value, Type type)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type);
+        }
         #endregion
     }
 }
