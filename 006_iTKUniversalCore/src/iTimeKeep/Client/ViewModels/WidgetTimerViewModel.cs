@@ -107,8 +107,9 @@ namespace iTimeKeep.Client.ViewModels
 		{
 			try
 			{
-				// Setting STOPPED first makes TotalMilliseconds read only AccumlatedMilliseconds
-				// from here on.
+				// The running span is folded into AccumlatedMilliseconds before STOPPED is set,
+				// because TotalMilliseconds reads only AccumlatedMilliseconds from then on.
+				AccumlatedMilliseconds = TotalMilliseconds;
 				Status = TimerStatus.STOPPED;
 				var totalTime = TimeSpan.FromMilliseconds(TotalMilliseconds);
 
@@ -231,9 +232,8 @@ namespace iTimeKeep.Client.ViewModels
 					RunTimer();
 					break;
 				case TimerStatus.PAUSED:
-					// On load, a paused entry's time from LastStop (its work date) to now is added
-					// to the accumulated total.
-					AccumlatedMilliseconds += (DateTime.UtcNow - LastStop).TotalMilliseconds;
+					// On load, a paused entry keeps its stored accumulated total; time spent
+					// paused is not counted.
 					break;
 			}
 
