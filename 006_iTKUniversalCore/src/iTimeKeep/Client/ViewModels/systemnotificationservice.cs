@@ -141,6 +141,7 @@ namespace iTimeKeep.Client.ViewModels
             {
                 // Keeps queue order, so the first element is the raised notification with the
                 // highest priority.
+                if (_notificationTemplates == null) return new List<ApplicationNotification>();
                 return _notificationTemplates.Where(n => n.IsRaised).ToList();
             }
         }
