@@ -120,6 +120,8 @@ namespace iTimeKeep
         /// </summary>
         async Task OpenOptions(INavigation navigation)
         {
+            (SearchBar.Parent as Layout<View>)?.Children.Remove(SearchBar);
+            (Options.Parent as Layout<View>)?.Children.Remove(Options);
             StackLayout stackLayout = new StackLayout();
 
             // The search bar is added before the list so it sits above it.

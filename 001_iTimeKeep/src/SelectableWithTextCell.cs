@@ -42,6 +42,7 @@ namespace iTimeKeep
 		{
 			// A new page is built on every tap, but it reuses the single Options list, so the
 			// selection and items carry over between openings.
+			(Options.Parent as Layout<View>)?.Children.Remove(Options);
 			ContentPage options = new SelectableContentPage(navigation) { Content = new StackLayout { Children = { Options }, Padding = 10d, BackgroundColor = Color.White }, Title = Text };
 			await navigation.PushAsync(options);
 		}
