@@ -67,6 +67,19 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void ALinkOpenedWhileThePinIsAskedOnReturnGoesToMyTimeAfterThePin()
+        {
+            _server.State.Subscriptions[0].SetProperty(1001, "ITK.ITK_UserVerificationTimeoutInSeconds", "0");
+            var screen = Drive(null, SignIn.Concat(new[] { "menu", "tap Calendar",
+                "link 639837559451102872 https://links.example/mytime?period=today&status=drafts", "look", "tap 1", "tap 2", "tap 3", "tap 4", "look" }).ToArray());
+            Assert.Contains("[UserPINPage]", Look(screen, 2));
+            var filtered = Look(screen);
+            Assert.Contains("[MyTimePage]", filtered);
+            Assert.Contains("Title search", filtered);
+            Assert.DoesNotContain("Reviewed supply agreement", filtered);
+        }
+
+        [Fact]
         public void SubmitDraftsLinkSubmitsTheDraftsFromMyTime()
         {
             _server.State.Subscriptions[0].Properties["iTK.V1Compatibility.AllowBulkDraftSubmit"] = "true";
