@@ -96,6 +96,10 @@ namespace iTimeKeep.Tests
             var screen = Drive("tap 7", "tap Duplicate (1)", "tap Yesterday", "tap DUPLICATE", "look", "tap OK",
                 "swipe Reviewed left", "tap Duplicate & Edit", "tap Work date | Yesterday", "tap Today", "tap Submit", "look");
             Assert.Contains("1 Timecards duplicated", Look(screen, 2));
+            var calendar = Last(screen, "tap Duplicate (1)");
+            var days = System.Text.RegularExpressions.Regex.Matches(calendar.Substring(0, calendar.IndexOf("\n> ", StringComparison.Ordinal)), @"\] button (\d+)\n").Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(0, days.Count % 7); // the month in whole weeks, its last day among them
+            Assert.Contains(DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month).ToString(), days);
             Assert.Equal(new[] { Day(0), Day(1) }, Server("Title search").Select(t => t.WorkDate).OrderByDescending(d => d));
             Assert.Equal(new[] { Day(0), Day(1) }, Server("Reviewed supply agreement").Select(t => t.WorkDate).OrderByDescending(d => d));
             var today = Look(screen);
