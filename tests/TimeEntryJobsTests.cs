@@ -154,6 +154,17 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void ReleasingLastWeekOrOlderKeepsThisWeeksFirstDay()
+        {
+            var weekStart = (int)DateTime.Today.DayOfWeek; // the week starts on Sunday (the default)
+            Stored("Call this week", "Saved", weekStart);
+            Stored("Call last week", "Saved", weekStart + 1);
+            Drive("menu", "tap Release Time", "tap Everything from last week or older", "tap Done", "look", "tap OK");
+            Assert.Equal("Saved", Assert.Single(Server("Call this week")).Metadata.Status);
+            Assert.Equal("Final", Assert.Single(Server("Call last week")).Metadata.Status);
+        }
+
+        [Fact]
         public void FilteringShowsTheChosenStatusUntilTheNotificationBarClearsItAndSaysAtOnceWhenNothingMatches()
         {
             var screen = Drive("tap ButtonFilterTimecards", "tap Status | All", "tap Drafts", "tap Done", "look",
