@@ -71,6 +71,13 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void ProfileLocksInTheBackgroundAfterAnAvatarChangeIsCancelled()
+        {
+            var screen = SignedIn("alex.morgan@lawfirm.example", "Timekeeper#1", "menu", "tap Alex Morgan", "tap Change Avatar", "tap Cancel", "sleep", "look");
+            Assert.Contains("[ProtectivePage]", Last(screen, "look"));
+        }
+
+        [Fact]
         public void AssistantApprovedAndRemovedInMyAssistants_RemovedDelegateMustAskAgain()
         {
             Firm.Delegations.Add(new StandInDelegation { PrincipalUserId = 1001, DelegateUserId = 1003, RequestTime = "2026-01-05T09:00:00.000", RequestReason = "Covering for Sam" });
