@@ -25,14 +25,14 @@ namespace iTimeKeep.Client.ViewModels
         public override int SyncPriority => 100;
 
         /// <summary>
-        /// The continuations run whether SaveShortCut succeeded or failed, so a server fault does
-        /// not surface to the caller and the entry is still removed from the queue.
+        /// Global information is reloaded whether SaveShortCut succeeded or failed; a server fault
+        /// then reaches the caller, so the entry stays queued.
         /// </summary>
         public override Task<ShortCut> Insert(ShortCut input)
         {
-            return _alvatiaWebApiService.SaveShortCut(input)
-                .ContinueWith(task => ReloadGlobalInfo(true)).Unwrap()
-                .ContinueWith(task => input);
+            var call = _alvatiaWebApiService.SaveShortCut(input);
+            return call.ContinueWith(task => ReloadGlobalInfo(true)).Unwrap()
+                .ContinueWith(task => { call.GetAwaiter().GetResult(); return input; });
         }
 
         /// <summary>
@@ -46,9 +46,9 @@ namespace iTimeKeep.Client.ViewModels
 
         public override Task<ShortCut> Delete(ShortCut input)
         {
-            return _alvatiaWebApiService.DeleteShortCut(input)
-                .ContinueWith(task => ReloadGlobalInfo(true)).Unwrap()
-                .ContinueWith(task => input);
+            var call = _alvatiaWebApiService.DeleteShortCut(input);
+            return call.ContinueWith(task => ReloadGlobalInfo(true)).Unwrap()
+                .ContinueWith(task => { call.GetAwaiter().GetResult(); return input; });
         }
 
         public override Task<ShortCut> NoConnectionExecution(SyncItem<ShortCut> input)
