@@ -155,6 +155,19 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void ADuplicatedTimerStartsWithoutTheHoursOfItsSource()
+        {
+            StoredTimer("Lease redline", 0, 90000);
+            var source = Server("Lease redline");
+            lock (_server.State.Sync)
+                source.WorkHours = 1.5m;
+            var screen = Drive("menu", "tap Timers", "tap ButtonMenu", "tap Duplicate", "tap 5", "tap Duplicate", "look");
+            Assert.Contains("Edit timer [EditTimePage]", Look(screen));
+            var copy = Assert.Single(Server(t => t.WorkDescription == "Lease redline" && t.TimeEntryId != source.TimeEntryId));
+            Assert.Equal(0m, copy.WorkHours); // not booked a second time
+        }
+
+        [Fact]
         public void EditPageShowsEndTimerOnStartAndTheTimerHistoryRevertsTheTimer()
         {
             var screen = Drive("tap 6", "tap Start timer", "look", "tap Pause timer", "tap Resume timer", "wait 2", "tap Pause timer",
