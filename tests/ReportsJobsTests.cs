@@ -139,6 +139,27 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void LastMonthsWorkHoursListItsMiddleDaysAfterItsLastAndFirstWeeksWereOpened()
+        {
+            // Last month's entries on its 1st and its 15th; its last and first weeks are opened, then the month.
+            var month = DatePeriodHelper.GetMonth(FirstOfMonth.AddDays(-1));
+            Entries.Single(t => t.WorkDescription == "Strategy call with client").WorkDate = month.FromDate.ToString("yyyy-MM-dd");
+            Entries.Single(t => t.WorkDescription == "Reviewed supply agreement").WorkDate = month.FromDate.AddDays(14).ToString("yyyy-MM-dd");
+            var weekStart = _server.State.Subscriptions.First(s => s.SubscriptionId == 501).Property(1001, "ITK.Internationalization.CalendarStartDay") == "MONDAY" ? DayOfWeek.Monday : DayOfWeek.Sunday;
+            IEnumerable<string> Back(DateTime from, DateTime to) => Enumerable.Repeat("tap ButtonPeriodBackward",
+                (DatePeriodHelper.GetFirstDayOfWeek(from, weekStart) - DatePeriodHelper.GetFirstDayOfWeek(to, weekStart)).Days / 7);
+            var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap Week", "wait 1" }).Concat(Back(Today, month.ToDate))
+                .Concat(new[] { "tap 6", "wait 1", "back" }).Concat(Back(month.ToDate, month.FromDate))
+                .Concat(new[] { "tap 6", "wait 1", "back", "tap Month", "wait 1", "tap ButtonPeriodBackward", "wait 1", "tap 6", "wait 1" }).ToArray());
+
+            // The month's two ends were loaded with the weeks; the days between are fetched now, and no entry comes twice.
+            var list = After(screen, "tap 6");
+            Assert.Contains(month.FromDate.ToString("MMMM yyyy"), list);
+            Assert.Contains("Reviewed supply agreement", list);
+            Assert.Single(list.Split('\n'), l => l.Contains("Strategy call with client"));
+        }
+
+        [Fact]
         public void TimeScoreOfTheMonthOpensFromTheReportWithAPointAWeek()
         {
             var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap TIMESCORE", "wait 1" }).ToArray());
