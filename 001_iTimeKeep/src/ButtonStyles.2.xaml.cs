@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-namespace iTimeKeep
-{
-    public partial class ButtonStyles : ResourceDictionary
-    {
-    }
-}
