@@ -394,10 +394,10 @@ namespace iTimeKeep
 
         private sealed class FooterTemplateWithMessageLoader : TemplateLoader
         {
-            internal object LoadDataTemplate() => new fl { parentValues = parentValues, root = root }.LoadDataTemplate();
+            internal object LoadDataTemplate() => new OlderEntriesFooterLoader { parentValues = parentValues, root = root }.LoadDataTemplate();
         }
 
-        private sealed partial class fl
+        private sealed partial class OlderEntriesFooterLoader
         {
             internal object[] parentValues;
             internal MyTimePage root;

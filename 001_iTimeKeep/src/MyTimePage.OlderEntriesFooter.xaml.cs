@@ -19,7 +19,7 @@ namespace iTimeKeep
 {
     public partial class MyTimePage : ContentPageBase<MyTimeViewModel>
     {
-        private sealed partial class fl
+        private sealed partial class OlderEntriesFooterLoader
         {
             /// <summary>
             /// Builds the list footer in a fixed order: the load-more button, then the "Older
@@ -46,36 +46,36 @@ namespace iTimeKeep
                 loadMoreButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.CanLoadEarlierTimecards", source: timeEntriesPage));
                 stackLayout.Children.Add(loadMoreButton);
 
-                Label label = new Label();
-                label.Style = (Style)FindResource("LabelMatterTitle");
-                label.AutomationId = "LabelOlderEntriesTitle";
-                label.Text = "Older Entries";
-                label.Margin = new Thickness(10, 0, 0, 0);
-                stackLayout.Children.Add(label);
+                Label titleLabel = new Label();
+                titleLabel.Style = (Style)FindResource("LabelMatterTitle");
+                titleLabel.AutomationId = "LabelOlderEntriesTitle";
+                titleLabel.Text = "Older Entries";
+                titleLabel.Margin = new Thickness(10, 0, 0, 0);
+                stackLayout.Children.Add(titleLabel);
 
-                Label label1 = new Label();
-                label1.Margin = new Thickness(10, 0, 10, 20);
-                label1.AutomationId = "LabelOlderEntriesInfoMessage";
+                Label infoLabel = new Label();
+                infoLabel.Margin = new Thickness(10, 0, 10, 20);
+                infoLabel.AutomationId = "LabelOlderEntriesInfoMessage";
 
                 FormattedString formattedString = new FormattedString();
 
-                Span span = new Span();
-                span.FontFamily = GetAppResource<string>("FontAwesomeSolid");
+                Span iconSpan = new Span();
+                iconSpan.FontFamily = GetAppResource<string>("FontAwesomeSolid");
                 // A dynamic resource lets the color follow later changes to PrimaryAccentColor,
                 // unlike the one-time lookups done through FindResource.
-                span.SetDynamicResource(Span.TextColorProperty, "PrimaryAccentColor");
-                span.Text = "\uF05A";
-                formattedString.Spans.Add(span);
+                iconSpan.SetDynamicResource(Span.TextColorProperty, "PrimaryAccentColor");
+                iconSpan.Text = "\uF05A";
+                formattedString.Spans.Add(iconSpan);
 
-                Span span1 = new Span();
-                span1.Style = (Style)FindResource("LabelBody1Style");
-                span1.SetDynamicResource(Span.TextColorProperty, "Gray");
+                Span infoTextSpan = new Span();
+                infoTextSpan.Style = (Style)FindResource("LabelBody1Style");
+                infoTextSpan.SetDynamicResource(Span.TextColorProperty, "Gray");
                 // The two leading spaces separate the text from the icon span.
-                span1.Text = "  The entries in this section are still incomplete and will be shown until they are submitted";
-                formattedString.Spans.Add(span1);
+                infoTextSpan.Text = "  The entries in this section are still incomplete and will be shown until they are submitted";
+                formattedString.Spans.Add(infoTextSpan);
 
-                label1.FormattedText = formattedString;
-                stackLayout.Children.Add(label1);
+                infoLabel.FormattedText = formattedString;
+                stackLayout.Children.Add(infoLabel);
                 return stackLayout;
             }
 
