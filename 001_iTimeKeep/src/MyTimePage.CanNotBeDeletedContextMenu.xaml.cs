@@ -34,10 +34,10 @@ namespace iTimeKeep
 
             var tapGesture = new TapGestureRecognizer();
             // The template's own BindingContext is the entry, so the command is taken from the
-            // page element named "timeEntriesPage" via its BindingContext; if that name isn't
+            // page element named "myTimePage" via its BindingContext; if that name isn't
             // found, the source is null and the tap does nothing.
             tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-                new Binding("BindingContext.DuplicateCommand", source: FindByName("timeEntriesPage")));
+                new Binding("BindingContext.DuplicateCommand", source: FindByName("myTimePage")));
             // "." passes the tapped entry itself as the command parameter.
             tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
             label.GestureRecognizers.Add(tapGesture);

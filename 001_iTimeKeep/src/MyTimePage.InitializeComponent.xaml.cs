@@ -13,7 +13,7 @@ namespace iTimeKeep
         /// <summary>
         /// Holds this page itself.
         /// </summary>
-        private MyTimePage timeEntriesPage;
+        private MyTimePage myTimePage;
         private RefreshView refreshView;
         private SelectableCollectionView listTimeEntries;
         private Grid gridMultiSelectActions;
@@ -106,15 +106,15 @@ namespace iTimeKeep
             };
             resources.Add("TimeEntryHeaderTemplateSelector", timeEntryHeaderTemplateSelector);
 
-            timeEntriesPage = this;
+            myTimePage = this;
             // The page's name scope, as XamlC output registers it: the templates look the page up
-            // by its name "timeEntriesPage".
+            // by its name "myTimePage".
             var nameScope = new NameScope();
             NameScope.SetNameScope(this, nameScope);
-            ((INameScope)nameScope).RegisterName("timeEntriesPage", this);
+            ((INameScope)nameScope).RegisterName("myTimePage", this);
             if (StyleId == null)
             {
-                StyleId = "timeEntriesPage";
+                StyleId = "myTimePage";
             }
             Title = "My Time";
             SetValue(Page.IconProperty, (FileImageSource)"menu.png");

@@ -28,7 +28,7 @@ namespace iTimeKeep
             internal object LoadDataTemplate()
             {
                 StackLayout stackLayout = new StackLayout();
-                object timeEntriesPage = FindTimeEntriesPage();
+                object myTimePage = FindMyTimePage();
 
                 Button loadMoreButton = new Button();
                 loadMoreButton.Margin = new Thickness(0, 50, 0, 50);
@@ -41,9 +41,9 @@ namespace iTimeKeep
                 loadMoreButton.Style = (Style)FindResource("ColoredButton");
                 // Both bindings go through the found element's BindingContext, so the command and
                 // visibility follow that view model rather than the footer's own context.
-                loadMoreButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.LoadMoreTimecardsCommand", source: timeEntriesPage));
+                loadMoreButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.LoadMoreTimecardsCommand", source: myTimePage));
                 // The button hides itself whenever CanLoadEarlierTimecards is false.
-                loadMoreButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.CanLoadEarlierTimecards", source: timeEntriesPage));
+                loadMoreButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.CanLoadEarlierTimecards", source: myTimePage));
                 stackLayout.Children.Add(loadMoreButton);
 
                 Label titleLabel = new Label();
@@ -79,13 +79,13 @@ namespace iTimeKeep
                 return stackLayout;
             }
 
-            private object FindTimeEntriesPage()
+            private object FindMyTimePage()
             {
                 // Elements are searched in parentValues order, and the first match wins; null when
                 // none has the name.
                 foreach (Element element in parentValues.OfType<Element>())
                 {
-                    object found = element.FindByName<object>("timeEntriesPage");
+                    object found = element.FindByName<object>("myTimePage");
                     if (found != null)
                     {
                         return found;

@@ -21,7 +21,7 @@ namespace iTimeKeep {
             // Bound to the page, not the cell, because the cell's BindingContext is the time
             // entry; the command lives on the page's view model, reached through the page's
             // BindingContext.
-            duplicateTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("BindingContext.DuplicateCommand", source: timeEntriesPage));
+            duplicateTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("BindingContext.DuplicateCommand", source: myTimePage));
             // The "." path passes the cell's own BindingContext, so the command receives the time
             // entry this menu was built for.
             duplicateTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandParameterProperty, new global::Xamarin.Forms.Binding("."));
@@ -51,7 +51,7 @@ namespace iTimeKeep {
 
             deleteTap = new global::Xamarin.Forms.TapGestureRecognizer();
             // Same page-sourced binding as Duplicate; the entry is the parameter here too.
-            deleteTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("BindingContext.DeleteCommand", source: timeEntriesPage));
+            deleteTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("BindingContext.DeleteCommand", source: myTimePage));
             deleteTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandParameterProperty, new global::Xamarin.Forms.Binding("."));
 
             deleteLabel = new global::Xamarin.Forms.Label {

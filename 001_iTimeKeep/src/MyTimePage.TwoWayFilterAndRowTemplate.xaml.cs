@@ -49,12 +49,12 @@ namespace iTimeKeep
                     source: listTimeEntries));
                 // Commands are bound through the page's BindingContext because the cell's own
                 // BindingContext is the row item, not the view model.
-                cell.SetBinding(TimeEntryCell.SelectCommandProperty, new Binding("BindingContext.SelectCommand", source: timeEntriesPage));
-                cell.SetBinding(BaseTimeEntryCell.StartTimerCommandProperty, new Binding("BindingContext.StartTimerCommand", source: timeEntriesPage));
-                cell.SetBinding(BaseTimeEntryCell.StopTimerCommandProperty, new Binding("BindingContext.StopTimerCommand", source: timeEntriesPage));
+                cell.SetBinding(TimeEntryCell.SelectCommandProperty, new Binding("BindingContext.SelectCommand", source: myTimePage));
+                cell.SetBinding(BaseTimeEntryCell.StartTimerCommandProperty, new Binding("BindingContext.StartTimerCommand", source: myTimePage));
+                cell.SetBinding(BaseTimeEntryCell.StopTimerCommandProperty, new Binding("BindingContext.StopTimerCommand", source: myTimePage));
 
                 var editTap = new TapGestureRecognizer();
-                editTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.EditTimecardCommand", source: timeEntriesPage));
+                editTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.EditTimecardCommand", source: myTimePage));
                 // The "." binding passes the row's item itself as the edit command parameter.
                 editTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 cell.GestureRecognizers.Add(editTap);
