@@ -14,10 +14,10 @@ namespace iTimeKeep
     {
         #region Methods
         /// <summary>
-        ///     Load the data template
+        ///     Load the day group header template
         /// </summary>
         /// <returns>View</returns>
-        internal object LoadDataTemplate()
+        internal object LoadGroupHeaderTemplate()
         {
             // Timecard Group Header
 

@@ -384,7 +384,7 @@ namespace iTimeKeep
 
         private sealed class HeaderTemplateLoader : TemplateLoader
         {
-            internal object LoadDataTemplate() => root.LoadDataTemplate();
+            internal object LoadDataTemplate() => root.LoadGroupHeaderTemplate();
         }
 
         private sealed class FooterTemplateLoader : TemplateLoader

@@ -239,22 +239,22 @@ namespace iTimeKeep
             }
         }
 
-        private void EditTimeEntryDismissed(bool displayLoadingMessage)
+        private void EditTimeEntryDismissed(bool reload)
         {
             // Only reacts when this page's view model is the one being navigated from.
             if (this.ViewModel.GetType() == this.ViewModel.ViewManager.NavigatingFrom())
             {
                 this._messengerService.Unsubscribe<string>(this, "EDIT_DISSMISED");
 
-                this.RefreshPageWithoutPull(displayLoadingMessage);
+                this.RefreshPageWithoutPull(reload);
             }
         }
 
-        private void RefreshPageWithoutPull(bool displayLoadingMessage)
+        private void RefreshPageWithoutPull(bool reload)
         {
             // With false nothing is reloaded at all; the refresh itself rides on
             // NotifyTimeEntriesChanged.
-            if (displayLoadingMessage)
+            if (reload)
             {
                 this.ViewModel.NotifyTimeEntriesChanged();
             }
@@ -274,7 +274,7 @@ namespace iTimeKeep
 
             await this.ViewModel.RefreshDataHandler();
 
-            this.AddPullToRefreshBinding();
+            this.EnablePullToRefresh();
         }
 
         private void RemovePullToRefreshBinding()
@@ -283,7 +283,7 @@ namespace iTimeKeep
             this.refreshView.RemoveBinding(ListView.IsRefreshingProperty);
         }
 
-        private void AddPullToRefreshBinding()
+        private void EnablePullToRefresh()
         {
             this.refreshView.IsEnabled = true;
         }
