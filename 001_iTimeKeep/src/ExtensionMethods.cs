@@ -150,12 +150,12 @@ namespace iTimeKeep
     {
         public static Rectangle GetRectangleForSpan(this Span span)
         {
-            var ispa = (ISpatialElement) span;
+            var spatialElement = (ISpatialElement) span;
             // Reads the span's non-public "Regions" list by reflection, the only place its
             // laid-out rectangles are reachable here.
-            var regions = ((IReadOnlyList<Rectangle>) ispa.Region.GetType()
+            var regions = ((IReadOnlyList<Rectangle>) spatialElement.Region.GetType()
                 .GetProperty("Regions", System.Reflection.BindingFlags.NonPublic |
-                                        System.Reflection.BindingFlags.Instance).GetValue(ispa.Region));
+                                        System.Reflection.BindingFlags.Instance).GetValue(spatialElement.Region));
 
             // A span that wraps across lines has several rectangles; only the first is used. An
             // empty list gives the default, zero-sized Rectangle.

@@ -73,11 +73,11 @@ namespace iTimeKeep
 
             SearchBar.TextChanged += (sender, e) =>
             {
-                string olho = e.NewTextValue.ToLower();
+                string searchText = e.NewTextValue.ToLower();
 
                 // Matching ignores case on both sides; text "ab" matches an id "XAB1" or a
                 // description "Tab".
-                var filteredResult = originalSelectionItems.Where(li => li.SelectionId.ToLower().Contains(olho) || li.SelectionDescription.ToLower().Contains(olho));
+                var filteredResult = originalSelectionItems.Where(li => li.SelectionId.ToLower().Contains(searchText) || li.SelectionDescription.ToLower().Contains(searchText));
 
                 Options.ItemsSource = filteredResult;
             };

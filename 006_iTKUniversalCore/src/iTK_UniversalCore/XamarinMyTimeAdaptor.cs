@@ -22,11 +22,11 @@ namespace iTK_UniversalCore
 
         public IEnumerator<ListItemCollection> GetEnumerator()
         {
-            var wda = sourceData.GetWorkDateCollectionsEnumerator(new TimecardCollection.TimecardFilter(TimecardCollection.NoFilter));
+            var workDateCollections = sourceData.GetWorkDateCollectionsEnumerator(new TimecardCollection.TimecardFilter(TimecardCollection.NoFilter));
 
-            while (wda.MoveNext())
+            while (workDateCollections.MoveNext())
             {
-                var item = new ListItemCollection(wda.Current);
+                var item = new ListItemCollection(workDateCollections.Current);
                 yield return item;
             }
         }

@@ -138,7 +138,7 @@ namespace iTK_UniversalCore.ViewModels
 			SelectCommand = new AsyncCommand<TimeEntryModel>(SelectHandler, "SelectCommand", this);
 		}
 
-		#region nuevo
+		#region Selection mode
 		private Task SelectionModeHandler()
 		{
 			return SetSelectionMode(!SelectionMode);
@@ -349,9 +349,9 @@ namespace iTK_UniversalCore.ViewModels
 				while (theIterator.MoveNext())
 				{
 					yield return theIterator.Current;
-					var theBroj = theIterator.Current.GetFilteredEnumerator(new TimecardCollection.TimecardFilter(MeetsFilterCriteria));
-					while (theBroj.MoveNext())
-						yield return theBroj.Current;
+					var dayEntries = theIterator.Current.GetFilteredEnumerator(new TimecardCollection.TimecardFilter(MeetsFilterCriteria));
+					while (dayEntries.MoveNext())
+						yield return dayEntries.Current;
 				}
 
 				if (CanLoadEarlierTimecards && UseTimecardListFooter)

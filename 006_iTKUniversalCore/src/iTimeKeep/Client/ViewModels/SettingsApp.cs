@@ -87,12 +87,12 @@ namespace iTimeKeep.Client.ViewModels
         
         public Task RefreshLastUsedDate()
         {
-            var oggiban = iTimeKeepUtils.FormatDateOnly(System.DateTime.Now);
+            var today = iTimeKeepUtils.FormatDateOnly(System.DateTime.Now);
             // Compares local date strings, so the save and telemetry event run at most once per
             // day in this process.
-            if (LastUsedDate != oggiban)
+            if (LastUsedDate != today)
             {
-                LastUsedDate = oggiban;
+                LastUsedDate = today;
                 var api = new ApplicationController();
                 api.SaveLastUsedDate();
                 TrackCustomEvents.FirstUseOfTheDay(_telemetry);
