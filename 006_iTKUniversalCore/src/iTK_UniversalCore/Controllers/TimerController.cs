@@ -143,8 +143,8 @@ namespace iTK_UniversalCore.Controllers
                 // Read-only and resync replies mean the local copy may differ from the server, so
                 // the entry is reloaded from it.
                 case "RESYNC":
-                    var tcer = new TimeEntryController();
-                    await tcer.ForceRefreshTimeEntry(theEntry.TimeEntryId);
+                    var timeEntryController = new TimeEntryController();
+                    await timeEntryController.ForceRefreshTimeEntry(theEntry.TimeEntryId);
                     break;
 
                 case "OK":
@@ -216,8 +216,8 @@ namespace iTK_UniversalCore.Controllers
             // value can be applied even if it was not loaded.
             if (response?.Response?.StoppedTimer != null)
             {
-                var tcer = new TimeEntryController();
-                await tcer.EnsureTimeEntryIsCached(response.Response.StoppedTimer.TimeEntryInfo.TimeEntryId);
+                var timeEntryController = new TimeEntryController();
+                await timeEntryController.EnsureTimeEntryIsCached(response.Response.StoppedTimer.TimeEntryInfo.TimeEntryId);
                 var stoppedEntry = this.TimeCardManager.TimeEntries.GetValueOrDefaultEntry(response.Response.StoppedTimer.TimeEntryInfo.TimeEntryId);
                 if (stoppedEntry != null)
                 {
@@ -244,8 +244,8 @@ namespace iTK_UniversalCore.Controllers
 
                 case Code.WellKnownNotifications.Errors.READ_ONLY:
                 case "RESYNC":
-                    var tcer = new TimeEntryController();
-                    await tcer.ForceRefreshTimeEntry(theEntry.TimeEntryId);
+                    var timeEntryController = new TimeEntryController();
+                    await timeEntryController.ForceRefreshTimeEntry(theEntry.TimeEntryId);
                     break;
 
                 case "OK":
@@ -316,8 +316,8 @@ namespace iTK_UniversalCore.Controllers
 
                 case Code.WellKnownNotifications.Errors.READ_ONLY:
                 case "RESYNC":
-                    var tcer = new TimeEntryController();
-                    await tcer.ForceRefreshTimeEntry(theEntry.TimeEntryId);
+                    var timeEntryController = new TimeEntryController();
+                    await timeEntryController.ForceRefreshTimeEntry(theEntry.TimeEntryId);
                     break;
 
                 case "OK":

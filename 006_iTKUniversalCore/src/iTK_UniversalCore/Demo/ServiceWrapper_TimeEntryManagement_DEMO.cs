@@ -137,33 +137,33 @@ namespace iTK_UniversalCore.Demo
         {
             // Round-tripping through TimeEntryModel gives a new object, so edits below do not
             // change the request's entry.
-            var teu = TimeEntryModel.ToEntry(TimeEntryModel.NewFromEntry(request.Request.Entry));
+            var entry = TimeEntryModel.ToEntry(TimeEntryModel.NewFromEntry(request.Request.Entry));
 
             var response = Utils.InitializeServiceResponse<Response_TimeEntryChange>();
 
             // The DEMO- prefix plus a fresh Guid gives an id that differs from every other id made
             // here.
-            teu.TimeEntryId = GenerateDemoTimeEntryId();
+            entry.TimeEntryId = GenerateDemoTimeEntryId();
 
             // Submit chooses the status: unsubmitted entries become Draft, submitted ones Saved.
             if(!request.Request.Submit)
             {
-                teu.Metadata.Status = "Draft";
+                entry.Metadata.Status = "Draft";
             }
             else
             {
-                teu.Metadata.Status = "Saved";
+                entry.Metadata.Status = "Saved";
             }
 
-            teu.Metadata.StatusDate = DateTime.UtcNow.FormatUTCDateTime();
-            teu.Metadata.SubscriptionId = _subscriptionService.CurrentSubscriptionInfo.Subscription.SubscriptionId;
-            teu.OwnerUserId = _subscriptionService.CurrentSubscriptionInfo.User.UserId;
+            entry.Metadata.StatusDate = DateTime.UtcNow.FormatUTCDateTime();
+            entry.Metadata.SubscriptionId = _subscriptionService.CurrentSubscriptionInfo.Subscription.SubscriptionId;
+            entry.OwnerUserId = _subscriptionService.CurrentSubscriptionInfo.User.UserId;
             // CreatedOn takes the StatusDate string, so both timestamps match exactly.
-            teu.Metadata.CreatedOn = teu.Metadata.StatusDate;
+            entry.Metadata.CreatedOn = entry.Metadata.StatusDate;
             // Demo entries carry no server version.
-            teu.Metadata.VersionId = string.Empty;
+            entry.Metadata.VersionId = string.Empty;
 
-            response.Response.ChangedTimeEntry = teu;
+            response.Response.ChangedTimeEntry = entry;
 
             return Task.FromResult(response);
         }

@@ -111,23 +111,23 @@ namespace iTK_UniversalCore.ViewModels
         /// </summary>
         public static ProcessKeyboardRaiseMethods ProcessKeyboardPress(this KeyboardManager keyboardManager, KeyboardManager.Buttons buttonNumber)
         {
-            if (keyboardManager is KeyboardManager4thDecimal k4)            
-                return k4.ProcessKeyboardPressUtilsKeyboardDecimal4th(buttonNumber); 
+            if (keyboardManager is KeyboardManager4thDecimal decimal4th)            
+                return decimal4th.ProcessKeyboardPressUtilsKeyboardDecimal4th(buttonNumber); 
 
-            if (keyboardManager is KeyboardManager10thDecimal kdec)
-                return kdec.ProcessKeyboardPressUtilsKeyboardDecimal10th(buttonNumber);
+            if (keyboardManager is KeyboardManager10thDecimal decimal10th)
+                return decimal10th.ProcessKeyboardPressUtilsKeyboardDecimal10th(buttonNumber);
             
-            if (keyboardManager is KeyboardManagerCalculatorDecimal kc)
-                return kc.ProcessKeyboardPressUtilsKeyboardDecimalCalculator(buttonNumber);
+            if (keyboardManager is KeyboardManagerCalculatorDecimal decimalCalculator)
+                return decimalCalculator.ProcessKeyboardPressUtilsKeyboardDecimalCalculator(buttonNumber);
             
-            if (keyboardManager is KeyboardManager4thHHMM khhmm)
-                return khhmm.ProcessKeyboardPressUtilsKeyboardHHMM4th(buttonNumber);
+            if (keyboardManager is KeyboardManager4thHHMM hhmm4th)
+                return hhmm4th.ProcessKeyboardPressUtilsKeyboardHHMM4th(buttonNumber);
             
-            if (keyboardManager is KeyboardManager10thHHMM khhmm2)
-                return khhmm2.ProcessKeyboardPressUtilsKeyboardHHMM10th(buttonNumber);
+            if (keyboardManager is KeyboardManager10thHHMM hhmm10th)
+                return hhmm10th.ProcessKeyboardPressUtilsKeyboardHHMM10th(buttonNumber);
             
-            if (keyboardManager is KeyboardManagerCalculatorHHMM khhmmc)
-                return khhmmc.ProcessKeyboardPressUtilsKeyboardHHMMCalculator(buttonNumber);
+            if (keyboardManager is KeyboardManagerCalculatorHHMM hhmmCalculator)
+                return hhmmCalculator.ProcessKeyboardPressUtilsKeyboardHHMMCalculator(buttonNumber);
 
             // Any keyboard type not matched above throws.
             throw new NotImplementedException(String.Format("ProcessKeyboardPress not supported Keyboard: {0}, ButtonNumber: {1}", keyboardManager.GetType(), buttonNumber.ToString()));

@@ -1364,9 +1364,9 @@ namespace iTK_UniversalCore.ViewModels
 
         private void RemoveTimer(TimeEntryModel obj)
         {
-            var timerone = Timers.FirstOrDefault(t => t.TimeEntry.TimeEntryId == obj.TimeEntryId);
-            if (timerone != null)
-                Timers.Remove(timerone);
+            var timer = Timers.FirstOrDefault(t => t.TimeEntry.TimeEntryId == obj.TimeEntryId);
+            if (timer != null)
+                Timers.Remove(timer);
         }
 
         /// <summary>

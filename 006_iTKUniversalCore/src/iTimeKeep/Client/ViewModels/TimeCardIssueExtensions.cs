@@ -198,15 +198,15 @@ namespace iTimeKeep.Client.ViewModels
                 {
                     // Shift = total length removed at or before this start. Example: "the foo
                     // bar", with "foo" removed at 4 and "bar" at 8, gives 8 - 3 = 5 in "the  bar".
-                    var addthemIndex = indexStarts.Where(x => x.Item1 <= issue.Narrative.Starts).Sum(x => x.Item2);
-                    var starts = issue.Narrative.Starts - addthemIndex;
+                    var removedBefore = indexStarts.Where(x => x.Item1 <= issue.Narrative.Starts).Sum(x => x.Item2);
+                    var starts = issue.Narrative.Starts - removedBefore;
                     // A negative start means an earlier removal already covered this narrative, so
                     // it is skipped.
                     if (starts < 0)
                     {
                         continue;
                     }
-                    var endsAt = issue.Narrative.Ends - addthemIndex;
+                    var endsAt = issue.Narrative.Ends - removedBefore;
                     // The text is lowercased before the compare, so Word has to be lowercase for a
                     // match. Ranges are not checked against the remaining length, so an offset
                     // past the end throws.
