@@ -284,10 +284,8 @@ namespace iTimeKeep
             // +1 gives 1 Feb, whereas from 31 Jan it would give 28 or 29 Feb.
             currentDateLoaded = dateAux;
 
-            var (dStart, dEnd) = CalculateDateRange(dateAux);
+            var (dateStart, dateEnd) = CalculateDateRange(dateAux);
 
-            var dateStart = dStart;
-            var dateEnd = dEnd;
             var days      = (dateEnd - dateStart).Days + 1;
 
             dateAux = dateStart;

@@ -150,13 +150,12 @@ namespace iTimeKeep
         {
             using (var path = new SKPath())
             {
-                var sweepAngle = angle;
                 // The stroke is centred on the path, so an inset of StrokeWidth keeps it inside
                 // the view. The glow reaches 0.875 times the width outward, 8.75 of the 10-pixel
                 // inset at the default width.
                 var rect = new SKRect(StrokeWidth, StrokeWidth, size - StrokeWidth, size - StrokeWidth);
 
-                path.AddArc(rect, StartAngle, sweepAngle);
+                path.AddArc(rect, StartAngle, angle);
                 canvas.DrawPath(path, paint);
             }
         }
@@ -165,11 +164,10 @@ namespace iTimeKeep
         {
             using (var path = new SKPath())
             {
-                var sweepAngle = angle;
                 var rect = new SKRect(-offset, -offset, size + StrokeWidth, size + offset);
 
 
-                path.AddArc(rect, StartAngle, sweepAngle);
+                path.AddArc(rect, StartAngle, angle);
                 canvas.DrawPath(path, paint);
             }
         }

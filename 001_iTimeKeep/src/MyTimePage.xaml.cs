@@ -52,7 +52,7 @@ namespace iTimeKeep
             this._messengerService.Subscribe<string>(this, "REFRESH_ENTRIES_FROM_MENU", async (sender) =>
             {
                 await this.ForcePageReload();
-            }); ;
+            });
         }
 
         /// <summary>

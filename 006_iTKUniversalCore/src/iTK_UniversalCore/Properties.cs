@@ -65,10 +65,7 @@ namespace iTK_UniversalCore
 
             // The names list, the training message keys and the version key come from one call, so
             // the request and the save step always agree on which keys were fetched.
-            var (value, value1, name) = this.SetPropertiesToLoadFromServer();
-            var propertyNamesToLoad = value;
-            var trainingMessages = value1;
-            var latestVersionName = name;
+            var (propertyNamesToLoad, trainingMessages, latestVersionName) = this.SetPropertiesToLoadFromServer();
 
             var propertiesResponse = await _alvatiaWebApiService.GetPropertyValues(propertyNamesToLoad, false);
 

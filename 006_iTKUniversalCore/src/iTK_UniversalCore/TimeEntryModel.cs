@@ -868,12 +868,10 @@ namespace iTK_UniversalCore
 				if (this.IsInTimerMode)
 					return 0;
 
-				var te = this;
-				if (te.Status == "Draft" || te.Status == "SaveError")
+				if (this.Status == "Draft" || this.Status == "SaveError")
 					return 0;
 
-				var result = te.WorkHours;
-				return result;
+				return this.WorkHours;
 			}
 		}
 		#endregion
@@ -1123,7 +1121,7 @@ namespace iTK_UniversalCore
 		{
 			get
 			{
-				if (!String.IsNullOrEmpty(this.WorkDate) && this.WorkHours != (decimal)0.0)
+				if (!String.IsNullOrEmpty(this.WorkDate) && this.WorkHours != 0)
 				{
 					if (this.TheMatterConstraints.AllowEmptyDescription)
 					{

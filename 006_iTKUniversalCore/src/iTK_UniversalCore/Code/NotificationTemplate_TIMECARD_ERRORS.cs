@@ -46,8 +46,7 @@ namespace iTK_UniversalCore.Code {
         public Task FixTimecardErrors() {
             Engaged = true;
 
-            var mtvm = TopViewModel;
-            switch (mtvm) {
+            switch (TopViewModel) {
                 case MyTimeViewModel vm: {
                     // The filter is a delegate over TimecardsInError; Clear later compares against
                     // a fresh delegate of the same method to see if it is still ours.
