@@ -84,10 +84,10 @@ namespace iTimeKeep {
                     new global::Xamarin.Forms.ColumnDefinition {
                         // Auto widths size each column to its button's text plus padding, so the
                         // menu is only as wide as the two labels need.
-                        Width = (global::Xamarin.Forms.GridLength)new global::Xamarin.Forms.GridLengthTypeConverter().ConvertFromInvariantString("Auto")
+                        Width = global::Xamarin.Forms.GridLength.Auto
                     },
                     new global::Xamarin.Forms.ColumnDefinition {
-                        Width = (global::Xamarin.Forms.GridLength)new global::Xamarin.Forms.GridLengthTypeConverter().ConvertFromInvariantString("Auto")
+                        Width = global::Xamarin.Forms.GridLength.Auto
                     }
                 },
                 Children = {

@@ -26,24 +26,24 @@ namespace iTimeKeep
             global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(TimersPage));
             // The other bindings on this page use this field as their Binding source, so it must
             // be assigned before any cell template runs.
-            timersPage = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.ContentPageBase<global::iTK_UniversalCore.ViewModels.TimersViewModel>> ((global::Xamarin.Forms.Element)this, "timersPage");
-            GridMain = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "GridMain");
-            HeaderBackground = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.BackgroundRounded> ((global::Xamarin.Forms.Element)this, "HeaderBackground");
-            GridHeaderSimplified = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "GridHeaderSimplified");
-            GridHeader = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "GridHeader");
-            ButtonStart = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> ((global::Xamarin.Forms.Element)this, "ButtonStart");
-            ButtonPause = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> ((global::Xamarin.Forms.Element)this, "ButtonPause");
-            TimerClock = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.TimerClock> ((global::Xamarin.Forms.Element)this, "TimerClock");
-            ButtonStop = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> ((global::Xamarin.Forms.Element)this, "ButtonStop");
-            WorkDescriptionStack = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "WorkDescriptionStack");
-            ButtonWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button> ((global::Xamarin.Forms.Element)this, "ButtonWorkDescription");
-            LabelWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label> ((global::Xamarin.Forms.Element)this, "LabelWorkDescription");
-            EntryWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.PlaceholderEditor> ((global::Xamarin.Forms.Element)this, "EntryWorkDescription");
-            LayoutButtonsWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "LayoutButtonsWorkDescription");
-            EntrySearch = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.CustomEntryField> ((global::Xamarin.Forms.Element)this, "EntrySearch");
-            TimerList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Sharpnado.HorizontalListView.RenderedViews.HorizontalListView> ((global::Xamarin.Forms.Element)this, "TimerList");
-            gridMultiSelectActions = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> ((global::Xamarin.Forms.Element)this, "gridMultiSelectActions");
-            messageBottomControl = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MessageBottomControl> ((global::Xamarin.Forms.Element)this, "messageBottomControl");
+            timersPage = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.ContentPageBase<global::iTK_UniversalCore.ViewModels.TimersViewModel>> (this, "timersPage");
+            GridMain = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> (this, "GridMain");
+            HeaderBackground = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.BackgroundRounded> (this, "HeaderBackground");
+            GridHeaderSimplified = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> (this, "GridHeaderSimplified");
+            GridHeader = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> (this, "GridHeader");
+            ButtonStart = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> (this, "ButtonStart");
+            ButtonPause = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> (this, "ButtonPause");
+            TimerClock = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.TimerClock> (this, "TimerClock");
+            ButtonStop = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MaterialButton> (this, "ButtonStop");
+            WorkDescriptionStack = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> (this, "WorkDescriptionStack");
+            ButtonWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button> (this, "ButtonWorkDescription");
+            LabelWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label> (this, "LabelWorkDescription");
+            EntryWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.PlaceholderEditor> (this, "EntryWorkDescription");
+            LayoutButtonsWorkDescription = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> (this, "LayoutButtonsWorkDescription");
+            EntrySearch = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.CustomEntryField> (this, "EntrySearch");
+            TimerList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Sharpnado.HorizontalListView.RenderedViews.HorizontalListView> (this, "TimerList");
+            gridMultiSelectActions = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid> (this, "gridMultiSelectActions");
+            messageBottomControl = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::iTimeKeep.MessageBottomControl> (this, "messageBottomControl");
         }
 
         /// <summary>
