@@ -32,8 +32,8 @@ namespace iTimeKeep.Client.Services
         /// These lists repeat the names used in the switch in SettingsVault.CreateProtectedEntry,
         /// which is what actually decides protection, so both must be changed together.
         /// </summary>
-        public static readonly ReadOnlyCollection<string> PLATFORM = new ReadOnlyCollection<string>(new List<string>() { "PINSource", "VaultEntropy", "HaveRequestedRemoteNotifications" });
-        public static readonly ReadOnlyCollection<string> PIN = new ReadOnlyCollection<string>(new List<string>() { "DeviceId", "AuthenticationToken", "ValidSSLCertificates" });
+        public static readonly ReadOnlyCollection<string> PLATFORM = new ReadOnlyCollection<string>(new List<string>() { PINSource, VaultEntropy, HaveRequestedRemoteNotifications });
+        public static readonly ReadOnlyCollection<string> PIN = new ReadOnlyCollection<string>(new List<string>() { DeviceId, AuthenticationToken, ValidSSLCertificates });
 
         /// <summary>
         /// Empty, so Reset removes every entry.

@@ -175,7 +175,7 @@ namespace iTK_UniversalCore.ViewModels
                 var result = new List<bool>();
 
                 var digitsNumber = Keystrokes.Length;
-                for (var i = 0; i < 4; i++)
+                for (var i = 0; i < SettingsUser.DIGITS; i++)
                 {
                     result.Add(i < digitsNumber);
                 }
@@ -200,7 +200,7 @@ namespace iTK_UniversalCore.ViewModels
             // Processing happens exactly when the fourth digit arrives. Every path that does not
             // finish the wizard resets Keystrokes, so the length does not pass four in normal use.
             Keystrokes += key;
-            if (Keystrokes.Length == 4)
+            if (Keystrokes.Length == SettingsUser.DIGITS)
             {
                 await ProcessPIN(Keystrokes);
             }
