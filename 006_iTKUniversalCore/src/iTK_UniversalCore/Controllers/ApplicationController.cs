@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ElvaVik.iTimeKeep.WebServices;
-using ITimekeep = iTimeKeep.Client;
-using ITimekeepService = iTimeKeep.Client.Services;
+using Client = iTimeKeep.Client;
+using ClientServices = iTimeKeep.Client.Services;
 using iTimeKeepContracts.v3;
 using iTK_UniversalCore.Code;
 using iTimeKeep.Client;
@@ -16,60 +16,60 @@ namespace iTK_UniversalCore.Controllers
     // Implements a controller for handling IITimeKeep Application related activities
     public class ApplicationController : IApplicationController
     {
-        readonly ITimekeepService.IAlvatiaWebApiService _alvatiaWebApiService;
-        readonly ITimekeepService.IVaultService _vaultService;
-        readonly ITimekeepService.IUserService _userService;
-        readonly ITimekeepService.IEulaService _eulaService;
-        readonly ITimekeepService.IDeviceRegistrationService _deviceRegistrationService;
-        readonly ITimekeep.ViewModels.ISystemNotificationService _systemNotificationService;
-        readonly ITimekeep.ITimeKeepLogger _logger;
-        readonly ITimekeep.ViewModels.IPropertyService _property;
-        readonly ITimekeepService.ISubscriptionService _subscriptionService;
-        readonly ITimekeepService.IAbbreviationsService _abbreviationsService;
-        readonly ITimekeep.ViewModels.IMatterService _matterService;
-        readonly ITimekeepService.ITelemetry _telemetry;
-        readonly ITimekeep.ViewModels.ITimeCardManager _timeCardManager;
+        readonly ClientServices.IAlvatiaWebApiService _alvatiaWebApiService;
+        readonly ClientServices.IVaultService _vaultService;
+        readonly ClientServices.IUserService _userService;
+        readonly ClientServices.IEulaService _eulaService;
+        readonly ClientServices.IDeviceRegistrationService _deviceRegistrationService;
+        readonly Client.ViewModels.ISystemNotificationService _systemNotificationService;
+        readonly Client.ITimeKeepLogger _logger;
+        readonly Client.ViewModels.IPropertyService _property;
+        readonly ClientServices.ISubscriptionService _subscriptionService;
+        readonly ClientServices.IAbbreviationsService _abbreviationsService;
+        readonly Client.ViewModels.IMatterService _matterService;
+        readonly ClientServices.ITelemetry _telemetry;
+        readonly Client.ViewModels.ITimeCardManager _timeCardManager;
         readonly DeviceContext _deviceContext;
         readonly ServerLocationHelper _serverLocationHelper;
-        readonly ITimekeepService.ISecureStorage _secureStorage;
+        readonly ClientServices.ISecureStorage _secureStorage;
 
 
         /// <summary>
         /// Every dependency is optional so tests can inject fakes; any argument left null is
         /// resolved from the shared Factory when the controller is constructed.
         /// </summary>
-        public ApplicationController(DeviceContext deviceContext = null, ITimekeep.ViewModels.ITimeCardManager timeCardManager = null,
-                                    ITimekeepService.ITelemetry telemetry = null, ITimekeep.ViewModels.IMatterService matterService = null,
-                                    ITimekeepService.IAbbreviationsService abbreviationsService = null, ITimekeep.ViewModels.IPropertyService property = null,
-                                    ITimekeep.ITimeKeepLogger logger = null, ITimekeep.ViewModels.ISystemNotificationService systemNotificationService = null,
-                                    ITimekeepService.IDeviceRegistrationService deviceRegistrationService = null, ITimekeepService.IEulaService eulaService = null,
-                                    ITimekeepService.IUserService userService = null, ITimekeepService.IVaultService vaultService = null,
-                                    ITimekeepService.IAlvatiaWebApiService alvatiaWebApiService = null, ITimekeepService.ISubscriptionService subscriptionService = null,
-                                    ITimekeepService.ISecureStorage secureStorage = null, ServerLocationHelper serverLocationHelper = null)
+        public ApplicationController(DeviceContext deviceContext = null, Client.ViewModels.ITimeCardManager timeCardManager = null,
+                                    ClientServices.ITelemetry telemetry = null, Client.ViewModels.IMatterService matterService = null,
+                                    ClientServices.IAbbreviationsService abbreviationsService = null, Client.ViewModels.IPropertyService property = null,
+                                    Client.ITimeKeepLogger logger = null, Client.ViewModels.ISystemNotificationService systemNotificationService = null,
+                                    ClientServices.IDeviceRegistrationService deviceRegistrationService = null, ClientServices.IEulaService eulaService = null,
+                                    ClientServices.IUserService userService = null, ClientServices.IVaultService vaultService = null,
+                                    ClientServices.IAlvatiaWebApiService alvatiaWebApiService = null, ClientServices.ISubscriptionService subscriptionService = null,
+                                    ClientServices.ISecureStorage secureStorage = null, ServerLocationHelper serverLocationHelper = null)
         {
-            _serverLocationHelper = serverLocationHelper ?? ITimekeep.Factory.Resolve<ServerLocationHelper>();
-            _deviceContext = deviceContext ?? ITimekeep.Factory.Resolve<DeviceContext>();
-            _timeCardManager = timeCardManager ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.ITimeCardManager>();
-            _telemetry = telemetry ?? ITimekeep.Factory.Resolve<ITimekeepService.ITelemetry>();
-            _matterService = matterService ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.IMatterService>();
-            _abbreviationsService = abbreviationsService ?? ITimekeep.Factory.Resolve<ITimekeepService.IAbbreviationsService>();
-            _property = property ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.IPropertyService>();
-            _logger = logger ?? ITimekeep.Factory.Resolve<ITimekeep.ITimeKeepLogger>();
-            _systemNotificationService = systemNotificationService ?? ITimekeep.Factory.Resolve<ITimekeep.ViewModels.ISystemNotificationService>();
-            _deviceRegistrationService = deviceRegistrationService ?? ITimekeep.Factory.Resolve<ITimekeepService.IDeviceRegistrationService>();
-            _eulaService = eulaService ?? ITimekeep.Factory.Resolve<ITimekeepService.IEulaService>();
-            _userService = userService ?? ITimekeep.Factory.Resolve<ITimekeepService.IUserService>();
-            _vaultService = vaultService ?? ITimekeep.Factory.Resolve<ITimekeepService.IVaultService>();
-            _alvatiaWebApiService = alvatiaWebApiService ?? ITimekeep.Factory.Resolve<ITimekeepService.IAlvatiaWebApiService>();
-            _subscriptionService = subscriptionService ?? ITimekeep.Factory.Resolve<ITimekeepService.ISubscriptionService>();
-            _secureStorage = secureStorage ?? ITimekeep.Factory.Resolve<ITimekeepService.ISecureStorage>();
+            _serverLocationHelper = serverLocationHelper ?? Client.Factory.Resolve<ServerLocationHelper>();
+            _deviceContext = deviceContext ?? Client.Factory.Resolve<DeviceContext>();
+            _timeCardManager = timeCardManager ?? Client.Factory.Resolve<Client.ViewModels.ITimeCardManager>();
+            _telemetry = telemetry ?? Client.Factory.Resolve<ClientServices.ITelemetry>();
+            _matterService = matterService ?? Client.Factory.Resolve<Client.ViewModels.IMatterService>();
+            _abbreviationsService = abbreviationsService ?? Client.Factory.Resolve<ClientServices.IAbbreviationsService>();
+            _property = property ?? Client.Factory.Resolve<Client.ViewModels.IPropertyService>();
+            _logger = logger ?? Client.Factory.Resolve<Client.ITimeKeepLogger>();
+            _systemNotificationService = systemNotificationService ?? Client.Factory.Resolve<Client.ViewModels.ISystemNotificationService>();
+            _deviceRegistrationService = deviceRegistrationService ?? Client.Factory.Resolve<ClientServices.IDeviceRegistrationService>();
+            _eulaService = eulaService ?? Client.Factory.Resolve<ClientServices.IEulaService>();
+            _userService = userService ?? Client.Factory.Resolve<ClientServices.IUserService>();
+            _vaultService = vaultService ?? Client.Factory.Resolve<ClientServices.IVaultService>();
+            _alvatiaWebApiService = alvatiaWebApiService ?? Client.Factory.Resolve<ClientServices.IAlvatiaWebApiService>();
+            _subscriptionService = subscriptionService ?? Client.Factory.Resolve<ClientServices.ISubscriptionService>();
+            _secureStorage = secureStorage ?? Client.Factory.Resolve<ClientServices.ISecureStorage>();
         }
 
         /// <summary>
         /// Moves the pre-vault settings record into the vault and returns the vault's serialized
         /// form, which the caller writes back under the "VAULT" key.
         /// </summary>
-        string ConvertLocallyStoredInformationToVaultStorage(ITimekeepService.LocallyStoredInformation currentOldSettings)
+        string ConvertLocallyStoredInformationToVaultStorage(ClientServices.LocallyStoredInformation currentOldSettings)
         {
             // The vault is opened with the default PIN and tagged "DEFAULT", because the old
             // settings carried no PIN of their own; the user can set a real PIN later through
@@ -83,7 +83,7 @@ namespace iTK_UniversalCore.Controllers
             // web API service and to the app settings, and they are persisted separately by
             // SaveServerLocation.
             _alvatiaWebApiService.CurrentServerLocationId = currentOldSettings.ServerLocationId;
-            ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = currentOldSettings.BaseURL;
+            Client.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = currentOldSettings.BaseURL;
             _vaultService.DeviceId = currentOldSettings.DeviceId;
             _vaultService.AuthenticationToken = currentOldSettings.AuthenticationToken;
 
@@ -96,7 +96,7 @@ namespace iTK_UniversalCore.Controllers
         /// </summary>
         public void SetVaultPIN(string newPin, string pinSource)
         {
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
@@ -122,7 +122,7 @@ namespace iTK_UniversalCore.Controllers
         /// </summary>
         public void SetPINBiometrics(string PIN, bool enableBiometrics)
         {
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
@@ -147,7 +147,7 @@ namespace iTK_UniversalCore.Controllers
         /// </summary>
         public void SaveLocallyStoredInformation()
         {
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
@@ -203,7 +203,7 @@ namespace iTK_UniversalCore.Controllers
         /// </summary>
         public async Task LoadLastUsedDate()
         {
-            var settings = ITimekeep.ViewModels.SettingsApp.Current();
+            var settings = Client.ViewModels.SettingsApp.Current();
             string strLastDateUsed = null;
 
             strLastDateUsed = await _secureStorage.LoadInformationAsync("LAST_USED_DATE");
@@ -213,14 +213,14 @@ namespace iTK_UniversalCore.Controllers
 
         public void SaveLastUsedDate()
         {
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
 
             // The store is not awaited, so the write may still be running when this method
             // returns.
-            _secureStorage.StoreInformationAsync("LAST_USED_DATE", ITimekeep.ViewModels.SettingsApp.Current().LastUsedDate);
+            _secureStorage.StoreInformationAsync("LAST_USED_DATE", Client.ViewModels.SettingsApp.Current().LastUsedDate);
         }
 
         /// <summary>
@@ -264,12 +264,12 @@ namespace iTK_UniversalCore.Controllers
 
             // Assgin the values
             _alvatiaWebApiService.CurrentServerLocationId = serverLocationId;
-            ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = LatestKnownSubscriptionRESTURL;
+            Client.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = LatestKnownSubscriptionRESTURL;
         }
 
         public void SaveServerLocation()
         {
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
@@ -277,7 +277,7 @@ namespace iTK_UniversalCore.Controllers
             // Neither store is awaited; both writes are started and the method returns straight
             // away.
             _secureStorage.StoreInformationAsync("SERVER_LOCATION_ID", _alvatiaWebApiService.CurrentServerLocationId);
-            _secureStorage.StoreInformationAsync("ITK_LatestKnownSubscriptionRESTURL", ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl);
+            _secureStorage.StoreInformationAsync("ITK_LatestKnownSubscriptionRESTURL", Client.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl);
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace iTK_UniversalCore.Controllers
         /// </summary>
         public void SaveLocalInformation(bool vault=true, bool serverLocation=true)
         {
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
@@ -309,7 +309,7 @@ namespace iTK_UniversalCore.Controllers
         public async Task SetEnvironment(string userName, String environment)
         {
 
-            if (ITimekeep.ViewModels.SettingsApp.Current().InDemoMode)
+            if (Client.ViewModels.SettingsApp.Current().InDemoMode)
             {
                 return;
             }
@@ -318,7 +318,7 @@ namespace iTK_UniversalCore.Controllers
             // that GetDomainDataCenterUrl returned at this moment.
             var locationUrl = _alvatiaWebApiService.GetDomainDataCenterUrl();
 
-            ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = locationUrl;
+            Client.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl = locationUrl;
             _alvatiaWebApiService.CurrentServerLocationId = environment;
 
             await _secureStorage.StoreInformationAsync("SERVER_LOCATION_ID", environment);
@@ -340,7 +340,7 @@ namespace iTK_UniversalCore.Controllers
             {
                 current.UserName = _vaultService.UserName;
                 current.SubscriptionId = _vaultService.SubscriptionId;
-                current.BaseURL = ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl;
+                current.BaseURL = Client.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl;
                 current.DeviceId = _vaultService.DeviceId;
                 current.AuthenticationToken = _vaultService.AuthenticationToken;
                 current.Environment = _alvatiaWebApiService.CurrentServerLocationId;
@@ -361,12 +361,12 @@ namespace iTK_UniversalCore.Controllers
             // when the status is not an error.
             var results = await _alvatiaWebApiService.ForgotPassword(userName);
 
-            if (ITimekeep.iTimeKeepUtils.IsError(results.Status))
+            if (Client.iTimeKeepUtils.IsError(results.Status))
             {
                 return results;
             }
 
-            ITimekeep.ViewModels.TrackCustomEvents.PasswordReset(_telemetry, userName);
+            Client.ViewModels.TrackCustomEvents.PasswordReset(_telemetry, userName);
 
             return results;
         }
@@ -402,7 +402,7 @@ namespace iTK_UniversalCore.Controllers
             // used to generate debug information about the current running state of the application
             Dictionary<string, object> results = new Dictionary<string, object>();
 
-            results.Add("InDemoMode", ITimekeep.ViewModels.SettingsApp.Current().InDemoMode);
+            results.Add("InDemoMode", Client.ViewModels.SettingsApp.Current().InDemoMode);
             results.Add("CurrentServerLocationId", _alvatiaWebApiService.CurrentServerLocationId);
             results.Add("SubscriptionId", _vaultService.SubscriptionId);
             results.Add("UserId", _vaultService.UserId);
@@ -419,7 +419,7 @@ namespace iTK_UniversalCore.Controllers
 
             results.Add("ITK_BaseURL_REST", _subscriptionService.ItkBaseUrlRest);
 
-            results.Add("LatestKnownSubscriptionRESTURL", ITimekeep.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl);
+            results.Add("LatestKnownSubscriptionRESTURL", Client.ViewModels.SettingsApp.Current().LatestKnownSubscriptionResturl);
              
             results.Add("UserVerificationTimeoutInSeconds", _property.UserVerificationTimeoutInSeconds());
 
@@ -471,9 +471,9 @@ namespace iTK_UniversalCore.Controllers
 
             results.Add("Context.ScreenWidth", _deviceContext.ScreenWidth);
 
-            results.Add("MyTime_FirstDay", ITimekeep.ViewModels.SettingsApp.Current().MyTimeFirstDay);
+            results.Add("MyTime_FirstDay", Client.ViewModels.SettingsApp.Current().MyTimeFirstDay);
 
-            results.Add("MyTime_LastDay", ITimekeep.ViewModels.SettingsApp.Current().MyTimeLastDay);
+            results.Add("MyTime_LastDay", Client.ViewModels.SettingsApp.Current().MyTimeLastDay);
 
             results.Add("NeedsTimecardRefresh", AppModel.NeedsTimecardRefresh);
 
@@ -509,7 +509,7 @@ namespace iTK_UniversalCore.Controllers
 
             results.Add("TutorialVideoURL", _property.TutorialVideoUrl());
 
-            results.Add("TrainingMessages.Count", ITimekeep.ViewModels.SettingsApp.Current().TrainingMessages.Count());
+            results.Add("TrainingMessages.Count", Client.ViewModels.SettingsApp.Current().TrainingMessages.Count());
 
             results.Add("SlideShowTutorialCompleted", _property.SlideShowTutorialCompleted());
 
@@ -547,29 +547,29 @@ namespace iTK_UniversalCore.Controllers
 
             results.Add("Timescore", AppModel.TheTimescoreRefreshHelper.Timescore);
 
-            results.Add("SystemAllowsTimeEntryDelete", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SystemAllowsTimeEntryDelete);
+            results.Add("SystemAllowsTimeEntryDelete", Client.ViewModels.SettingsApp.Current().GlobalInfo.SystemAllowsTimeEntryDelete);
 
-            results.Add("SystemAllowsTimeEntryUpdate", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SystemAllowsTimeEntryUpdate);
+            results.Add("SystemAllowsTimeEntryUpdate", Client.ViewModels.SettingsApp.Current().GlobalInfo.SystemAllowsTimeEntryUpdate);
 
-            results.Add("SelectionLabel0", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel0);
+            results.Add("SelectionLabel0", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel0);
 
-            results.Add("SelectionLabel1", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel1);
+            results.Add("SelectionLabel1", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel1);
 
-            results.Add("SelectionLabel2", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel2);
+            results.Add("SelectionLabel2", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel2);
 
-            results.Add("SelectionLabel3", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel3);
+            results.Add("SelectionLabel3", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel3);
 
-            results.Add("SelectionLabel4", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel4);
+            results.Add("SelectionLabel4", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel4);
 
-            results.Add("SelectionLabel5", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel5);
+            results.Add("SelectionLabel5", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel5);
 
-            results.Add("SelectionLabel6", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel6);
+            results.Add("SelectionLabel6", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel6);
 
-            results.Add("SelectionLabel7", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel7);
+            results.Add("SelectionLabel7", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel7);
 
-            results.Add("SelectionLabel8", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel8);
+            results.Add("SelectionLabel8", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel8);
 
-            results.Add("SelectionLabel9", ITimekeep.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel9);
+            results.Add("SelectionLabel9", Client.ViewModels.SettingsApp.Current().GlobalInfo.SelectionLabel9);
 
 
             results.Add("ErrorNotifications.InErrorStatus", _systemNotificationService.InErrorStatus);

@@ -5,8 +5,8 @@ using iTimeKeepContracts.v3;
 using System.Threading.Tasks;
 using System.Net.Http;
 using ElvaVik.iTimeKeep.WebServices;
-using ITimekeep = iTimeKeep.Client;
-using ITimeKeepItkCodeModel = iTK_UniversalCore.Code;
+using Client = iTimeKeep.Client;
+using ItkCode = iTK_UniversalCore.Code;
 
 namespace iTK_UniversalCore.Controllers
 {
@@ -55,7 +55,7 @@ namespace iTK_UniversalCore.Controllers
             return Task.CompletedTask;
         }
 
-        public ITimeKeepItkCodeModel.ExternalEventEntry ServiceResponseErrorDebugInfo { get; set; }
+        public ItkCode.ExternalEventEntry ServiceResponseErrorDebugInfo { get; set; }
 
         private bool _isOperationInProgress = false;
 
@@ -75,18 +75,18 @@ namespace iTK_UniversalCore.Controllers
 
     public abstract class PendingServerTimecardOperationController : PendingServerOperationController
     {
-        protected readonly ITimekeep.ViewModels.ITimeCardManager TimeCardManager;
-        private readonly ITimekeep.ViewModels.IRefreshTimeCardManager _refreshTimeCardManager;
+        protected readonly Client.ViewModels.ITimeCardManager TimeCardManager;
+        private readonly Client.ViewModels.IRefreshTimeCardManager _refreshTimeCardManager;
         /// <summary>
         /// Holds snapshots of entries taken before an operation starts, keyed by time entry id, so
         /// the entries can be rolled back if the server call fails.
         /// </summary>
         protected readonly CustomConcurrentDictionary<string, TimeEntry> preservedEntries = new CustomConcurrentDictionary<string, TimeEntry>();
 
-        public PendingServerTimecardOperationController(ITimekeep.ViewModels.ITimeCardManager timeCardManager = null, ITimekeep.ViewModels.IRefreshTimeCardManager refreshTimeCardManager = null)
+        public PendingServerTimecardOperationController(Client.ViewModels.ITimeCardManager timeCardManager = null, Client.ViewModels.IRefreshTimeCardManager refreshTimeCardManager = null)
         {
-            TimeCardManager = timeCardManager ?? iTimeKeep.Client.Factory.Resolve<ITimekeep.ViewModels.ITimeCardManager>();
-            _refreshTimeCardManager = refreshTimeCardManager ?? iTimeKeep.Client.Factory.Resolve<ITimekeep.ViewModels.IRefreshTimeCardManager>();
+            TimeCardManager = timeCardManager ?? iTimeKeep.Client.Factory.Resolve<Client.ViewModels.ITimeCardManager>();
+            _refreshTimeCardManager = refreshTimeCardManager ?? iTimeKeep.Client.Factory.Resolve<Client.ViewModels.IRefreshTimeCardManager>();
 
         }
 
