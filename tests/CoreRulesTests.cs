@@ -56,7 +56,7 @@ namespace iTimeKeep.Tests
             return matters;
         }
 
-        class Messages : IMessengerService // the app's is MessagingCenter (001); a new id is announced through it
+        class Messages : IMessengerService // the app's is MessagingCenter (iTimeKeep); a new id is announced through it
         {
             public void Send<TSender>(TSender sender, string message) where TSender : class { }
             public void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class { }

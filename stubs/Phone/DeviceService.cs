@@ -17,7 +17,7 @@ namespace iTimeKeep.PhoneStandIn
         public int Height => DeviceContextFactory.ScreenHeight;
         public DeviceContext DeviceContext => _context ?? (_context = Factory.Resolve<DeviceContext>() ?? DeviceContextFactory.Create());
         public bool IsAndroid => false;
-        // Not on IDeviceService; 001's UserPINPage asks it.
+        // Not on IDeviceService; the app's UserPINPage asks it.
         public bool IsiPhoneX() => false;
         public CultureInfo GetDeviceCulture() => CultureService.MachineCulture;
         public iTimeKeepMeta GetAppMetadata() =>
