@@ -40,21 +40,11 @@ namespace iTimeKeep
 
             // Off the main thread the returned task completes when function does, and
             // exceptions it throws are passed on to the caller.
-            var completion = new TaskCompletionSource<object>();
-            Device.BeginInvokeOnMainThread(async () =>
+            return RunOnMainThreadAsync<object>(async () =>
             {
-                try
-                {
-                    await function();
-                    completion.SetResult(null);
-                }
-                catch (System.Exception exception)
-                {
-                    completion.SetException(exception);
-                }
+                await function();
+                return null;
             });
-
-            return completion.Task;
         }
         
         public static async Task<T> RunOnMainThreadAsync<T>(System.Func<Task<T>> function)
