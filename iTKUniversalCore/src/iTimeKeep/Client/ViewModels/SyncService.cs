@@ -75,9 +75,9 @@ namespace iTimeKeep.Client.ViewModels
             }
 
             //To avoid data collision we should only delete in the most recent list registered
-            List<SyncItem<T>> latest = await GetItemsInQueue(GetServiceUniqueId());
+            List<SyncItem<T>> latest = await GetItemsInQueue(listKey);
             latest.RemoveAll(x => elements.Any(e => e.AlreadySync && e.Key.Equals(x.Key)));
-            await DeleteAllItemsAlreadySync(GetServiceUniqueId(), latest);
+            await DeleteAllItemsAlreadySync(listKey, latest);
         }
 
         public async Task<bool> IsSomethingPendingToSync()
