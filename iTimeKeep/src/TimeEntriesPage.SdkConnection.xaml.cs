@@ -59,9 +59,8 @@ namespace iTimeKeep
                 if (BindingContext == null && _viewModel != null)
                     BindingContext = _viewModel;
 
-                // OnBegin runs here only when no connection is set; the constructor normally
-                // assigns one.
-                if (BindingContext.ApiConnection == null)
+                // OnBegin loads the entries once the constructor has assigned a connection.
+                if (BindingContext.ApiConnection != null)
                 {
                     BindingContext.OnBegin();
                 }

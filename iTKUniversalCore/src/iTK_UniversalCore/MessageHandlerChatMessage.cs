@@ -30,10 +30,9 @@ namespace iTK_UniversalCore
 			//
 			// if we sent it..., it was put in our rooms when we sent it.. so we don't need to add it..., otherwise..., we do...
 			//
-			if (message.MessageType != GetName())
+			if (message.MessageType == GetName())
 				_messageManager.Rooms.AddMessage(message);
 
-			// Messages whose type matches this handler's name are never added here.
 			return Task.CompletedTask;
 		}
 	}

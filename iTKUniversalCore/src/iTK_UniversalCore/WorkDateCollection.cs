@@ -257,6 +257,7 @@ namespace iTK_UniversalCore
             {
                 return;
             }
+            TotalWorkHours += theEntryWrapper.TimeEntry.WorkHoursForDailyTotal - theEntryWrapper.WorkHoursForDailyTotal;
             CalculateTotalsHours();
         }
 

@@ -728,11 +728,9 @@ namespace iTK_UniversalCore.ViewModels
 
                
                 _messengerService.Send(timerEnded, "REFRESH_ENTRIES");
+                NotifySubmitChanges(timerSelected);
             }
 
-            // This runs on both branches, so even a timer that was only paused is removed from the
-            // visible list when it is not a template.
-            NotifySubmitChanges(timerSelected);
             RequestBusyIndicator(false, string.Empty);
         }
 
@@ -828,8 +826,10 @@ namespace iTK_UniversalCore.ViewModels
         private async Task OpenSortByHandler()
         {
             CloseMenuHandler();
-            // If the sheet is cancelled, the returned option still goes to SelectSortHandler.
+            // A cancelled sheet returns "Cancel", which is no sort option, and keeps the sort.
             var option = await _crossDialog.DisplayActionSheet("Sort by", "Cancel", string.Empty, _sortBySelected, _sortByOptions.ToArray());
+            if (!_sortByOptions.Contains(option))
+                return;
             await SelectSortCommand.ExecuteAsync(option);
         }
 
@@ -1610,9 +1610,9 @@ namespace iTK_UniversalCore.ViewModels
             // handlers stay registered.
             _messengerService.Unsubscribe<TimeEntryModel>(this, "RefreshTimer");
             _messengerService.Unsubscribe<TimeEntryModel>(this, "RemoveTimer");
-            _messengerService.Unsubscribe<string>("RefreshAllTimers", "RefreshAllTimers");
-            _messengerService.Unsubscribe<string>("UnSelectTimer", "UnSelectTimer");
-            _messengerService.Unsubscribe<TimeEntryModel>("UpdateSortFilter", "UpdateSortFilter");
+            _messengerService.Unsubscribe<string>(this, "RefreshAllTimers");
+            _messengerService.Unsubscribe<string>(this, "UnSelectTimer");
+            _messengerService.Unsubscribe<TimeEntryModel>(this, "UpdateSortFilter");
             _messengerService.Unsubscribe<ApplicationNotification>(this, "NotificationRaised");
             base.Dispose();
         }

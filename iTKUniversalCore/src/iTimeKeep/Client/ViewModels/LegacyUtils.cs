@@ -56,19 +56,19 @@ namespace iTimeKeep.Client.ViewModels
         }
 
         /// <summary>
-        /// Unlike the task overload, this runs the new call on the first launch for the build and
-        /// the legacy call otherwise.
+        /// Like the task overload, this runs the legacy call on the first launch for the build and
+        /// the new call otherwise.
         /// </summary>
         public static void ExecuteLegacyJustFirstTimeForBuild(string build, Action legacyCall, Action newCall)
         {
             var version_service = Factory.Resolve<IVersionService>();
             if (version_service.IsFirstLaunchForBuild(build))
             {
-                newCall();
+                legacyCall();
             }
             else
             {
-                legacyCall();
+                newCall();
             }
         }
 

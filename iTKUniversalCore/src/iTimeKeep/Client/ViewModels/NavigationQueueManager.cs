@@ -24,6 +24,10 @@ namespace iTimeKeep.Client.ViewModels
         /// The lock is static, so every manager instance shares it.
         /// </summary>
         private static readonly object LockObject = new object();
+        /// <summary>
+        /// Raised by Clear, so a step started before it cannot move on the queue set up after it.
+        /// </summary>
+        private int _generation;
         #endregion        
         /// <summary>
         /// When it's true prevents navigation continuation.
@@ -51,6 +55,7 @@ namespace iTimeKeep.Client.ViewModels
             }
 
             INavigationItem item = null;
+            int generation;
             lock (LockObject)
             {
                 // While suspended, the request is remembered and replayed once by
@@ -67,6 +72,7 @@ namespace iTimeKeep.Client.ViewModels
                     return;
                 }
 
+                generation = _generation;
                 var nextItem = _navigationItems.FirstOrDefault();
                 if (nextItem == null)
                 {
@@ -91,8 +97,9 @@ namespace iTimeKeep.Client.ViewModels
             // resume.
             await item.Invoke(() =>
             {
-                // After Clear the queue is empty, so a late next() from a stale step does nothing.
-                if (IsNavigationStarted)
+                // After Clear, a late next() from a stale step does nothing, even once the queue
+                // is set up again.
+                if (IsNavigationStarted && generation == _generation)
                 {
                     // This removal is not under the lock.
                     _navigationItems.RemoveAt(0);
@@ -168,7 +175,8 @@ namespace iTimeKeep.Client.ViewModels
         public void Clear()
         {
             // Items are removed while a step may still be running; that step's next() then sees
-            // the empty queue.
+            // a new generation.
+            _generation++;
             _navigationItems.Clear();
         }
 

@@ -135,7 +135,7 @@ namespace iTimeKeep.Client.ViewModels
                 WorkStats news = await RequestWorkStats(new TimePeriod
                 {
                     FromDate = iTimeKeepUtils.FormatDateOnly(from),
-                    ToDate = iTimeKeepUtils.FormatDateOnly(to)
+                    ToDate = iTimeKeepUtils.FormatDateOnly(to.AddDays(1))
                 });
                 // Dates already cached are skipped to avoid duplicates.
                 IEnumerable<WorkStatModel> missing = news.ToWorkStatModel(_propertyService.DisplayReleasedUnreleasedTime()).Where(x => !dates.Contains(x.Date));

@@ -128,6 +128,7 @@ namespace iTimeKeep.Client.ViewModels
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
