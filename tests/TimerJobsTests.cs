@@ -168,6 +168,32 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void ACancelledSortSheetKeepsTheChosenSort()
+        {
+            StoredTimer("Lease redline", 0, 60000); // on General Advice: before the template's Administration by matter name descending
+            var screen = Drive("menu", "tap Timers", "tap ButtonMenu", "tap Sort by", "tap Matter name (descending)",
+                "tap ButtonMenu", "tap Sort by", "tap CANCEL", "look");
+            Assert.Matches(@"\[4\] tap: [^|\n]+ \| 00:01", Look(screen)); // the timer still above the template
+            lock (_server.State.Sync)
+                Assert.Equal("MatterName", _server.State.Subscriptions[0].Property(1001, "ITK.TimerTemplateOrder"));
+        }
+
+        [Fact]
+        public void ATimerOnlyPausedForMissingFieldsStaysOnTheTimersPage()
+        {
+            StoredTimer("", 0, 60000);
+            lock (_server.State.Sync)
+            {
+                Server(t => t.WorkDescription == "").Single().MatterId = "1000-002"; // its matter asks for a description
+                _server.State.Subscriptions[0].Properties["ITK.ForceDraftValidation"] = "true";
+            }
+            var screen = Drive("tap 8", "back", // its edit page loads the matter's rules
+                "menu", "tap Timers", "tap 5", "tap Stop", "look", "tap OK", "look");
+            Assert.Contains("Complete mandatory fields", Look(screen, 2));
+            Assert.Matches(@"\[5\] tap: [^|\n]+ \| 00:01", Look(screen)); // paused, still listed below the template
+        }
+
+        [Fact]
         public void EditPageShowsEndTimerOnStartAndTheTimerHistoryRevertsTheTimer()
         {
             var screen = Drive("tap 6", "tap Start timer", "look", "tap Pause timer", "tap Resume timer", "wait 2", "tap Pause timer",
