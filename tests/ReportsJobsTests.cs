@@ -160,6 +160,22 @@ namespace iTimeKeep.Tests
         }
 
         [Fact]
+        public void AMonthsLastDayCountsWhenItsStatsAreFetchedBeyondWhatIsKept()
+        {
+            // An entry on the last day of the month three back. The report goes back two months; a second Dashboard from the
+            // menu keeps only the stats around this month, so going back once more fetches the days up to that last day.
+            var month = DatePeriodHelper.GetMonth(FirstOfMonth.AddMonths(-3));
+            var board = Entries.Single(t => t.WorkDescription == "Board meeting preparation"); // released
+            board.WorkDate = month.ToDate.ToString("yyyy-MM-dd");
+            var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap ButtonPeriodBackward", "wait 1", "tap ButtonPeriodBackward", "wait 1",
+                "menu", "tap Dashboard", "wait 1", "back", "tap ButtonPeriodBackward", "wait 1" }).ToArray());
+
+            var report = After(screen, "tap ButtonPeriodBackward");
+            Assert.Contains(month.FromDate.ToString("MMMM yyyy"), report);
+            Assert.Contains($"WORK HOURS | {Hours(board.WorkHours)} hrs", report);
+        }
+
+        [Fact]
         public void TimeScoreOfTheMonthOpensFromTheReportWithAPointAWeek()
         {
             var screen = Drive(SignIn.Concat(new[] { "menu", "tap Dashboard", "wait 1", "tap TIMESCORE", "wait 1" }).ToArray());
