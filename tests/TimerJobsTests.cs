@@ -185,9 +185,10 @@ namespace iTimeKeep.Tests
             lock (_server.State.Sync)
             {
                 Server(t => t.WorkDescription == "").Single().MatterId = "1000-002"; // its matter asks for a description
+                Server(t => t.WorkDescription == "").Single().Metadata.CreatedOn = StandInState.FormatUtc(DateTime.Today.AddHours(18).ToUniversalTime()); // first on My Time
                 _server.State.Subscriptions[0].Properties["ITK.ForceDraftValidation"] = "true";
             }
-            var screen = Drive("tap 8", "back", // its edit page loads the matter's rules
+            var screen = Drive("tap 5", "back", // its edit page loads the matter's rules
                 "menu", "tap Timers", "tap 5", "tap Stop", "look", "tap OK", "look");
             Assert.Contains("Complete mandatory fields", Look(screen, 2));
             Assert.Matches(@"\[5\] tap: [^|\n]+ \| 00:01", Look(screen)); // paused, still listed below the template
