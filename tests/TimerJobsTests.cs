@@ -182,10 +182,11 @@ namespace iTimeKeep.Tests
         public void ATimerOnlyPausedForMissingFieldsStaysOnTheTimersPage()
         {
             StoredTimer("", 0, 60000);
+            var timer = Server("");
             lock (_server.State.Sync)
             {
-                Server(t => t.WorkDescription == "").Single().MatterId = "1000-002"; // its matter asks for a description
-                Server(t => t.WorkDescription == "").Single().Metadata.CreatedOn = StandInState.FormatUtc(DateTime.Today.AddHours(18).ToUniversalTime()); // first on My Time
+                timer.MatterId = "1000-002"; // its matter asks for a description
+                timer.Metadata.CreatedOn = StandInState.FormatUtc(DateTime.Today.AddHours(18).ToUniversalTime()); // first on My Time
                 _server.State.Subscriptions[0].Properties["ITK.ForceDraftValidation"] = "true";
             }
             var screen = Drive("tap 5", "back", // its edit page loads the matter's rules
